@@ -72,7 +72,7 @@ namespace ZalmeRex {
 			baseLocatePoint = locatePointParameterItem.Point;
 			Shape[] shapes = CreateShapesForCommandPitch(command, drawing, baseLocatePoint);
 			if (shapes == null) {
-				e.CommandState = CommandState.Error;
+				e.CommandState = CommandState.Cancel;
 				return;
 			}
 
@@ -93,7 +93,7 @@ namespace ZalmeRex {
 			// be re-entered before another one can be placed.
 			pitchTextBox.Text = "";							// 測定ピッチテキストをクリアする。
 
-			e.CommandState = CommandState.End;
+			e.CommandState = CommandState.CommandFinished;
 		}
 
 		/// <summary>現在の入力状態から測定ピッチ線作成で使用する図形群を生成する。</summary>
@@ -215,7 +215,7 @@ namespace ZalmeRex {
 			baseLocatePoint = locatePointParameterItem.Point;
 			Shape[] shapes = CreateShapesForCommandMarkDot(command, drawing, baseLocatePoint);
 			if (shapes == null) {
-				e.CommandState = CommandState.Error;
+				e.CommandState = CommandState.Cancel;
 				return;
 			}
 
@@ -236,9 +236,9 @@ namespace ZalmeRex {
 
 			document.UndoManager.EndUndoUnit();
 
-			// Continue keeps the command active for placing further points. The number is advanced
+			// TemporaryParameter keeps the command active for placing further points. The number is advanced
 			// and the cache cleared so the next preview shows the new number.
-			e.CommandState = CommandState.Continue;
+			e.CommandState = CommandState.TemporaryParameter;
 			numberingNumericUpDown.UpButton();	// 文字番号を１つ進める。
 			ClearRubberBand();
 		}
@@ -265,7 +265,7 @@ namespace ZalmeRex {
 			textShape.Attributes.Add(attributesName, attributesValueMarkDot);	// 作成した地点文字線のattributesにShadowDrawingの点位置マーカー用属性設定。
 			textShape.DirectionVertical = false;
 			textShape.FontHeight = GetTextFontHeight();
-			textShape.Alignment = Alignment.TL; // 左上
+			textShape.Alignment = Alignment.TopLeft; // 左上
 			shapes.Add(textShape);
 			// PointMarkerShape
 			PointMarkerShape pointMarkerShape = app.ShapeFactory.CreatePointMarker(locatePoint);
@@ -353,7 +353,7 @@ namespace ZalmeRex {
 			baseLocatePoint = locatePointParameterItem.Point;
 			Shape[] shapes = CreateShapesForCommandLocateComputation(baseLocatePoint, withGraph);
 			if (shapes == null) {
-				e.CommandState = CommandState.Error;
+				e.CommandState = CommandState.Cancel;
 				return;
 			}
 
@@ -376,7 +376,7 @@ namespace ZalmeRex {
 			// The graph choice is stored only after a successful placement.
 			addInSettings.locateComputationWithGraph = withGraph;
 
-			e.CommandState = CommandState.End;
+			e.CommandState = CommandState.CommandFinished;
 			// The info list is cleared after placement, so the next placement needs the
 			// computation button to run again.
 			pinpointShadowAreaInfoList.Clear();
@@ -591,7 +591,7 @@ namespace ZalmeRex {
 				document.TextSettings.CopyToShape(textShape);
 				textShape.DirectionVertical = false;
 				textShape.FontHeight = textHight;
-				textShape.Alignment = Alignment.BL; // 左下
+				textShape.Alignment = Alignment.BottomLeft; // 左下
 				shapes.Add(textShape);
 				if (withGraph == true) {
 					int leftTimeH = 8;

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using ObleTia.ObleTiaCAD.Command;
-using ObleTia.ObleTiaCAD.Geometry;
-using ObleTia.ObleTiaCAD;
+using RootPro.RootProCAD.Command;
+using RootPro.RootProCAD.Geometry;
+using RootPro.RootProCAD;
 using System.Reflection;
 using System.IO;
 using System.Text;
@@ -60,6 +60,8 @@ namespace ZalmeRex
 
 		double RcPrecisionConfusion = Precision.Confusion;		// 座標点の比較をする閾値（±0.001未満は同一位置）	（※この値を変える場合、RCShadowDataCalculatorの中にある値も変更する必要がある）
 		double RcPrecisionAngular = Precision.RadianAngular;	// 角度の比較をする閾値（0.001rad≒0.06度未満は同一角度）	（※この値を変える場合、RCShadowDataCalculatorの中にある値も変更する必要がある）
+		const double DtoR = Math.PI / 180.0;	// 度→ラジアン
+		const double RtoD = 180.0 / Math.PI;	// ラジアン→度
 		double RcPrecisionScale = 1e-10;	// スケールの比較をする閾値（10億倍未満は同一スケール）
 
 		// 図形属性情報名
@@ -220,7 +222,7 @@ namespace ZalmeRex
 
 			ShapeParameterItem shapeAItem = (ShapeParameterItem)command.GetParameterItemByID(selectShapeAParameterId);
 			// While a parameter is missing, empty or not text, the handler returns without setting
-			// CommandState. Failed is set only when a selected label cannot be parsed.
+			// CommandState. Cancel is set only when a selected label cannot be parsed.
 			if (shapeAItem == null) {
 				return; }
 			if (shapeAItem.IsEmpty) {
@@ -231,7 +233,7 @@ namespace ZalmeRex
 
 			double skyRateA;
 			if (GetSkyRateFromText(((TextShape)shapeA).Text, out skyRateA) == false) {
-				e.CommandState = CommandState.Failed;
+				e.CommandState = CommandState.Cancel;
 				return; }
 
 			ShapeParameterItem shapeBItem = (ShapeParameterItem)command.GetParameterItemByID(selectShapeBParameterId);
@@ -245,7 +247,7 @@ namespace ZalmeRex
 
 			double skyRateB;
 			if (GetSkyRateFromText(((TextShape)shapeB).Text, out skyRateB) == false) {
-				e.CommandState = CommandState.Failed;
+				e.CommandState = CommandState.Cancel;
 				return; }
 			
 			// 注記文字の挿入点
@@ -268,7 +270,7 @@ namespace ZalmeRex
 			document.UndoManager.EndUndoUnit();
 
 			// 正常終了
-			e.CommandState = CommandState.Finished;
+			e.CommandState = CommandState.CommandFinished;
 		}
 
 		// 天空率文字列からDoubleデータを取得する

@@ -338,7 +338,7 @@ namespace ZalmeRex // 過去の履歴があるのでデフォルトのNameSpace�
                 AddZeroHeightLines(lines, center, zoomScale);
             }
 
-            RC3DForm rc3dForm = new RC3DForm();
+            RC3DForm.RC3DForm rc3dForm = new RC3DForm.RC3DForm();
             // アドイン dllのDir を伝える
             rc3dForm.AddInFullPath = app.AddInFullPath;
             // 立体データをformに伝える

@@ -523,7 +523,7 @@ namespace ZalmeRex
 			doc.TextSettings.CopyToShape(textShape);
 			textShape.DirectionVertical = false; // 縦書き → 横書き
 			textShape.FontHeight = fontHeight;
-			textShape.Alignment = Alignment.Left;
+			textShape.Alignment = Alignment.MiddleLeft;
 			textShape.ColorNumber = customSettings.dueNorthTextColorNo;
 			aryShapes.Add(textShape);
 
@@ -757,7 +757,7 @@ namespace ZalmeRex
 			double fontHeight = this.GetTextFontHeight();
 
 			TextShape drawTextShape = currentDrawing.Shapes.AddText(text, drawTextPoint, angle);
-			drawTextShape.Alignment = Alignment.Left;
+			drawTextShape.Alignment = Alignment.MiddleLeft;
 			drawTextShape.FontHeight = fontHeight;
 			drawTextShape.ColorNumber = this.customSettings.dueNorthTextColorNo;
 			drawTextShape.Attributes.Add(this.attributesName, attributeValue);

@@ -5,12 +5,7 @@ using System.Windows.Forms;
 using System.Windows.Media.Media3D;
 
 using RootPro.RootProCAD;
-using RootPro.RootProCAD.View;
-using RootPro.RootProCAD.View.PropertyGrid;
 using RootPro.RootProCAD.Geometry;
-using RootPro.RootProCAD.ImportExport;
-using RootPro.RootProCAD.Window;
-using RootPro.RootProCAD.AddIn;
 
 namespace ZalmeRex {
     public partial class DockingBarUserControl : UserControl {
@@ -1227,7 +1222,48 @@ namespace ZalmeRex {
             public int drawingID;
             public int layerID;
             public bool isOverhang;
-            public List<Point2d> polygonPoints;
+            public List<Point2d> polygonPoints = new List<Point2d>();
+
+            public BaseLinePolygon(int drawingID, int layerID, bool isOverhang) {
+                this.drawingID = drawingID;
+                this.layerID = layerID;
+                this.isOverhang = isOverhang;
+            }
         };
+
+        /// <summary> 三斜求積モード: 適合建物 (Standard) / 計画建物 (Plan) </summary>
+        public enum TriclinicMode {
+            TriclinicMode_Standard,
+            TriclinicMode_Plan,
+        }
+
+        /// <summary> 表の配置位置: 下・下 / 右・下 / 任意 (list index order) </summary>
+        public enum SkyMapTableLocateMode {
+            SkyMapTableLocateMode_LowerLower = 0,
+            SkyMapTableLocateMode_RightLower = 1,
+            SkyMapTableLocateMode_Free = 2,
+        }
+
+        /// <summary> グリッド点の状態 </summary>
+        [Flags]
+        public enum GridPointStatus {
+            NonCheck = 0,
+            InStructure = 1,
+            MoreThanATimeShadow = 2,
+            OnMoreThanATimeShadowAreaOutline = 4,
+            InMoreThanATimeShadowAreaOutline = 8,
+        }
+
+        /// <summary> 隣の点へ向かう方向 (1:右 … 8:右上) </summary>
+        public enum JointToThisPointVector {
+            ToR = 1, ToRB, ToB, ToLB, ToL, ToLT, ToT, ToRT,
+        }
+
+        /// <summary> 時刻日影図の作図種類 </summary>
+        public enum ShadowDrawingType {
+            OneHourInterval,
+            ThirtyMinutesInterval,
+            SpecifyTime,
+        }
     }
 }

@@ -704,8 +704,8 @@ namespace ZalmeRex
                 }
                 if (pItem.Complete == false)
                 {
-                    // CanRepeat keeps the command running so the user can keep adding points.
-                    e.CommandState = CommandState.CanRepeat;
+                    // TemporaryParameter keeps the command running so the user can keep adding points.
+                    e.CommandState = CommandState.TemporaryParameter;
                     return;
                 }
 
@@ -721,7 +721,7 @@ namespace ZalmeRex
                 if (heightList == null)
                 {
                     MessageBox.Show("測定面の高さ(連続)の入力が正しくありません。", AddInProgramName, MessageBoxButtons.OK, MessageBoxIcon.Hand);
-                    e.CommandState = CommandState.CanRepeat;
+                    e.CommandState = CommandState.TemporaryParameter;
                     return;
                 }
                 int heightListCount = heightList.Count();
@@ -730,7 +730,7 @@ namespace ZalmeRex
                 if (heightListCount > 0 && count > 0 && heightListCount != count)
                 {
                     MessageBox.Show("測定点の数と測定面の高さの数が一致していません。", AddInProgramName, MessageBoxButtons.OK, MessageBoxIcon.Hand);
-                    e.CommandState = CommandState.CanRepeat;
+                    e.CommandState = CommandState.TemporaryParameter;
                     return;
                 }
             }
@@ -952,7 +952,7 @@ namespace ZalmeRex
 
             // The command state is set to success before the counter moves on. No further checks
             // follow.
-            e.CommandState = CommandState.Succeeded;
+            e.CommandState = CommandState.CommandFinished;
 
             // The numbering mode goes back to the first item after each run.
             if (withNumberModeListParameterItem != null)

@@ -584,7 +584,7 @@ namespace ZalmeRex
                                     if (triclinicTriangleList != null && skyRateAttribute != null)
                                     {
                                         quadratureTableShapes = CreateQuadratureTableShapes(scaleText, locationHeight, origin, hemisphereRadius, maxSeparateAngleStr, triclinicTriangleList, skyRateAttribute, skyMapTableLocateMode, tableHemisphereLocatePoint, textHight, forRubberBand, doc, entLayer);
-                                        if (quadratureTableShapes != null && quadratureTableShapes.Count > 0 && skyMapTableLocateMode == SkyMapTableLocateMode.SkyMapTableLocateMode_Auto)
+                                        if (quadratureTableShapes != null && quadratureTableShapes.Count > 0 && skyMapTableLocateMode == SkyMapTableLocateMode.SkyMapTableLocateMode_LowerLower)
                                         {
                                             BndBox quadratureTableShapeBndBox = GetShapesBndBox(quadratureTableShapes);
                                             // In auto mode the position table is moved below the

@@ -289,7 +289,7 @@ namespace ZalmeRex
                                     // with the trajectory.
                                     AddTextShape(solarSeasonNameShape, seasonName, textPoint2, 90,
                                         textHight, 0,
-                                        Alignment.BottmCenter, customSettings.triclinicTextColorNumber,
+                                        Alignment.BottomCenter, customSettings.triclinicTextColorNumber,
                                         doc, currentLayer);
                                 }
                             }
@@ -330,7 +330,7 @@ namespace ZalmeRex
                                     }
                                     AddTextShape(solarSeasonNameShape, seasonName, textPoint2, 90,
                                         textHight, 0,
-                                        Alignment.BottmCenter, customSettings.triclinicTextColorNumber,
+                                        Alignment.BottomCenter, customSettings.triclinicTextColorNumber,
                                         doc, currentLayer);
                                 }
                             }

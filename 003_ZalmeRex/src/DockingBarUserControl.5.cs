@@ -113,7 +113,7 @@ namespace ZalmeRex
             double xSpaceRight = textHight * 4;
 
             Point2d locatePointCopy = new Point2d();
-            if (skyMapTableLocateMode == SkyMapTableLocateMode.SkyMapTableLocateMode_Lower)
+            if (skyMapTableLocateMode == SkyMapTableLocateMode.SkyMapTableLocateMode_LowerLower)
             {
                 // In Lower mode the table is centred horizontally on locatePoint and hangs below
                 // the heading height plus the gap.
@@ -413,7 +413,7 @@ namespace ZalmeRex
             double yLowerSpan = textHight * 0.5;
 
             Point2d locatePointCopy = new Point2d();
-            if (skyMapTableLocateMode == SkyMapTableLocateMode.SkyMapTableLocateMode_Lower || skyMapTableLocateMode == SkyMapTableLocateMode.SkyMapTableLocateMode_RightLower)
+            if (skyMapTableLocateMode == SkyMapTableLocateMode.SkyMapTableLocateMode_LowerLower || skyMapTableLocateMode == SkyMapTableLocateMode.SkyMapTableLocateMode_RightLower)
             {
                 // In this table, RightLower is placed the same way as Lower, centred under
                 // locatePoint.

@@ -363,7 +363,7 @@ namespace ZalmeRex
             // printed bare.
             string kakkoStart = "";
             string kakkoEnd = "";
-            if (triclinicMode == TriclinicMode.StandardMode)
+            if (triclinicMode == TriclinicMode.TriclinicMode_Standard)
             {
                 kakkoStart = customSettings.standard_PositionNumberKakkoStart;
                 kakkoEnd = customSettings.standard_PositionNumberKakkoEnd;

@@ -1,6 +1,5 @@
 using RootPro.RootProCAD;
 using RootPro.RootProCAD.Geometry;
-using RootPro.RootProCAD.WPFControl;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -82,7 +81,7 @@ namespace ZalmeRex
                     Point2d baseLineEndPoint = new Point2d();
                     Point2d baseLineEndPoint2 = new Point2d();
 
-                    if (triclinicMode == TriclinicMode.None)
+                    if (triclinicMode == TriclinicMode.TriclinicMode_Standard)
                     {
                         //立体的な図形を作る
 
@@ -416,7 +415,7 @@ namespace ZalmeRex
             string kakkoStart = "";
             string kakkoEnd = "";
 
-            if (triclinicMode == TriclinicMode.None) //立体的な図形の場合
+            if (triclinicMode == TriclinicMode.TriclinicMode_Standard) //立体的な図形の場合
             {
                 kakkoStart = customSettings.standard_TriangleNumberKakkoStart;
                 kakkoEnd = customSettings.standard_TriangleNumberKakkoEnd;

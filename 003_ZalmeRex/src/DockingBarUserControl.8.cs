@@ -1,6 +1,6 @@
-using ObleTia.ObleTiaCAD;
-using ObleTia.ObleTiaCAD.Geometry;
-using ObleTia.ObleTiaCAD.UI;
+using RootPro.RootProCAD;
+using RootPro.RootProCAD.Geometry;
+using RootPro.RootProCAD.UI;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -701,7 +701,7 @@ namespace ZalmeRex
             // missing point.
             if (cornerPointAParameterItem.IsEmpty || cornerPointBParameterItem.IsEmpty)
             {
-                e.CommandState = CommandState.Retry;
+                e.CommandState = CommandState.CommandRunning;
                 return;
             }
             Point2d locatePointA = cornerPointAParameterItem.Point;
@@ -716,7 +716,7 @@ namespace ZalmeRex
             PolylineShape calcRange = CreateShapesForDrawRangeCommand(command, drawing, locatePointA, locatePointB, dueNorthDeg);
             if (calcRange == null)
             {
-                e.CommandState = CommandState.Retry;
+                e.CommandState = CommandState.CommandRunning;
                 return;
             }
             // This attribute is what FindCalcRange searches for, so a range without it would not
@@ -736,7 +736,7 @@ namespace ZalmeRex
                 {
 
                     MessageBox.Show("編集できない部分図かレイヤに既に「範囲」があります。", AddInProgramName, MessageBoxButtons.OK, MessageBoxIcon.Hand);
-                    e.CommandState = CommandState.Quit;
+                    e.CommandState = CommandState.CommandFinished;
                     return;
                 }
             }
@@ -760,7 +760,7 @@ namespace ZalmeRex
 
             doc.UndoManager.EndUndoUnit();
 
-            e.CommandState = CommandState.Quit;
+            e.CommandState = CommandState.CommandFinished;
         }
 
         // --------------------------------------------------------

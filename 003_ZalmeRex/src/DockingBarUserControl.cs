@@ -1,5 +1,5 @@
-using ObleTia.ObleTiaCAD;
-using ObleTia.ObleTiaCAD.Command;
+using RootPro.RootProCAD;
+using RootPro.RootProCAD.Command;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -13,7 +13,7 @@ namespace ZalmeRex
 
         private double dueNorthDegForDrawRangeCommand;
         private AppAddIn app;
-        private object RCShadowDataCalculator;
+        private dynamic RCShadowDataCalculator;
         private CustomSettings customSettings;
         private AddInSettings addInSettings;
 
@@ -136,15 +136,15 @@ namespace ZalmeRex
         /// <param name="decimals"></param>
         private static double GetSkymapRoundValue(double value, TriclinicMode triclinicMode, int decimals)
         {
-            // Any mode other than plan or elevation leaves the result at 0.
+            // Any mode other than plan or standard leaves the result at 0.
             double ret = 0;
-            // Plan mode rounds toward zero and elevation mode rounds away from zero. With decimals
-            // 2, 1.237 becomes 1.23 in plan mode and 1.24 in elevation mode.
+            // Plan mode rounds toward zero and standard (適合建物) mode rounds away from zero. With
+            // decimals 2, 1.237 becomes 1.23 in plan mode and 1.24 in standard mode.
             if(TriclinicMode.TriclinicMode_Plan == triclinicMode)
             {
                 ret = Truncate(value, decimals);
             }
-            else if(TriclinicMode.TriclinicMode_Elevation == triclinicMode)
+            else if(TriclinicMode.TriclinicMode_Standard == triclinicMode)
             {
                 ret = RoundUp(value, decimals);
             }
@@ -481,7 +481,7 @@ namespace ZalmeRex
                 {
                     // なければ追加する
                     int insertIndex = command.GetParameterItemByID(locatePointParameterId).Index;
-                    command.ParameterGroups.Insert(insertIndex, ParameterItemType.ParameterItemListWithButtons, spaceXParameterId, "配置間隔スケール");
+                    command.ParameterGroups.Insert(insertIndex, ParameterItemType.ListItem, spaceXParameterId, "配置間隔スケール");
                     listParameterItem = (ListParameterItem)command.GetParameterItemByID(spaceXParameterId);
                     listParameterItem.Items = spaceXModeListParameterItems;
                     // A re-added spacing input starts from the index saved when it was last
@@ -505,7 +505,7 @@ namespace ZalmeRex
                         if (listParameterItem == null)
                         {
                             int insertIndex = command.GetParameterItemByID(locatePointParameterId).Index;
-                            command.ParameterGroups.Insert(insertIndex, ParameterItemType.ParameterItemListWithButtons, withFrameParameterId, "枠");
+                            command.ParameterGroups.Insert(insertIndex, ParameterItemType.ListItem, withFrameParameterId, "枠");
                             listParameterItem = (ListParameterItem)command.GetParameterItemByID(withFrameParameterId);
                             string[] items = { "なし", "1段", "左[]付1段", "2段", "左[]付2段" };
                             listParameterItem.Items = items;
@@ -592,7 +592,7 @@ namespace ZalmeRex
                 {
                     // The numbering input is inserted at index 0 so that it is asked first.
                     // Because it is DontSave, it restarts at "しない" each time it is added.
-                    command.ParameterGroups.Insert(0, ParameterItemType.ParameterItemListWithButtons, withNumberModeParameterId, "配置図に番号を作図");
+                    command.ParameterGroups.Insert(0, ParameterItemType.ListItem, withNumberModeParameterId, "配置図に番号を作図");
                     listParameterItem = (ListParameterItem)command.GetParameterItemByID(withNumberModeParameterId);
                     string[] items = { "しない", "する" };
                     listParameterItem.Items = items;
@@ -649,7 +649,7 @@ namespace ZalmeRex
                             listParameterItem2 = (ListParameterItem)command.GetParameterItemByID(tableLocateModeParameterId);
                             if (listParameterItem2 == null)
                             {
-                                command.ParameterGroups.Insert(insertIndex, ParameterItemType.ParameterItemListWithButtons, tableLocateModeParameterId, "表の配置位置");
+                                command.ParameterGroups.Insert(insertIndex, ParameterItemType.ListItem, tableLocateModeParameterId, "表の配置位置");
                                 listParameterItem2 = (ListParameterItem)command.GetParameterItemByID(tableLocateModeParameterId);
                                 string[] items = { "下・下", "右・下", "任意" };
                                 listParameterItem2.Items = items;
@@ -687,7 +687,7 @@ namespace ZalmeRex
                 PointParameterItem pointParameterItem1 = (PointParameterItem)command.GetParameterItemByID(table1LocatePointParameterId);
                 if (pointParameterItem1 == null)
                 {
-                    command.ParameterGroups.Add(ParameterItemType.ParameterItemPoint, table1LocatePointParameterId, "三斜求積表の配置点");
+                    command.ParameterGroups.Add(ParameterItemType.ScreenPointItem, table1LocatePointParameterId, "三斜求積表の配置点");
                     ((ParameterItem)command.GetParameterItemByID(table1LocatePointParameterId)).Description = "配置する三斜求積表の座標を指定してください。";
                 }
             }
@@ -707,7 +707,7 @@ namespace ZalmeRex
                 PointParameterItem pointParameterItem2 = (PointParameterItem)command.GetParameterItemByID(table2LocatePointParameterId);
                 if (pointParameterItem2 == null)
                 {
-                    command.ParameterGroups.Add(ParameterItemType.ParameterItemPoint, table2LocatePointParameterId, "建物位置表の配置点");
+                    command.ParameterGroups.Add(ParameterItemType.ScreenPointItem, table2LocatePointParameterId, "建物位置表の配置点");
                     ((ParameterItem)command.GetParameterItemByID(table2LocatePointParameterId)).Description = "配置する建物位置表の座標を指定してください。";
                 }
             }

@@ -5,10 +5,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using RootPro.RootProCAD;
 using RootPro.RootProCAD.Command;
-using RootPro.RootProCAD.Dimension;
 using RootPro.RootProCAD.Geometry;
-using RootPro.RootProCAD.Snap;
-using SolarTimeH60;
 
 namespace ZalmeRex
 {
@@ -931,7 +928,7 @@ namespace ZalmeRex
 			Shape[] shapes = CreateShapesForCommandB(cmd, dra, headPoint);
 			if (shapes == null)
 			{
-				e.CommandState = CommandState.Canceled;
+				e.CommandState = CommandState.Cancel;
 				return;
 			}
 
@@ -958,7 +955,7 @@ namespace ZalmeRex
 			dra.Shapes.AddDrawGroup((Shape[])dropGroup.ToArray(typeof (Shape)), false);
 			doc.UndoManager.EndUndoUnit();
 
-			e.CommandState = CommandState.Finished;
+			e.CommandState = CommandState.CommandFinished;
 		}
 	}
 }
