@@ -111,7 +111,7 @@ namespace ZalmeRex {
 			Document document = drawing.Document;
 			System.Collections.ArrayList shapes = new System.Collections.ArrayList();
 
-			string text = "[ 測定ピッチ：" + pitchValue + "mm ]";
+			string text = "[ 測定ピッチ：" + pitchValue + "m ]";
 			// TextShape
 			TextShape textShape = (TextShape)app.ShapeFactory.CreateText(text, locatePoint, 0);
 			document.TextSettings.CopyToShape(textShape);

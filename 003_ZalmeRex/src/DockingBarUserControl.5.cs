@@ -678,11 +678,12 @@ namespace ZalmeRex
                         {
                             var lastPositionDataItem = positionDataItemList.Last();
                             // If the previous item has the number just before this one and the
-                            // same distance and height within RcPrecisionConfusion, the two points
-                            // coincide. The earlier one is dropped so only the later number is
-                            // listed. This check runs only for start-point-side numbers.
+                            // same distance, bearing and height within RcPrecisionConfusion, the
+                            // two points coincide. The earlier one is dropped so only the later
+                            // number is listed. This check runs only for start-point-side numbers.
                             if (lastPositionDataItem.Number == positionDataItem.Number - 1 &&
                                 Math.Abs(positionDataItem.Distance - lastPositionDataItem.Distance) <= RcPrecisionConfusion &&
+                                Math.Abs(positionDataItem.AngleDeg - lastPositionDataItem.AngleDeg) <= RcPrecisionConfusion &&
                                 Math.Abs(positionDataItem.Hight - lastPositionDataItem.Hight) <= RcPrecisionConfusion)
                             {
                                 positionDataItemList.RemoveAt(count - 1);
@@ -710,10 +711,11 @@ namespace ZalmeRex
             {
                 var firstPositionDataItem = positionDataItemList.First();
                 var lastPositionDataItem = positionDataItemList.Last();
-                // When the first and last items share distance and height, the outline has closed
-                // back on its start point. The trailing duplicate is removed, but only when there
-                // are at least two items.
+                // When the first and last items share distance, bearing and height, the outline
+                // has closed back on its start point. The trailing duplicate is removed, but only
+                // when there are at least two items.
                 if (Math.Abs(firstPositionDataItem.Distance - lastPositionDataItem.Distance) <= RcPrecisionConfusion &&
+                    Math.Abs(firstPositionDataItem.AngleDeg - lastPositionDataItem.AngleDeg) <= RcPrecisionConfusion &&
                     Math.Abs(firstPositionDataItem.Hight - lastPositionDataItem.Hight) <= RcPrecisionConfusion)
                 {
                     positionDataItemList.RemoveAt(positionDataItemListCount2 - 1);

@@ -241,6 +241,7 @@ namespace ZalmeRex
             if (this.pitchTextBox.Text == "")
             {
                 MessageBox.Show("等時間日影図を作成した後に実行できます。", AddInProgramName, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                return;
             }
             app.CommandManager.ExecuteCommand(ShadowDrawingPitchCommandName);
         }

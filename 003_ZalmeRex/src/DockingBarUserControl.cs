@@ -457,9 +457,8 @@ namespace ZalmeRex
                 usesSamplingPoints = true;
             }
 
-            // The per-point heights and spacing inputs exist only when several points are used and
-            // the run is not limited to the sky-map rate.
-            if (usesSamplingPoints && !onlySkyRateCheckBox.Checked)
+            // The per-point heights and spacing inputs exist whenever several points are used.
+            if (usesSamplingPoints)
             {
                 // 「測定点(連続)」パラメーターが入力されている場合
                 locationHeightTextBox2.Enabled = false;

@@ -13,7 +13,7 @@ namespace RootPro.RootProCAD.Command
     /// <summary>What the host does after ParameterChanged, as the handler sets it.</summary>
     public enum CommandState
     {
-        /// <summary>Ask for the next empty input in group order; when none is empty, ask the item just given again.</summary>
+        /// <summary>Ask for the next input in group order not given yet in this run; when all are given, ask the item just given again.</summary>
         CommandRunning = 0,
         /// <summary>Stay in the command and ask the item just given again.</summary>
         TemporaryParameter,
@@ -225,6 +225,7 @@ namespace RootPro.RootProCAD.Command
     {
         private readonly CommandManager manager;
         private bool running;
+        private readonly HashSet<ParameterItem> givenItems = new HashSet<ParameterItem>();
         private CommandParameterGroup askedGroup;
         private ParameterItem temporaryItem;
         private Shape[] rubberBandShapes = new Shape[0];
@@ -429,6 +430,12 @@ namespace RootPro.RootProCAD.Command
         internal bool InputPoint(Point2d point, double pickTolerance)
         {
             ParameterItem item = CurrentParameterItem;
+            if (item is ListParameterItem && !item.IsEmpty)
+            {
+                // A click while a list is asked keeps its choice and goes to the next input.
+                GiveValue(item);
+                return running && CurrentParameterItem != item && InputPoint(point, pickTolerance);
+            }
             if (item is PointParameterItem pointItem)
             {
                 pointItem.SetPoint(point);
@@ -500,6 +507,7 @@ namespace RootPro.RootProCAD.Command
                 }
             }
             running = true;
+            givenItems.Clear();
             askedGroup = null;
             temporaryItem = null;
             rubberBandShapes = new Shape[0];
@@ -528,6 +536,7 @@ namespace RootPro.RootProCAD.Command
         {
             temporaryItem = null;
             rubberBandShapes = new Shape[0];
+            givenItems.Add(item);
             CommandParameterChangedEventArgs e = new CommandParameterChangedEventArgs(item.ID);
             ParameterChanged?.Invoke(this, e);
             if (!running)
@@ -561,13 +570,13 @@ namespace RootPro.RootProCAD.Command
                 AskNextEmpty(null);
         }
 
-        /// <summary>Asks for the first empty current item in group order; when none is empty, the item given (or the first group).</summary>
+        /// <summary>Asks for the first current item in group order that is empty or not given yet in this run; when there is none, the item given (or the first group).</summary>
         private void AskNextEmpty(ParameterItem given)
         {
             foreach (CommandParameterGroup group in ParameterGroups)
             {
                 ParameterItem current = group.CurrentItem;
-                if (current != null && current.IsEmpty)
+                if (current != null && (current.IsEmpty || !givenItems.Contains(current)))
                 {
                     askedGroup = group;
                     return;

@@ -74,6 +74,7 @@ namespace RootPro.RootProCAD
             view.Paint += View_Paint;
             view.MouseMove += View_MouseMove;
             view.MouseDown += View_MouseDown;
+            view.MouseWheel += View_MouseWheel;
             view.Resize += (sender, e) => Fit();
 
             promptLabel = new Label();
@@ -428,6 +429,17 @@ namespace RootPro.RootProCAD
             inputTextBox.Focus();
         }
 
+        /// <summary>The wheel zooms about the cursor.</summary>
+        private void View_MouseWheel(object sender, MouseEventArgs e)
+        {
+            Point2d before = ToDrawing(e.Location);
+            pixelsPerUnit *= e.Delta > 0 ? 1.25 : 0.8;
+            Point2d after = ToDrawing(e.Location);
+            centerX += before.X - after.X;
+            centerY += before.Y - after.Y;
+            view.Invalidate();
+        }
+
         /// <summary>Fits the active drawing into the view.</summary>
         private void Fit()
         {
@@ -462,55 +474,17 @@ namespace RootPro.RootProCAD
             pixelsPerUnit = Math.Min(Math.Max(view.ClientSize.Width, 1) / (width * 1.1), Math.Max(view.ClientSize.Height, 1) / (height * 1.1));
         }
 
+        /// <summary>Adds a shape's bounding box; an infinite or half-infinite line adds its base point.</summary>
         private static void AddExtent(Shape shape, Action<double, double> add)
         {
-            if (shape is LineShape)
+            if (shape is InfiniteLineShape || shape is HalfInfiniteLineShape)
             {
-                LineShape line = (LineShape)shape;
-                add(line.StartPoint.X, line.StartPoint.Y);
-                add(line.EndPoint.X, line.EndPoint.Y);
+                Point2d basePoint = shape is InfiniteLineShape ? ((InfiniteLineShape)shape).BasePoint : ((HalfInfiniteLineShape)shape).BasePoint;
+                add(basePoint.X, basePoint.Y);
+                return;
             }
-            else if (shape is PolylineShape)
-            {
-                foreach (Point2d point in ((PolylineShape)shape).Points)
-                    add(point.X, point.Y);
-            }
-            else if (shape is CircleShape)
-            {
-                CircleShape circle = (CircleShape)shape;
-                add(circle.Center.X - circle.Radius, circle.Center.Y - circle.Radius);
-                add(circle.Center.X + circle.Radius, circle.Center.Y + circle.Radius);
-            }
-            else if (shape is TextShape)
-            {
-                TextShape text = (TextShape)shape;
-                add(text.Point.X, text.Point.Y);
-            }
-            else if (shape is PointMarkerShape)
-            {
-                PointMarkerShape marker = (PointMarkerShape)shape;
-                add(marker.Point.X, marker.Point.Y);
-            }
-            else if (shape is InfiniteLineShape)
-            {
-                InfiniteLineShape line = (InfiniteLineShape)shape;
-                add(line.BasePoint.X, line.BasePoint.Y);
-            }
-            else if (shape is HalfInfiniteLineShape)
-            {
-                HalfInfiniteLineShape line = (HalfInfiniteLineShape)shape;
-                add(line.BasePoint.X, line.BasePoint.Y);
-            }
-            else if (shape is HatchShape)
-            {
-                foreach (Shape boundary in ((HatchShape)shape).Shapes)
-                    AddExtent(boundary, add);
-            }
-            else if (shape is GroupShape)
-            {
-                foreach (Shape member in ((GroupShape)shape).Shapes)
-                    AddExtent(member, add);
-            }
+            foreach (Point2d point in shape.GetBoundingBox())
+                add(point.X, point.Y);
         }
 
         private PointF ToScreen(Point2d point)
@@ -551,6 +525,9 @@ namespace RootPro.RootProCAD
             Color color = forcedColor ?? ShapeColor(shape);
             using (Pen pen = new Pen(color))
             {
+                // Line type 1 is solid; the others are drawn dashed.
+                if (shape is BasicShape && ((BasicShape)shape).LinetypeNumber > 1)
+                    pen.DashStyle = DashStyle.Dash;
                 if (shape is LineShape)
                 {
                     LineShape line = (LineShape)shape;
