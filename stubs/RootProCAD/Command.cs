@@ -618,7 +618,7 @@ namespace RootPro.RootProCAD.Command
             if ((filter & ShapeTypeFilters.Text) != 0 && shape is TextShape)
                 return true;
             bool closed = shape is CircleShape || (shape is PolylineShape && IsClosed((PolylineShape)shape));
-            bool open = shape is LineShape || shape is InfiniteLineShape || shape is HalfInfiniteLineShape
+            bool open = shape is LineShape || shape is StraightLineShape
                 || (shape is PolylineShape && !closed);
             return ((filter & ShapeTypeFilters.OpenLine) != 0 && open)
                 || ((filter & ShapeTypeFilters.CloseLine) != 0 && closed);

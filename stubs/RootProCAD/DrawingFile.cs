@@ -525,15 +525,10 @@ namespace RootPro.RootProCAD
                     f.Add(P(circle.Center));
                     f.Add(N(circle.Radius));
                     break;
-                case InfiniteLineShape infinite:
-                    kind = "infiniteline";
-                    f.Add(P(infinite.BasePoint));
-                    f.Add(N(infinite.Angle));
-                    break;
-                case HalfInfiniteLineShape half:
-                    kind = "halfinfiniteline";
-                    f.Add(P(half.BasePoint));
-                    f.Add(N(half.Angle));
+                case StraightLineShape straight:
+                    kind = straight is HalfInfiniteLineShape ? "halfinfiniteline" : "infiniteline";
+                    f.Add(P(straight.BasePoint));
+                    f.Add(N(straight.Angle));
                     break;
                 case TextShape text:
                     kind = "text";

@@ -477,9 +477,9 @@ namespace RootPro.RootProCAD
         /// <summary>Adds a shape's bounding box; an infinite or half-infinite line adds its base point.</summary>
         private static void AddExtent(Shape shape, Action<double, double> add)
         {
-            if (shape is InfiniteLineShape || shape is HalfInfiniteLineShape)
+            if (shape is StraightLineShape)
             {
-                Point2d basePoint = shape is InfiniteLineShape ? ((InfiniteLineShape)shape).BasePoint : ((HalfInfiniteLineShape)shape).BasePoint;
+                Point2d basePoint = ((StraightLineShape)shape).BasePoint;
                 add(basePoint.X, basePoint.Y);
                 return;
             }
@@ -546,15 +546,10 @@ namespace RootPro.RootProCAD
                     float radius = Math.Max((float)(circle.Radius * pixelsPerUnit), 0.5f);
                     g.DrawEllipse(pen, center.X - radius, center.Y - radius, radius * 2, radius * 2);
                 }
-                else if (shape is InfiniteLineShape)
+                else if (shape is StraightLineShape)
                 {
-                    InfiniteLineShape line = (InfiniteLineShape)shape;
-                    DrawRay(g, pen, line.BasePoint, line.Angle, true);
-                }
-                else if (shape is HalfInfiniteLineShape)
-                {
-                    HalfInfiniteLineShape line = (HalfInfiniteLineShape)shape;
-                    DrawRay(g, pen, line.BasePoint, line.Angle, false);
+                    StraightLineShape line = (StraightLineShape)shape;
+                    DrawRay(g, pen, line.BasePoint, line.Angle, shape is InfiniteLineShape);
                 }
                 else if (shape is TextShape)
                 {

@@ -592,13 +592,16 @@ namespace RootPro.RootProCAD
         }
     }
 
-    /// <summary>A line without ends through BasePoint at Angle (degrees).</summary>
-    public class InfiniteLineShape : BasicShape
+    /// <summary>A line through BasePoint at Angle (degrees): without ends, or from BasePoint on (half).</summary>
+    public abstract class StraightLineShape : BasicShape
     {
-        internal InfiniteLineShape(Point2d basePoint, double angleDeg)
+        private readonly bool half;
+
+        internal StraightLineShape(Point2d basePoint, double angleDeg, bool half)
         {
             BasePoint = basePoint;
             Angle = angleDeg;
+            this.half = half;
         }
 
         public Point2d BasePoint { get; private set; }
@@ -606,13 +609,13 @@ namespace RootPro.RootProCAD
 
         public override Point2d[] GetBoundingBox()
         {
-            return LinePiece.Ray(BasePoint, Angle, false).Box();
+            return LinePiece.Ray(BasePoint, Angle, half).Box();
         }
 
         internal override Shape CloneGeometry()
         {
-            var copy = new InfiniteLineShape(BasePoint, Angle);
-            copy.CopyStyleFrom(this);
+            Shape copy = half ? (Shape)new HalfInfiniteLineShape(BasePoint, Angle) : new InfiniteLineShape(BasePoint, Angle);
+            ((BasicShape)copy).CopyStyleFrom(this);
             return copy;
         }
 
@@ -624,7 +627,7 @@ namespace RootPro.RootProCAD
 
         internal override IEnumerable<Piece> GetPieces()
         {
-            yield return LinePiece.Ray(BasePoint, Angle, false);
+            yield return LinePiece.Ray(BasePoint, Angle, half);
         }
 
         internal override Point2d[] PolylinePoints(double tolerance, int division)
@@ -633,44 +636,17 @@ namespace RootPro.RootProCAD
         }
     }
 
-    /// <summary>A line from BasePoint toward Angle (degrees), without an end.</summary>
-    public class HalfInfiniteLineShape : BasicShape
+    public class InfiniteLineShape : StraightLineShape
     {
-        internal HalfInfiniteLineShape(Point2d basePoint, double angleDeg)
+        internal InfiniteLineShape(Point2d basePoint, double angleDeg) : base(basePoint, angleDeg, false)
         {
-            BasePoint = basePoint;
-            Angle = angleDeg;
         }
+    }
 
-        public Point2d BasePoint { get; private set; }
-        public double Angle { get; private set; }
-
-        public override Point2d[] GetBoundingBox()
+    public class HalfInfiniteLineShape : StraightLineShape
+    {
+        internal HalfInfiniteLineShape(Point2d basePoint, double angleDeg) : base(basePoint, angleDeg, true)
         {
-            return LinePiece.Ray(BasePoint, Angle, true).Box();
-        }
-
-        internal override Shape CloneGeometry()
-        {
-            var copy = new HalfInfiniteLineShape(BasePoint, Angle);
-            copy.CopyStyleFrom(this);
-            return copy;
-        }
-
-        internal override void Apply(Affine m, double rotationDeg)
-        {
-            BasePoint = m.Apply(BasePoint);
-            Angle = m.MapAngle(Angle);
-        }
-
-        internal override IEnumerable<Piece> GetPieces()
-        {
-            yield return LinePiece.Ray(BasePoint, Angle, true);
-        }
-
-        internal override Point2d[] PolylinePoints(double tolerance, int division)
-        {
-            throw new InvalidOperationException("A half-infinite line has no polyline.");
         }
     }
 
