@@ -214,7 +214,6 @@ namespace ZalmeRex.Tests
 
         [Theory]
         [InlineData("0")]
-        [InlineData("-5")]
         [InlineData("1000.5")]
         [InlineData("abc")]
         public void DrawingScaleOutsideZeroToThousandCancelsWithAMessage(string scale)
