@@ -126,6 +126,8 @@ namespace RC3DUserControl
         //管理側からも使われます
         public void SetOriginAxisLines()
         {
+            // Axes already shown are taken away first, so they are never doubled.
+            RemoveOriginAxisLines();
             double length = 0.2;
 
             //X
@@ -171,8 +173,8 @@ namespace RC3DUserControl
             lines.Color = color;
             lines.Thickness = thickness;
 
-            // The line gets no transform here. It picks up linesTransformGroup on the next model
-            // rotate, zoom, pan or Reset.
+            // The line takes the model's current transform, so it lines up with the others.
+            lines.Transform = linesTransformGroup;
             modelLines.Add(lines);
             mainViewport.Children.Add(lines);
         }

@@ -508,8 +508,9 @@ namespace ZalmeRex {
 				Point2d markDotPoint = markDotTextShape.Point;
 				string markDotText = markDotTextShape.Text;
 				// The marker number is whatever follows the head text. Changing the head text in
-				// settings after markers exist makes older markers fail to parse here.
-				if (int.TryParse(markDotText.Remove(0, customSettings.markDotNumberHeadText.Length), out int number) == false) {
+				// settings after markers exist makes older markers fail to parse here, or be too
+				// short to hold it.
+				if (markDotText.Length < customSettings.markDotNumberHeadText.Length || int.TryParse(markDotText.Remove(0, customSettings.markDotNumberHeadText.Length), out int number) == false) {
 					System.Windows.Forms.MessageBox.Show("指定点の番号が正しくないものがあります。", AddInProgramName, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
 					return false;
 				}

@@ -345,6 +345,7 @@ namespace ZalmeRex // 過去の履歴があるのでデフォルトのNameSpace�
             rc3dForm.Lines = lines;
 
             rc3dForm.ShowDialog();
+            rc3dForm.Dispose();
         }
 
         #endregion
@@ -688,12 +689,13 @@ namespace ZalmeRex // 過去の履歴があるのでデフォルトのNameSpace�
                 CommandParameterGroup group = command.ParameterGroups.Add(ParameterItemType.ShapeItem,
                     selectShapeAParameterId, "天空率a");
                 ShapeParameterItem item = (ShapeParameterItem)command.GetParameterItemByID(selectShapeAParameterId);
-                // Only text shapes can be chosen for value a; value b sets no filter.
+                // Only text shapes can be chosen for value a and value b.
                 item.ShapeTypeFilter = ShapeTypeFilters.Text;
                 item.Description = "天空率aの文字を選択してください。作成される文字の色とサイズ、配置基準点以外の設定は RootPro CAD の文字の既定値に従います。";
 
                 group = command.ParameterGroups.Add(ParameterItemType.ShapeItem, selectShapeBParameterId, "天空率b");
                 item = (ShapeParameterItem)command.GetParameterItemByID(selectShapeBParameterId);
+                item.ShapeTypeFilter = ShapeTypeFilters.Text;
                 item.Description = "天空率bの文字を選択してください";
 
                 group = command.ParameterGroups.Add(ParameterItemType.ScreenPointItem, locatePointParameterId, "配置点");

@@ -618,14 +618,12 @@ namespace ZalmeRex
                     {
                         TextShape heightText = heightTextShapeList[j];
                         // Text and lines are paired only within the same drawing and the same
-                        // layer, so the height of a line comes only from its own layer.
-                        if (heightText.Drawing.ID != drawing.ID || line.LayerID != heightText.LayerID)
-                        {
-                            continue;
-                        }
+                        // layer, so the height of a line comes only from its own layer. A text of
+                        // another layer is passed over, but as the last text it still ends the search.
+                        bool sameLayer = heightText.Drawing.ID == drawing.ID && line.LayerID == heightText.LayerID;
 
                         Point2d textPoint = heightText.Point;
-                        if (IsPointEquals(textPoint, line.StartPoint))
+                        if (sameLayer && IsPointEquals(textPoint, line.StartPoint))
                         {
                             if (foundState < 0)
                             {
@@ -638,7 +636,7 @@ namespace ZalmeRex
                                 baseLine.startPointSideHeightText = heightText;
                             }
                         }
-                        else if (IsPointEquals(textPoint, line.EndPoint))
+                        else if (sameLayer && IsPointEquals(textPoint, line.EndPoint))
                         {
                             if (foundState < 0)
                             {
@@ -652,9 +650,9 @@ namespace ZalmeRex
                             }
                         }
 
-                        // j never reaches Count inside the loop, so only the state 2 case adds a
-                        // line here. A line with text at just one end is not stored.
-                        if (foundState == 2 || foundState >= 0 && j == heightTextShapeList.Count)
+                        // A line is stored once both ends have a text, or after the last text
+                        // when it has a text at just one end.
+                        if (foundState == 2 || foundState >= 0 && j == heightTextShapeList.Count - 1)
                         {
                             List<BaseLine> baseLines = null;
                             if (layerBaseLines.ContainsKey(layerID))
@@ -832,6 +830,11 @@ namespace ZalmeRex
             bool hasLayerGroupLevel = GetLayerLevelValue(layerGroupName, out layerGroupLevel);
             double layerLevel;
             bool hasLayerLevel = GetLayerLevelValue(layerName, out layerLevel);
+            // A level text after "#lv" that does not parse makes the height invalid.
+            if (!hasLayerGroupLevel || !hasLayerLevel)
+            {
+                return false;
+            }
 
             // The height text is "top" or "top,bottom". More than two comma parts throws, and
             // callers catch that and treat the height as invalid. A part that does not parse

@@ -508,9 +508,7 @@ namespace ZalmeRex {
                 double sectorArea = this.skyMapCircleArea * this.sectorAngleDeg / 360.0;
                 this.sectorArea = DockingBarUserControl.GetSkymapRoundValue( sectorArea, triclinicMode, addInSettings.skymapAreaValueDecimals);
 
-                // The unrounded totalTriclinicTriangleArea parameter is used here, not the rounded
-                // property.
-                this.circularProjectionArea = this.sectorArea - totalTriclinicTriangleArea;
+                this.circularProjectionArea = this.sectorArea - this.totalTriclinicTriangleArea;
                 // The sky rate is the percentage of the circle not covered by the projection.
                 // Example: circle area 31415.927 and projection area 7853.982 give 75.0. A zero
                 // radius makes the circle area zero and the result NaN.

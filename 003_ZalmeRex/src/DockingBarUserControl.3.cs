@@ -269,7 +269,8 @@ namespace ZalmeRex
 
                                 try
                                 {
-                                    string startHeightText = baseLine.startPointSideHeightText.Text;
+                                    // An end without a text reads "", height 0, as in the shadow.
+                                    string startHeightText = baseLine.startPointSideHeightText?.Text ?? "";
                                     // A height that cannot be resolved and an exception while
                                     // reading the label text are both reported as error 6 at once,
                                     // rather than through errorCoe.
@@ -287,7 +288,7 @@ namespace ZalmeRex
 
                                 try
                                 {
-                                    string endHeightText = baseLine.endPointSideHeightText.Text;
+                                    string endHeightText = baseLine.endPointSideHeightText?.Text ?? "";
                                     if (!GetHeightValue(endHeightText, parentLayerName, layerName, locationHeight, out endHeightSide, out endHeight))
                                     {
                                         ShowSkyMapErrorMessage(6);
@@ -467,9 +468,17 @@ namespace ZalmeRex
 
                             //最大分割角度
                             string maxSeparateAngleStr = maxSeparateAngleComboBox.Text;
-                            // Unlike the scale and hatch texts, this conversion has no try/catch,
-                            // so a bad entry throws out of the method.
-                            double trilinicOpsiteMode_MaxSeparateAngle = app.NumericTextConverter.DmsTextToDegree(maxSeparateAngleStr);
+                            // As with the scale and hatch texts, a bad entry ends the map quietly.
+                            double trilinicOpsiteMode_MaxSeparateAngle;
+                            try
+                            {
+                                trilinicOpsiteMode_MaxSeparateAngle = app.NumericTextConverter.DmsTextToDegree(maxSeparateAngleStr);
+                            }
+                            catch (Exception)
+                            {
+                                ShowSkyMapErrorMessage(1);
+                                return null;
+                            }
 
                             List<TriclinicTriangle> triclinicTriangleList = null;
                             TriclinicSkyRateAttribute skyRateAttribute = null;

@@ -439,8 +439,7 @@ namespace ZalmeRex
                 else
                 {
                     // Without drawAllPointNumber, an end is labeled only when it matches a vertex
-                    // of a kept triangle. The loop stops at the first triangle that matches either
-                    // end, so the other end can miss a match found in a later triangle.
+                    // of a kept triangle. The loop stops once both ends have matched.
                     foreach (BaseTriangleInfo triangleInfo in triangleInfoList)
                     {
                         if (IsPointEquals(startPoint, triangleInfo.vertexPoint1) || IsPointEquals(startPoint, triangleInfo.vertexPoint2))
@@ -457,7 +456,7 @@ namespace ZalmeRex
                                 }
                             }
                         }
-                        if (drawStart | drawEnd)
+                        if (drawStart & drawEnd)
                         {
                             break;
                         }

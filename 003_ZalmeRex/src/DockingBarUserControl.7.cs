@@ -40,7 +40,7 @@ namespace ZalmeRex
                 Point2d vertexPoint2 = baseTriInfo.vertexPoint2;
 
                 // The angle is folded to 180 or less just below, so the split always covers the
-                // narrower side between the two vertices.
+                // narrower side between the two vertices; when folded, it starts from vertex 2.
                 double angle12Deg = app.Geometry.GetAngle(centerPoint, vertexPoint1, vertexPoint2);
 
                 //180度以上なら逆の角度計算　2021/08/05
@@ -48,6 +48,7 @@ namespace ZalmeRex
                 {
 
                     angle12Deg = 360 - angle12Deg;
+                    vertexPoint1 = vertexPoint2;
                 }
 
                 // Rounds the split count up so every slice is at most maxSeparateAngleDeg, and
@@ -65,8 +66,8 @@ namespace ZalmeRex
 
                 double hAngleDeg = separateAngleDeg * 0.5;
 
-                // Slices are laid out counter-clockwise from vertexPoint1, which assumes
-                // vertexPoint2 lies on that side once the angle has been folded.
+                // Slices are laid out counter-clockwise from vertexPoint1, the start of the
+                // narrower side.
                 double baseAngleDeg = app.Geometry.GetAngle(centerPoint, vertexPoint1);
 
                 for (int l1 = 0; l1 < lineCount; l1++)

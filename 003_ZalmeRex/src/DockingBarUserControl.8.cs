@@ -590,11 +590,10 @@ namespace ZalmeRex
             {
                 List<Point2d> bpPts = bp.polygonPoints;
                 int n = bpPts.Count;
-                // A polygon with fewer than three points ends the whole marking, so polygons after
-                // it in the list are not marked either.
+                // A polygon with fewer than three points has no inside and is passed over.
                 if (n < 3)
                 {
-                    return;
+                    continue;
                 }
 
                 Point2d point1 = bpPts.First();
@@ -774,10 +773,10 @@ namespace ZalmeRex
             int newHCount = hCount + 1;
             double newPitch = pitch;
             // Grid points of the new grid sit on cell corners: the origin moves half a pitch back
-            // on both axes and each count grows by one, so cell (v, h) of the centre grid has
+            // on both grid axes and each count grows by one, so cell (v, h) of the centre grid has
             // corners (v, h), (v+1, h), (v+1, h+1), (v, h+1). With 3 x 4 centres this gives 4 x 5
             // corners.
-            Point2d newOriginPoint = new Point2d(o.X - pitch * 0.5, o.Y - pitch * 0.5);
+            Point2d newOriginPoint = GetRotatePoint(new Point2d(o.X - pitch * 0.5, o.Y - pitch * 0.5), o, ToRadian(shadowCellCenterPointGrid.GetRotateAngle()));
             double newRotateAngle = shadowCellCenterPointGrid.GetRotateAngle();
 
             Grid newShadowGrid = new Grid(app, newOriginPoint, newVCount, newHCount, newPitch, newRotateAngle);

@@ -869,11 +869,12 @@ namespace ZalmeRex
                 }
                 else
                 {
-                    points[1] = new Point2d(locatePointA.X + maxSize, locatePointA.Y);
+                    // A side over maxSize is capped; the other keeps its length.
+                    points[1] = new Point2d(locatePointA.X + Math.Min(a1, maxSize), locatePointA.Y);
                     points[1] = GetRotatePoint(points[1], points[0], ToRadian(dueNorthDeg));
-                    points[2] = new Point2d(locatePointA.X + maxSize, locatePointA.Y - maxSize);
+                    points[2] = new Point2d(locatePointA.X + Math.Min(a1, maxSize), locatePointA.Y - Math.Min(a2, maxSize));
                     points[2] = GetRotatePoint(points[2], points[0], ToRadian(dueNorthDeg));
-                    points[3] = new Point2d(locatePointA.X, locatePointA.Y - maxSize);
+                    points[3] = new Point2d(locatePointA.X, locatePointA.Y - Math.Min(a2, maxSize));
                     points[3] = GetRotatePoint(points[3], points[0], ToRadian(dueNorthDeg));
                 }
 

@@ -262,14 +262,15 @@ namespace ZalmeRex
 
         private void onlySkyRateCheckBox_CheckedChanged(object sender, EventArgs e)
         {
-            // If the sky-map command is already running, its table inputs are rebuilt at once so
-            // they match the new checkbox state. Passing -1 makes the sampling-point mode be read
-            // from the command itself.
+            // If the sky-map command is already running, its point-list and table inputs are
+            // rebuilt at once so they match the new checkbox state. Passing -1 makes the
+            // sampling-point mode be read from the command itself.
             Command command = app.CommandManager.CurrentCommand;
             if(null != command)
             {
                 if(command.UniqueName == ShadowDrawingSkyMapCommandName)
                 {
+                    UpdateCommandParameterWithSamplingPointsParameter(command, -1);
                     UpdateTableLocateCommandParameter(command, -1);
                 }
             }
@@ -297,6 +298,7 @@ namespace ZalmeRex
             {
                 if (command.UniqueName == ShadowDrawingSkyMapCommandName)
                 {
+                    UpdateCommandParameterWithSamplingPointsParameter(command, -1);
                     UpdateTableLocateCommandParameter(command, -1);
                 }
             }

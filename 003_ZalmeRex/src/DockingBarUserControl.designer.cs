@@ -19,17 +19,23 @@ namespace ZalmeRex {
                 rec.Width = rec2.Width - (int)(wd * 1.5);
                 rec.Y = rec2.Y + 1;
                 e.Graphics.FillRectangle(FillBrush, rec);
+                FillBrush.Dispose();
             }
             System.Drawing.StringFormat sf = new System.Drawing.StringFormat();
             sf.Alignment = System.Drawing.StringAlignment.Center;
             sf.LineAlignment = System.Drawing.StringAlignment.Center;
             System.Drawing.Rectangle recf = e.Bounds;
             e.Graphics.DrawString(tp1, e.Font, textBrush, recf, sf);
+            sf.Dispose();
+            if (textBrush != System.Drawing.Brushes.Black) {
+                textBrush.Dispose();
+            }
             // 最後のタブならば、余白を消す。
             if (e.Index == tabControl.TabCount - 1) {
                 System.Drawing.Brush backBrush = new System.Drawing.SolidBrush(BackColor);
                 System.Drawing.Rectangle recR = tabControl.GetTabRect(e.Index);
                 e.Graphics.FillRectangle(backBrush, recR.Right, 0, tabControl.Width - recR.Right, recR.Height + recR.Top);
+                backBrush.Dispose();
             }
         }
 

@@ -368,10 +368,10 @@ namespace ZalmeRex
 			for (int i = 0; i < count; i++)
 			{
 				LineShape line = lines[i].line;
-				line_i = 0;
+				line_i = i;
+				directFlg = false;
 				#pragma warning disable S127
-				// Both ends are checked only against lines with a higher index. A line whose only
-				// neighbour comes earlier in the list can still be reported as single.
+				// Both ends are checked against every other line in the list.
 				for (int k = 0; k < 2; k++)
 				{
 					checkPoint = line.StartPoint;
@@ -380,8 +380,12 @@ namespace ZalmeRex
 						checkPoint = line.EndPoint;
 					}
 
-					for (int j = i + 1; j < count; j++)
+					for (int j = 0; j < count; j++)
 					{
+						if (j == i)
+						{
+							continue;
+						}
 						LineShape tmpLine = lines[j].line;
 						Point2d tmpSPoint = tmpLine.StartPoint;
 						Point2d tmpEPoint = tmpLine.EndPoint;
@@ -397,8 +401,6 @@ namespace ZalmeRex
 						}
 					}
 
-					// directFlg is never reset between lines. Once any end-point connection is
-					// found, every later line also counts as connected.
 					if (directFlg)
 					{
 						break;
@@ -407,8 +409,6 @@ namespace ZalmeRex
 
 				if (!directFlg)
 				{
-					// line_i is never changed from 0, so when a match is found the index returned
-					// is always 0 and not i.
 					index = line_i;
 					singlePoint = checkPoint;
 					LineShape l = lines[index].line;

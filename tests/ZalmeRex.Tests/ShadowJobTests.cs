@@ -97,6 +97,22 @@ namespace ZalmeRex.Tests
             }
         }
 
+        // A wall chain whose first line in the drawing is a middle one is walked from its open end.
+        [Fact]
+        public void OpenWallChainDrawsEachOutlineOnce()
+        {
+            using (var host = new Host())
+            {
+                host.SetHeightsAndNorth();
+                host.Doc.CurrentDrawing.Shapes.Remove(host.Shapes().OfType<LineShape>().Single(l => l.StartPoint.Equals(new Point2d(10000, 10000))));
+                int before = host.Shapes().Count;
+                host.Click("oneHourIntervalButton");
+                var lines = host.Shapes().Skip(before).OfType<LineShape>()
+                    .Select(l => Math.Round(l.StartPoint.X) + "," + Math.Round(l.StartPoint.Y) + " " + Math.Round(l.EndPoint.X) + "," + Math.Round(l.EndPoint.Y)).ToList();
+                Assert.Equal(lines.Distinct(), lines);
+            }
+        }
+
         [Fact]
         public void HalfHourlyShadowDrawsSeventeenTimesWithTheHalfHoursDashed()
         {
@@ -241,6 +257,7 @@ namespace ZalmeRex.Tests
         [InlineData(0, 0, -5000, 5000, new double[] { 0, 0, -10000, 0, -10000, 10000, 0, 10000 })]
         [InlineData(0, 0, 5000, -20000, new double[] { 0, 0, 10000, 0, 10000, -20000, 0, -20000 })]
         [InlineData(0, 0, 150000, -150000, new double[] { 0, 0, 100000, 0, 100000, -100000, 0, -100000 })]
+        [InlineData(0, 0, 50000, -150000, new double[] { 0, 0, 50000, 0, 50000, -100000, 0, -100000 })]
         public void DrawRangeMakesARectangleAlongNorth(double ax, double ay, double bx, double by, double[] corners)
         {
             using (var host = new Host())
@@ -295,6 +312,22 @@ namespace ZalmeRex.Tests
                 Assert.InRange(Crossings(lines, 12000, false).Min(), -7050 - 240, -7050 + 240);
                 Assert.InRange(Crossings(lines, 12000, false).Max(), 17050 - 240, 17050 + 240);
                 Assert.Empty(host.Messages);
+            }
+        }
+
+        // ---- J18 with true north turned by -90°: the same line turned about the building's centre.
+
+        [Fact]
+        public void EqualTimeShadowTurnsWithTrueNorth()
+        {
+            using (var host = new Host(Drawing("north90.rpcd", "建物", "1F", "10.0", "-90.000000°")))
+            {
+                int before = host.Shapes().Count;
+                host.Click("shadowDrawing20Button");
+                var lines = host.Shapes().Skip(before).OfType<LineShape>().ToList();
+                Assert.InRange(Crossings(lines, 5000, false).Max(), 26750 - 120, 26750 + 120);
+                Assert.InRange(Crossings(lines, 12000, true).Min(), -7050 - 120, -7050 + 120);
+                Assert.InRange(Crossings(lines, 12000, true).Max(), 17050 - 120, 17050 + 120);
             }
         }
 
@@ -414,7 +447,8 @@ namespace ZalmeRex.Tests
         }
 
         // ---- Height texts ("10.0", "3.0,6.0" either way round, "-5") and levels (#lv + one character +
-        // number, in the layer and in its group), relative to the plane: the noon outline's reach in y.
+        // number, in the layer and in its group; a level that is no number casts no shadow), relative to
+        // the plane: the noon outline's reach in y.
 
         [Theory]
         [InlineData("建物", "1F", "10.0", "0.0", 26742, 10025)]
@@ -424,7 +458,7 @@ namespace ZalmeRex.Tests
         [InlineData("建物", "2F#lv_3.5", "10.0", "0.0", 32602, 10025)]
         [InlineData("棟A#lv=10", "1F", "10.0", "0.0", 43484, 10025)]
         [InlineData("棟A#lv=10", "2F#lv_3.5", "10.0", "0.0", 49343, 10025)]
-        [InlineData("建物", "2F#lv_3_5", "10.0", "0.0", 26742, 10025)]
+        [InlineData("建物", "2F#lv_3_5", "10.0", "0.0", double.NaN, double.NaN)]
         [InlineData("建物", "1F", "10.0", "4.0", 20045, 10025)]
         [InlineData("建物", "1F", "3.0,6.0", "2.0", 16697, 1674)]
         public void HeightTextsAndLevelsSetTheReachOfTheShadow(string group, string layer, string height, string plane,
@@ -489,6 +523,7 @@ namespace ZalmeRex.Tests
         [InlineData("shadowDrawing20Button", "latitude", LatitudeMessage)]
         [InlineData("shadowDrawingSpecifiedTimeButton", "9", "1.0～8.0の間で指定してください。")]
         [InlineData("locateComputationButton", "noMarks", "点指定した文字がありません。")]
+        [InlineData("locateComputationButton", "shortMark", "指定点の番号が正しくないものがあります。")]
         public void EachJobStopsWithItsMessageOnAHarmlessMistake(string button, string mistake, string message)
         {
             using (var host = new Host())
@@ -496,6 +531,7 @@ namespace ZalmeRex.Tests
                 host.SetHeightsAndNorth();
                 var factory = ((ApplicationEntryPoint)host.Form.AddIns[0]).ShapeFactory;
                 if (mistake == "latitude") host.Set("latitudeTextBox", "70");
+                if (mistake == "shortMark") AddMark(host, "No", 5000, 15000);
                 if (mistake == "anySeason")
                 {
                     host.Get<ComboBox>("seasonComboBox").SelectedIndex = 3;

@@ -77,6 +77,20 @@ namespace ZalmeRex.Tests
             }
         }
 
+        // J23: a line with a height text at one end only is projected, with height 0 at its other end.
+        [Fact]
+        public void LineWithAHeightAtOneEndIsProjected()
+        {
+            using (var host = SkyTab())
+            {
+                host.Doc.CurrentDrawing.Shapes.Remove(host.Texts("Z").Single(t => t.Point.Equals(new Point2d(0, 0))));
+                var shapes = SkyMap(host);
+                Assert.Equal(4, shapes.OfType<PolylineShape>().Count());
+                Assert.Equal("天空率 = 93.363 %", shapes.OfType<TextShape>().Last().Text);
+                Assert.Empty(host.Messages);
+            }
+        }
+
         // J23 三斜求積: triangles, both tables in each placement, the numbered plan.
         [Theory]
         [InlineData("下・下", 38556.25, -7887.5, 38556.25, -16137.5)]
