@@ -595,10 +595,13 @@ namespace ZalmeRex
                         kind = 99;
                     }
                 }
+                else if (!(doc.CurrentLayout.Drawing is Paper))
+                {
+                    kind = 99;
+                }
 
-                // kind 99 means the view is neither a part nor a paper. If there is no working
-                // view, kind stays 0 and paperDrawing stays null, and that null is read only when
-                // the current layout's drawing is not a paper.
+                // kind 99 means the view is neither a part nor a paper, or that there is no
+                // working view while a part layout is current, so there is no paper to check.
                 if (kind != 99)
                 {
                     currentLayout = doc.CurrentLayout;
