@@ -776,8 +776,8 @@ namespace ZalmeRex
             // on both grid axes and each count grows by one, so cell (v, h) of the centre grid has
             // corners (v, h), (v+1, h), (v+1, h+1), (v, h+1). With 3 x 4 centres this gives 4 x 5
             // corners.
-            Point2d newOriginPoint = GetRotatePoint(new Point2d(o.X - pitch * 0.5, o.Y - pitch * 0.5), o, ToRadian(shadowCellCenterPointGrid.GetRotateAngle()));
             double newRotateAngle = shadowCellCenterPointGrid.GetRotateAngle();
+            Point2d newOriginPoint = GetRotatePoint(new Point2d(o.X - pitch * 0.5, o.Y - pitch * 0.5), o, ToRadian(newRotateAngle));
 
             Grid newShadowGrid = new Grid(app, newOriginPoint, newVCount, newHCount, newPitch, newRotateAngle);
 
