@@ -78,9 +78,7 @@ namespace RC3DUserControl
             // Whatever assembly is requested, this returns the 3DTools.dll in the add-in's folder.
             // addInFullPath must be a file path, since its directory is taken.
             var libLoc = System.IO.Path.GetDirectoryName(addInFullPath) + @"\3DTools.dll";
-            var libName = new System.Reflection.AssemblyName(args.Name);
-            var asm = System.Reflection.Assembly.LoadFrom(libLoc);
-            return asm;
+            return System.Reflection.Assembly.LoadFrom(libLoc);
         }
 
         //camera
@@ -217,10 +215,10 @@ namespace RC3DUserControl
 
         private void Reset_Click(object sender, RoutedEventArgs e)
         {
-            InutTransform();
+            InitTransform();
         }
 
-        private void InutTransform()
+        private void InitTransform()
         {
             trackballDecorator.InitTransform();
 
