@@ -4,8 +4,8 @@ using System.Windows.Forms;
 using System.Windows.Forms.Integration;
 using System.Windows.Media.Media3D;
 
-// The 立体図 dialog of the add-in. Namespace and class share the name RC3DForm: D.14.cs needs
-// `using RC3DForm;` for RcLine, and D.12.cs creates `new RC3DForm.RC3DForm()`.
+// The 立体図 dialog of the add-in. Namespace and class share the name RC3DForm: DockingBarUserControl.ShadowDrawing.cs
+// needs `using RC3DForm;` for RcLine, and DockingBarUserControl.Buttons.cs creates `new RC3DForm.RC3DForm()`.
 namespace RC3DForm
 {
     /// <summary>One 3D line of the view: two ends, a colour and a thickness, as UserControl1.AddLines3D takes them.</summary>
