@@ -6,7 +6,6 @@ namespace ZalmeRex.Tests
 {
     public class HostTests
     {
-        // J1
         [Fact]
         public void StartupRegistersTheBarThePanelAndTheMacro()
         {
@@ -19,7 +18,6 @@ namespace ZalmeRex.Tests
             }
         }
 
-        // J5
         [Theory]
         [InlineData(0, "使い方(日影図).rpcd")]
         [InlineData(1, "使い方(天空図).rpcd")]

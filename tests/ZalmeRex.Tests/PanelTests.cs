@@ -5,7 +5,7 @@ using Xunit;
 
 namespace ZalmeRex.Tests
 {
-    /// <summary>The panel's own jobs: settings (J2), reset (J3), the option dialog (J4) and its reactions (J25).</summary>
+    /// <summary>The panel's own jobs: settings, reset, the option dialog and its reactions.</summary>
     public class PanelTests
     {
         /// <summary>Presses オプション on tab 天空図; in the dialog sets the up-down and presses OK or キャンセル. Returns the value the dialog showed.</summary>
@@ -41,7 +41,6 @@ namespace ZalmeRex.Tests
             return host.Texts().Single(t => t.Text.StartsWith("天空率 = ")).Text;
         }
 
-        // J2
         [Fact]
         public void SettingsAreSavedWhenThePanelClosesAndComeBackAtTheNextStart()
         {
@@ -107,7 +106,6 @@ namespace ZalmeRex.Tests
             }
         }
 
-        // J3
         [Theory]
         [InlineData(DialogResult.Yes, "35.7", 3)]
         [InlineData(DialogResult.No, "40.5", 5)]
@@ -125,7 +123,6 @@ namespace ZalmeRex.Tests
             }
         }
 
-        // J4
         [Theory]
         [InlineData(true, "天空率 = 92.87118 %")]
         [InlineData(false, "天空率 = 92.871 %")]
@@ -138,7 +135,6 @@ namespace ZalmeRex.Tests
             }
         }
 
-        // J25
         [Theory]
         [InlineData(0, "-23.45", false)]
         [InlineData(1, "0", false)]

@@ -11,7 +11,7 @@ using Xunit;
 namespace ZalmeRex.Tests
 {
     /// <summary>
-    /// The jobs of the 日影図 tab (J7-J22 of notes/jobs.md), each run from its button with the inputs the
+    /// The jobs of the 日影図 tab, each run from its button with the inputs the
     /// command bar gives, on the example building (10 m x 10 m, 35.7°, winter solstice, 8-16 h), and
     /// the rules they rest on. Offsets of a 10 m height at 12:00 are (0, 16742) mm.
     /// </summary>
@@ -20,7 +20,7 @@ namespace ZalmeRex.Tests
         const string LatitudeMessage = "緯度の数値が正しくありません。0～60°で指定してください。";
         const string North0 = "0°00'00.0000\"";
 
-        // ---- J7 高さ
+        // ---- 高さ
 
         [Fact]
         public void HeightPutsAZTextAtTheNearestLineEnd()
@@ -51,7 +51,7 @@ namespace ZalmeRex.Tests
             }
         }
 
-        // ---- J8 真北
+        // ---- 真北
 
         [Fact]
         public void TrueNorthPutsTheAngleAndItsLabelAtThePickedEnd()
@@ -70,7 +70,7 @@ namespace ZalmeRex.Tests
             }
         }
 
-        // ---- J9 / J10 / J11 時刻日影図
+        // ---- 時刻日影図
 
         [Fact]
         public void HourlyShadowDrawsNineTimesAndTheNoonOutline()
@@ -149,7 +149,7 @@ namespace ZalmeRex.Tests
             }
         }
 
-        // ---- J12 影倍率表, with the base data checks (latitude 0-60, season → declination, plane height)
+        // ---- 影倍率表, with the base data checks (latitude 0-60, season → declination, plane height)
 
         [Theory]
         [InlineData("35.7", 0, "", "0.0", null, "冬至", "30°51'00.0\"")]
@@ -190,7 +190,7 @@ namespace ZalmeRex.Tests
             }
         }
 
-        // ---- J13 日影長さ表
+        // ---- 日影長さ表
 
         [Fact]
         public void ShadowLengthTableUsesTheHeightAboveThePlane()
@@ -210,7 +210,7 @@ namespace ZalmeRex.Tests
             }
         }
 
-        // ---- J14 方位角倍率図
+        // ---- 方位角倍率図
 
         [Fact]
         public void AzimuthDiagramDrawsARayATimeAlongTheShadow()
@@ -233,7 +233,7 @@ namespace ZalmeRex.Tests
             }
         }
 
-        // ---- J15 設定内容
+        // ---- 設定内容
 
         [Fact]
         public void SettingsOutputWritesOneLine()
@@ -249,7 +249,7 @@ namespace ZalmeRex.Tests
             }
         }
 
-        // ---- J16 範囲を指定: a rectangle along true north, each side 10 m to 100 m, replacing the range there was
+        // ---- 範囲を指定: a rectangle along true north, each side 10 m to 100 m, replacing the range there was
 
         [Theory]
         [InlineData(-10000, 30000, 20000, -2000, new double[] { -10000, 30000, 20000, 30000, 20000, -2000, -10000, -2000 })]
@@ -276,7 +276,7 @@ namespace ZalmeRex.Tests
             }
         }
 
-        // ---- J17 範囲を削除
+        // ---- 範囲を削除
 
         [Theory]
         [InlineData("editable", null)]
@@ -292,7 +292,7 @@ namespace ZalmeRex.Tests
             }
         }
 
-        // ---- J18 等時間日影図 (no range: 33 m x 44 m from (-11.5 m, 0), 60 s steps)
+        // ---- 等時間日影図 (no range: 33 m x 44 m from (-11.5 m, 0), 60 s steps)
 
         [Fact]
         public void EqualTimeShadowDrawsTheTwoHourLineAndShowsThePitch()
@@ -315,7 +315,7 @@ namespace ZalmeRex.Tests
             }
         }
 
-        // ---- J18 with true north turned by -90°: the same line turned about the building's centre.
+        // ---- 等時間日影図 with true north turned by -90°: the same line turned about the building's centre.
 
         [Fact]
         public void EqualTimeShadowTurnsWithTrueNorth()
@@ -331,7 +331,7 @@ namespace ZalmeRex.Tests
             }
         }
 
-        // ---- J18 with a range: the range checks
+        // ---- 等時間日影図 with a range: the range checks
 
         [Theory]
         [InlineData(null, "範囲が見つかりません。")]
@@ -355,7 +355,7 @@ namespace ZalmeRex.Tests
             }
         }
 
-        // ---- J19 指定時間(等時間日影図)
+        // ---- 指定時間(等時間日影図)
 
         [Fact]
         public void EqualTimeShadowOfATypedTimeIsLabelledWithIt()
@@ -374,7 +374,7 @@ namespace ZalmeRex.Tests
             }
         }
 
-        // ---- J20 ピッチ情報を配置
+        // ---- ピッチ情報を配置
 
         [Fact]
         public void PitchLabelNeedsAnEqualTimeShadowFirst()
@@ -397,7 +397,7 @@ namespace ZalmeRex.Tests
             }
         }
 
-        // ---- J21 点指定
+        // ---- 点指定
 
         [Fact]
         public void MarkDotPlacesNumberedGroupedPointsAndCountsUp()
@@ -418,7 +418,7 @@ namespace ZalmeRex.Tests
             }
         }
 
-        // ---- J22 計算して結果を配置
+        // ---- 計算して結果を配置
 
         [Fact]
         public void LocateComputationWritesTheShadeTimesOfEachMark()

@@ -9,7 +9,7 @@ using Xunit;
 namespace ZalmeRex.Tests
 {
     /// <summary>
-    /// The 天空図 tab: J23 天空図作成 and J24 天空率の比較 (notes/jobs.md), on the example's 10 m building
+    /// The 天空図 tab: 天空図作成 and 天空率の比較, on the example's 10 m building
     /// with 10.0 m corners, measured from S = (5000,-10000) and placed at L = (40000,0), drawing scale 50.
     /// </summary>
     public class SkyMapJobTests
@@ -50,7 +50,7 @@ namespace ZalmeRex.Tests
             Assert.Equal(y, p.Y, 1);
         }
 
-        // J23, one point; 計画建物 truncates, 適合建物 rounds up.
+        // 天空図作成, one point; 計画建物 truncates, 適合建物 rounds up.
         [Theory]
         [InlineData("planRadioButton", "水平円射影面積 31415.926 , 2239.584", "天空率 = 92.871 %")]
         [InlineData("fitRadioButton", "水平円射影面積 31415.927 , 2231.927", "天空率 = 92.896 %")]
@@ -77,7 +77,7 @@ namespace ZalmeRex.Tests
             }
         }
 
-        // J23: a line with a height text at one end only is projected, with height 0 at its other end.
+        // 天空図作成: a line with a height text at one end only is projected, with height 0 at its other end.
         [Fact]
         public void LineWithAHeightAtOneEndIsProjected()
         {
@@ -91,7 +91,7 @@ namespace ZalmeRex.Tests
             }
         }
 
-        // J23 三斜求積: triangles, both tables in each placement, the numbered plan.
+        // 天空図作成 三斜求積: triangles, both tables in each placement, the numbered plan.
         [Theory]
         [InlineData("下・下", 38556.25, -7887.5, 38556.25, -16137.5)]
         [InlineData("右・下", 46375, 4125, 38556.25, -7887.5)]
@@ -127,7 +127,7 @@ namespace ZalmeRex.Tests
             }
         }
 
-        // J23 太陽軌跡 with its options.
+        // 天空図作成 太陽軌跡 with its options.
         [Theory]
         [InlineData(false, false, false, 45500, 1, 10)]
         [InlineData(true, true, true, 34500, 3, 148)]
@@ -147,7 +147,7 @@ namespace ZalmeRex.Tests
             }
         }
 
-        // J23 測定点(連続): one map a point, per-point heights, spacing, frame and numbers.
+        // 天空図作成 測定点(連続): one map a point, per-point heights, spacing, frame and numbers.
         [Fact]
         public void PointListDrawsAMapForEachPointInItsFrame()
         {
@@ -179,7 +179,7 @@ namespace ZalmeRex.Tests
             }
         }
 
-        // J23 天空率のみ, with one point and with a point list.
+        // 天空図作成 天空率のみ, with one point and with a point list.
         [Theory]
         [InlineData(false, new[] { "天空率 = 92.871 %" })]
         [InlineData(true, new[] { "天空率 = 92.871 %", "天空率 = 96.714 %" })]
@@ -207,7 +207,7 @@ namespace ZalmeRex.Tests
             }
         }
 
-        // J23: switching 測定点 / 測定点(連続) while the command runs.
+        // 天空図作成: switching 測定点 / 測定点(連続) while the command runs.
         [Theory]
         [InlineData(false, new[] { "測定点(連続)", "測定面の高さ(連続)", "配置間隔スケール", "枠", "天空図の配置点" },
             new[] { "測定点", "天空図の配置点" })]
@@ -287,7 +287,7 @@ namespace ZalmeRex.Tests
             }
         }
 
-        // J24: the J23 rate against a hand-made one.
+        // 天空率の比較: the 天空図作成 rate against a hand-made one.
         [Fact]
         public void CompareWritesTheDifferenceOfTwoSkyRatesWithItsSign()
         {
@@ -310,7 +310,7 @@ namespace ZalmeRex.Tests
             }
         }
 
-        // J24's rules: the "天空率 = … %" text, the 0.02 margin with its × mark, ＝ for equal rates.
+        // 天空率の比較's rules: the "天空率 = … %" text, the 0.02 margin with its × mark, ＝ for equal rates.
         [Theory]
         [InlineData("天空率 = 90.000 %", "天空率 = 92.871 %", "-2.871 ×", 2, "＜")]
         [InlineData("天空率 = 90.010 %", "天空率 = 90.000 %", "0.010 ×", 2, "＜")]
