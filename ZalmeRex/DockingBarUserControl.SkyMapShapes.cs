@@ -63,7 +63,7 @@ namespace ZalmeRex
         /// Builds one number label and one marker per sampling point, all on the current layer.
         /// Numbering starts at the up-down value and rises by one per point, in list order.
         /// </summary>
-        private List<Shape> CreateSamplingPointNumberShapes(List<Point2d> samplingPointList, double textHight, Document doc)
+        private List<Shape> CreateSamplingPointNumberShapes(List<Point2d> samplingPointList, double textHeight, Document doc)
         {
             List<Shape> shapes = new List<Shape>();
 
@@ -75,9 +75,9 @@ namespace ZalmeRex
                 var point = samplingPointList[i];
 
                 var layer = doc.LayerTable.CurrentLayer;
-                AddTextShape(shapes, text, point, 0.0, textHight, 0.0, default(RootPro.RootProCAD.Alignment), customSettings.triclinicTextColorNumber, doc, layer);
+                AddTextShape(shapes, text, point, 0.0, textHeight, 0.0, default(RootPro.RootProCAD.Alignment), customSettings.triclinicTextColorNumber, doc, layer);
 
-                var markerSize = textHight * addInSettings.samplingPointMarkerSizeRatio;
+                var markerSize = textHeight * addInSettings.samplingPointMarkerSizeRatio;
                 // The colour argument -1 is passed here, while the sky-map marker passes a
                 // configured colour number.
                 AddPointMarkerShape(shapes, point, customSettings.samplingPointMarkerType, markerSize, -1, doc, layer);
@@ -131,7 +131,7 @@ namespace ZalmeRex
             // Stays 0 only on the success path, which returns before the final
             // ShowSkyMapErrorMessage. Every nested failure branch sets a nonzero code and falls
             // through to that call.
-            int errorCoe = 0;
+            int errorCode = 0;
 
             //result
             quadratureTableShapes = null;
@@ -145,23 +145,23 @@ namespace ZalmeRex
             }
 
             //添付データの値取得
-            double latitute = 0.0;
-            double trueNorthAngle = 0.0;
-            if (!GetShadowBaseDataSub(out latitute, out trueNorthAngle))
+            double latitude = 0.0;
+            double solarDeclination = 0.0;
+            if (!GetShadowBaseDataSub(out latitude, out solarDeclination))
             {
                 return null;
             }
 
             //東西南北線、太陽高度軌跡線を描くか
             bool drawSolar = (triclinicTriangleCheckBox.Checked || !solarTrajectoryCheckBox.Checked || onlySkyRate) ? false : true;
-            bool nici10min = false;
+            bool interval10Minutes = false;
             bool seasons = false;
             bool directCorrection = false;
             if (drawSolar)
             {
                 if (solarTrajectoryInterval10MinutesCheckBox.Checked)
                 {
-                    nici10min = true;
+                    interval10Minutes = true;
                 }
                 if (seasonsCheckBox.Checked)
                 {
@@ -173,9 +173,9 @@ namespace ZalmeRex
                 }
             }
 
-            // The angle read from the attached data is discarded here. True north is taken only
+            // The solar declination read above is not used. True north is taken only
             // from DueNorthSearch, so whenever solar paths are off, every rotation below uses 0.
-            trueNorthAngle = 0.0;
+            double trueNorthAngle = 0.0;
             if (drawSolar)
             {
                 int result = DueNorthSearch(doc, out trueNorthAngle);
@@ -198,19 +198,19 @@ namespace ZalmeRex
             var heightTextShapeList = new List<TextShape>();
             if (GetWithAttributesTextShapeList(doc, attributesValueZ, heightTextShapeList) == 0)
             {
-                errorCoe = 2;
+                errorCode = 2;
             }
             else
             {
                 //高さを示したテキスト一覧のすべての高さ取得
-                double textHeight = 0;
-                if (!ChkHeightTextShapeList(heightTextShapeList, out textHeight))
+                double maxHeightValue = 0;
+                if (!ChkHeightTextShapeList(heightTextShapeList, out maxHeightValue))
                 {
-                    errorCoe = 3;
+                    errorCode = 3;
                 }
                 else if (!CheckLayout(doc, heightTextShapeList))
                 {
-                    errorCoe = 4;
+                    errorCode = 4;
                 }
                 else
                 {
@@ -218,7 +218,7 @@ namespace ZalmeRex
                     List<List<BaseLine>> heightBaseLinesShapeList = GetHeightBaseLineShapeList(doc, heightTextShapeList);
                     if (heightBaseLinesShapeList.Count == 0)
                     {
-                        errorCoe = 5; //高さを持つ線がない
+                        errorCode = 5; //高さを持つ線がない
                     }
                     else
                     {
@@ -230,10 +230,10 @@ namespace ZalmeRex
                         }
 
                         //三斜三角形を描くか
-                        bool pointNumber = false;
+                        bool drawTriclinicTriangles = false;
                         if (triclinicTriangleCheckBox.Checked && !onlySkyRate)
                         {
-                            pointNumber = true;
+                            drawTriclinicTriangles = true;
                         }
 
                         //天空図の各面の頂点にも方位番号を付けるか
@@ -273,7 +273,7 @@ namespace ZalmeRex
                                     string startHeightText = baseLine.startPointSideHeightText?.Text ?? "";
                                     // A height that cannot be resolved and an exception while
                                     // reading the label text are both reported as error 6 at once,
-                                    // rather than through errorCoe.
+                                    // rather than through errorCode.
                                     if (!GetHeightValue(startHeightText, parentLayerName, layerName, locationHeight, out startHeightSide, out startHeight))
                                     {
                                         ShowSkyMapErrorMessage(6);
@@ -323,7 +323,7 @@ namespace ZalmeRex
                         // GetHemisphereRadius signals invalid input with -1.
                         if (hemisphereRadius < 0)
                         {
-                            errorCoe = 8;
+                            errorCode = 8;
                         }
                         else
                         {
@@ -340,11 +340,11 @@ namespace ZalmeRex
 
                             //***描くテキストの文字サイズを取得
                             double textSizeRatio = GetSkymapTextSizeRatio();
-                            double textHight = hemisphereRadius * customSettings.skymapDefaultTextSizeRatio * textSizeRatio;
-                            // The sub text is half the main text height. resultTextHight also
+                            double textHeight = hemisphereRadius * customSettings.skymapDefaultTextSizeRatio * textSizeRatio;
+                            // The sub text is half the main text height. resultTextHeight also
                             // includes the drawing scale and is passed to the position texts.
-                            double subTextHight = textHight * 0.5;
-                            double resultTextHight = textHight * drawScale;
+                            double subTextHeight = textHeight * 0.5;
+                            double resultTextHeight = textHeight * drawScale;
                             //***目盛の図形取得
                             string scaleText = "";
                             if (scaleComboBox.Text != "" && !onlySkyRate)
@@ -362,20 +362,20 @@ namespace ZalmeRex
                                 }
 
                                 //メモリ図形集合を取得
-                                List<Shape> memeresureShapeList = CreatMemeasureShapeList(origin, hemisphereRadius, trueNorthAngle, scaleAngle, doc, entLayer);
+                                List<Shape> scaleShapeList = CreatMemeasureShapeList(origin, hemisphereRadius, trueNorthAngle, scaleAngle, doc, entLayer);
 
                                 //左右反転
-                                if (memeresureShapeList.Count > 0)
+                                if (scaleShapeList.Count > 0)
                                 {
                                     if (directCorrection)
                                     {
                                         // With direct correction the scale is rotated back by true
                                         // north and then mirrored. Triangles, the hemisphere
                                         // circle and the info text are not transformed at all.
-                                        RotateAndMirrorShapes(memeresureShapeList, origin, -trueNorthAngle, 90.0);
+                                        RotateAndMirrorShapes(scaleShapeList, origin, -trueNorthAngle, 90.0);
                                     }
 
-                                    shapes.AddRange(memeresureShapeList.ToList());
+                                    shapes.AddRange(scaleShapeList.ToList());
                                 }
                             }
 
@@ -399,7 +399,7 @@ namespace ZalmeRex
                             {
                                 List<Shape> solarTrajectoryOtherShapeList = new List<Shape>();
 
-                                List<Shape> solarTrajectoryShapeList = CreatsolarTrajectoryShapeList(origin, hemisphereRadius, trueNorthAngle, latitute, nici10min, seasons, textHight,
+                                List<Shape> solarTrajectoryShapeList = CreatsolarTrajectoryShapeList(origin, hemisphereRadius, trueNorthAngle, latitude, interval10Minutes, seasons, textHeight,
                                         solarTrajectoryOtherShapeList, doc, entLayer);
 
                                 if (solarTrajectoryShapeList.Count > 0)
@@ -439,10 +439,10 @@ namespace ZalmeRex
                             if (hatchComboBox.Text != "" && !onlySkyRate)
                             {
                                 String hatchText = hatchComboBox.SelectedItem.ToString();
-                                double hachAngle = 2.0;
+                                double hatchAngle = 2.0;
                                 try
                                 {
-                                    hachAngle = app.NumericTextConverter.DmsTextToDegree(hatchText);
+                                    hatchAngle = app.NumericTextConverter.DmsTextToDegree(hatchText);
                                 }
                                 catch (Exception)
                                 {
@@ -451,7 +451,7 @@ namespace ZalmeRex
                                 }
 
                                 //線図形集合を取得
-                                List<Shape> hatchShapeList = CreateHatchShapes(origin, hemisphereRadius, hachAngle, baseLine3DList, orthographicProjectionShapeList, overhangOrthographicProjectionShapeList, pointOnBaseLineInSideBuilding, topRoofBool, doc, entLayer);
+                                List<Shape> hatchShapeList = CreateHatchShapes(origin, hemisphereRadius, hatchAngle, baseLine3DList, orthographicProjectionShapeList, overhangOrthographicProjectionShapeList, pointOnBaseLineInSideBuilding, topRoofBool, doc, entLayer);
 
                                 //左右反転
                                 if (hatchShapeList.Count > 0)
@@ -469,10 +469,10 @@ namespace ZalmeRex
                             //最大分割角度
                             string maxSeparateAngleStr = maxSeparateAngleComboBox.Text;
                             // As with the scale and hatch texts, a bad entry ends the map quietly.
-                            double trilinicOpsiteMode_MaxSeparateAngle;
+                            double maxSeparateAngleDeg;
                             try
                             {
-                                trilinicOpsiteMode_MaxSeparateAngle = app.NumericTextConverter.DmsTextToDegree(maxSeparateAngleStr);
+                                maxSeparateAngleDeg = app.NumericTextConverter.DmsTextToDegree(maxSeparateAngleStr);
                             }
                             catch (Exception)
                             {
@@ -483,7 +483,7 @@ namespace ZalmeRex
                             List<TriclinicTriangle> triclinicTriangleList = null;
                             TriclinicSkyRateAttribute skyRateAttribute = null;
                             List<PositionNumberShape> heightBaseLinePositionNumbers = null;
-                            List<PositionNumberShape> ticlinicTrianglePositionNumbers = null;
+                            List<PositionNumberShape> overhangPositionNumbers = null;
                             // When the point lies inside a building with a roof above, no
                             // triangles or sky rate are computed. triclinicTriangleList and
                             // skyRateAttribute stay null, and the info text receives a null
@@ -491,16 +491,16 @@ namespace ZalmeRex
                             if (!(pointOnBaseLineInSideBuilding && topRoofBool))
                             {
                                 List<BaseTriangleInfo> baseTriangleInfoList = CreateBaseTriangleInfoList(orthographicProjectionShapeList, origin, hemisphereRadius);
-                                triclinicTriangleList = CreateTriclinicTriangleList(triclinicMode, baseTriangleInfoList, orthographicProjectionShapeList, trilinicOpsiteMode_MaxSeparateAngle,
+                                triclinicTriangleList = CreateTriclinicTriangleList(triclinicMode, baseTriangleInfoList, orthographicProjectionShapeList, maxSeparateAngleDeg,
                                         origin, hemisphereRadius);
 
                                 //***天空率計算
                                 skyRateAttribute = GetSkyRate(triclinicMode, hemisphereRadius, triclinicTriangleList);
 
                                 //***三斜三角形図形描く
-                                if (pointNumber && !onlySkyRate)
+                                if (drawTriclinicTriangles && !onlySkyRate)
                                 {
-                                    List<Shape> triclinicTriangleShapes = CreateTriclinicTriangleShapeList(triclinicTriangleList, triclinicMode, hemisphereRadius, pointOnBaseLineInSideBuilding, doc, entLayer, subTextHight);
+                                    List<Shape> triclinicTriangleShapes = CreateTriclinicTriangleShapeList(triclinicTriangleList, triclinicMode, hemisphereRadius, pointOnBaseLineInSideBuilding, doc, entLayer, subTextHeight);
                                     if (triclinicTriangleShapes.Count > 0)
                                     {
                                         shapes.AddRange(triclinicTriangleShapes);
@@ -514,15 +514,15 @@ namespace ZalmeRex
                                         optionShapes = new List<PositionNumberShape>();
                                     }
                                     heightBaseLinePositionNumbers = CreateSkymapPositionTexts(baseLine3DList, orthographicProjectionShapeList, baseTriangleInfoList, triclinicMode,
-                                            drawPositionNumberText, triclinicAllPointNumber, optionShapes, doc, entLayer, resultTextHight, subTextHight);
+                                            drawPositionNumberText, triclinicAllPointNumber, optionShapes, doc, entLayer, resultTextHeight, subTextHeight);
 
                                     if (orthographicProjectionShapeList.Count > 0)
                                     {
                                         // Overhang texts are always created with
                                         // drawPositionNumberText false.
-                                        ticlinicTrianglePositionNumbers = CreateSkymapPositionTexts(overhangBaseLine3DList, overhangOrthographicProjectionShapeList,
+                                        overhangPositionNumbers = CreateSkymapPositionTexts(overhangBaseLine3DList, overhangOrthographicProjectionShapeList,
                                                 baseTriangleInfoList, triclinicMode,
-                                                false, triclinicAllPointNumber, optionShapes, doc, entLayer, resultTextHight, subTextHight);
+                                                false, triclinicAllPointNumber, optionShapes, doc, entLayer, resultTextHeight, subTextHeight);
                                     }
                                 }
                             }
@@ -548,13 +548,13 @@ namespace ZalmeRex
                                 }
 
                                 //***サンプリング点描く
-                                double markerSize = textHight * addInSettings.positionPointMarkerSizeRatio;
+                                double markerSize = textHeight * addInSettings.positionPointMarkerSizeRatio;
                                 AddPointMarkerShape(shapes, origin, customSettings.positionPointMarkerType, markerSize, customSettings.samplingPointMarkerColorNumber, doc, entLayer);
                             }
 
                             //***基本情報描く
                             BndBox texts_bndbox;
-                            List<Shape> texts = CreateSkyRateBasicInfoShapes(samplingPointNumber, origin, hemisphereRadius, textHight, scaleText, latitute, locationHeight,
+                            List<Shape> texts = CreateSkyRateBasicInfoShapes(samplingPointNumber, origin, hemisphereRadius, textHeight, scaleText, latitude, locationHeight,
                                     triclinicMode, skyRateAttribute, drawSolar, onlySkyRate,
                                     doc, entLayer, out texts_bndbox);
 
@@ -575,7 +575,7 @@ namespace ZalmeRex
                                 }
                                 // In auto mode the tables go below the centre of the info-text
                                 // box, leaving a gap of three text heights.
-                                double spaceY = textHight * 3;
+                                double spaceY = textHeight * 3;
                                 Point2d[] bndBoxPoints = texts_bndbox.GetBoundingBox();
                                 Point2d tableHemisphereLocatePoint = new Point2d(bndBoxPoints[0].X + texts_bndbox.GetWidth() * 0.5, bndBoxPoints[0].Y - spaceY);
                                 if (skyMapTableLocateMode == SkyMapTableLocateMode.SkyMapTableLocateMode_Free)
@@ -592,7 +592,7 @@ namespace ZalmeRex
                                 {
                                     if (triclinicTriangleList != null && skyRateAttribute != null)
                                     {
-                                        quadratureTableShapes = CreateQuadratureTableShapes(scaleText, locationHeight, origin, hemisphereRadius, maxSeparateAngleStr, triclinicTriangleList, skyRateAttribute, skyMapTableLocateMode, tableHemisphereLocatePoint, textHight, forRubberBand, doc, entLayer);
+                                        quadratureTableShapes = CreateQuadratureTableShapes(scaleText, locationHeight, origin, hemisphereRadius, maxSeparateAngleStr, triclinicTriangleList, skyRateAttribute, skyMapTableLocateMode, tableHemisphereLocatePoint, textHeight, forRubberBand, doc, entLayer);
                                         if (quadratureTableShapes != null && quadratureTableShapes.Count > 0 && skyMapTableLocateMode == SkyMapTableLocateMode.SkyMapTableLocateMode_LowerLower)
                                         {
                                             BndBox quadratureTableShapeBndBox = GetShapesBndBox(quadratureTableShapes);
@@ -620,7 +620,7 @@ namespace ZalmeRex
                                     {
                                         positionTablePoint = positionTableLocatePoint;
                                     }
-                                    positionTableShapes = CreatePositionTableShapes(scaleText, positionDataItemList, locationHeight, hemisphereRadius, triclinicMode, skyMapTableLocateMode, positionTablePoint, textHight, forRubberBand, doc, entLayer);
+                                    positionTableShapes = CreatePositionTableShapes(scaleText, positionDataItemList, locationHeight, hemisphereRadius, triclinicMode, skyMapTableLocateMode, positionTablePoint, textHeight, forRubberBand, doc, entLayer);
 
                                     // Position-number shapes join the drawing only when a position
                                     // table is made, and only after numbers missing from the table
@@ -634,10 +634,10 @@ namespace ZalmeRex
                                         }
                                     }
 
-                                    if (ticlinicTrianglePositionNumbers != null)
+                                    if (overhangPositionNumbers != null)
                                     {
-                                        RemoveNonNumberPositionNumberShapes(positionDataItemList, ticlinicTrianglePositionNumbers);
-                                        foreach (PositionNumberShape positionNumberShape in ticlinicTrianglePositionNumbers)
+                                        RemoveNonNumberPositionNumberShapes(positionDataItemList, overhangPositionNumbers);
+                                        foreach (PositionNumberShape positionNumberShape in overhangPositionNumbers)
                                         {
                                             shapes.AddRange(positionNumberShape.Shapes);
                                         }
@@ -657,47 +657,47 @@ namespace ZalmeRex
                 }
             }
 
-            ShowSkyMapErrorMessage(errorCoe);
+            ShowSkyMapErrorMessage(errorCode);
             return null;
         }
 
         /// <summary>
         /// Code 0 shows nothing. Code 1 and any code without a text are silent too.
         /// </summary>
-        private void ShowSkyMapErrorMessage(int errorCoe)
+        private void ShowSkyMapErrorMessage(int errorCode)
         {
-            if (errorCoe != 0)
+            if (errorCode != 0)
             {
                 String errorMes = "";
-                if (errorCoe == 1)
+                if (errorCode == 1)
                 {
                     errorMes = "";
                 }
-                else if (errorCoe == 2)
+                else if (errorCode == 2)
                 {
                     errorMes = "高さの設定された線がありません。";
                 }
-                else if (errorCoe == 3)
+                else if (errorCode == 3)
                 {
                     errorMes = "高さのデータまたは測定面の高さが正しくありません・";
                 }
-                else if (errorCoe == 4)
+                else if (errorCode == 4)
                 {
                     errorMes = "実行できるレイアウトの図面ではありません。";
                 }
-                else if (errorCoe == 5)
+                else if (errorCode == 5)
                 {
                     errorMes = "高さの「ベース線」取得でエラーになりました。";
                 }
-                else if (errorCoe == 6)
+                else if (errorCode == 6)
                 {
                     errorMes = "測定面より低い高さの線があるか、レイヤ名、レイヤーグループ名でレベルの高さが適切でなないためエラーになりました。";
                 }
-                else if (errorCoe == 7)
+                else if (errorCode == 7)
                 {
                     errorMes = "測定点が建物内部で上が屋根の場合計算しません。";
                 }
-                else if (errorCoe == 8)
+                else if (errorCode == 8)
                 {
                     errorMes = "天空図の半径の値が正しくありません。";
                 }
