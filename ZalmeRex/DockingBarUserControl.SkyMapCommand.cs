@@ -39,17 +39,17 @@ namespace ZalmeRex
 			
             // 番号付きのパラメータグループIndexを特定する
 			var withNumberGroupIndex = 0;
-			var opnly200 = false;
+			var drawPositionNumberText = false;
 			// When the numbering-mode list parameter exists, the command has two parameter groups
 			// and the point inputs are in the second one, at index 1. List index 1 of this
-			// parameter selects the reduced output that is passed on as opnly200.
+			// parameter (する) draws the position numbers on the plan, passed on as drawPositionNumberText.
 			ListParameterItem withNumberModeListParameterItem = (ListParameterItem)command.GetParameterItemByID(withNumberModeParameterId);
 			if (withNumberModeListParameterItem != null)
 			{
 				withNumberGroupIndex = 1;
 				if (withNumberModeListParameterItem.SelectedIndex == 1)
                 {
-					opnly200 = true;
+					drawPositionNumberText = true;
                 }
 			}
 			
@@ -59,11 +59,10 @@ namespace ZalmeRex
             int itemID = command.ParameterGroups[withNumberGroupIndex].CurrentItem.ID;
 			ParameterItem selectingPI = command.CurrentParameterItem;
 			
-			// The names of these flags can be misleading. In this method, false means the input
-			// has already been given. outShapesTableLow follows the sampling point(s) and
-			// outShapesTable follows the locate point.
-			var outShapesTable = true;
-			var outShapesTableLow = true;
+			// False means the input has already been given. samplingPointIsEmpty follows the
+			// sampling point(s) and locatePointIsEmpty follows the locate point.
+			var locatePointIsEmpty = true;
+			var samplingPointIsEmpty = true;
             SkyMapTableLocateMode tableMode = SkyMapTableLocateMode.SkyMapTableLocateMode_LowerLower;
             Point2d table1FreePoint = new Point2d();
             Point2d table2FreePoint = new Point2d();
@@ -92,11 +91,11 @@ namespace ZalmeRex
                 }
                 if (pItem.IsEmpty == false)
                 {
-                    outShapesTableLow = false;
+                    samplingPointIsEmpty = false;
                 }
                 if (locatePointParameterItem.IsEmpty == false)
                 {
-                    outShapesTable = false;
+                    locatePointIsEmpty = false;
                 }
             }
             else if (itemID == samplingPointsParameterId)
@@ -119,16 +118,16 @@ namespace ZalmeRex
                 }
                 if (pItem.IsEmpty == false)
                 {
-                    outShapesTableLow = false;
+                    samplingPointIsEmpty = false;
                 }
                 if (locatePointParameterItem.IsEmpty == false)
                 {
-                    outShapesTable = false;
+                    locatePointIsEmpty = false;
                 }
 
                 // While the locate point is still empty and the point list is unfinished, only the
                 // running point numbers are previewed.
-                if (outShapesTable == true && pItem.Complete == false)
+                if (locatePointIsEmpty == true && pItem.Complete == false)
                 {
                     // 測定点が全部入力されていない
                     DrawRubberBandSamplingPointNumber(command, doc, drawScale);
@@ -142,7 +141,7 @@ namespace ZalmeRex
             if (triclinicTriangleCheckBox.Checked == true && onlySkyRate == false)
             {
                 ListParameterItem tableLocateModeListParameterItem = (ListParameterItem)command.GetParameterItemByID(tableLocateModeParameterId);
-                if (tableLocateModeListParameterItem != null && (outShapesTableLow == false || outShapesTable == false))
+                if (tableLocateModeListParameterItem != null && (samplingPointIsEmpty == false || locatePointIsEmpty == false))
                 {
                     // The list's selected index is cast straight to the enum, so the list items
                     // must stay in the same order as the SkyMapTableLocateMode values.
@@ -162,7 +161,7 @@ namespace ZalmeRex
                             {
                                 return;
                             }
-                            if (positionTableCheckBox.Checked == true && outShapesTable == false)
+                            if (positionTableCheckBox.Checked == true && locatePointIsEmpty == false)
                             {
                                 PointParameterItem table2LocatePointParameterItem = (PointParameterItem)command.GetParameterItemByID(table2LocatePointParameterId);
                                 // Both table points are still empty and the user is not picking
@@ -205,7 +204,7 @@ namespace ZalmeRex
                             {
                                 return;
                             }
-                            if (quadratureTableCheckBox.Checked == true && outShapesTable == false)
+                            if (quadratureTableCheckBox.Checked == true && locatePointIsEmpty == false)
                             {
                                 PointParameterItem table1LocatePointParameterItem = (PointParameterItem)command.GetParameterItemByID(table1LocatePointParameterId);
                                 if (table1LocatePointParameterItem == null)
@@ -311,7 +310,7 @@ namespace ZalmeRex
             }
             Point2d locatePoint = locatePointParameterItem_.Point;
 
-            if (outShapesTable == false)
+            if (locatePointIsEmpty == false)
             {
                 // The cached preview shapes are thrown away once the locate point is fixed, so
                 // they get rebuilt with the final table flags.
@@ -359,7 +358,7 @@ namespace ZalmeRex
                     double h = heightList[i];
                     // Both table origins are passed as tablePoint here. The cached tables are
                     // moved afterwards from tablePoint to tablePoint2 or tablePoint3.
-                    List<Shape> shapes = CreateShapesForSkyMapCommand(drawing, opnly200, p, h, samplingPointNumber + i, 
+                    List<Shape> shapes = CreateShapesForSkyMapCommand(drawing, drawPositionNumberText, p, h, samplingPointNumber + i, 
                                                                       table1FreeExist,
                                                                       table2FreeExist, tableMode, tablePoint, tablePoint,
                                                                       out shapesTable, out shapesTable2, out optionShapes,
@@ -441,8 +440,8 @@ namespace ZalmeRex
                 // framePoint, which becomes the origin of the diagram row.
                 if (frameDrawMode > 0)
                 {
-                    double radiusDrar = radius2 * drawScale;
-                    List<Shape> frames = CreateFrameShapes(drawing, locatePoint, radiusDrar, spaceX, frameDrawMode, count2, out framePoint);
+                    double scaledRadius = radius2 * drawScale;
+                    List<Shape> frames = CreateFrameShapes(drawing, locatePoint, scaledRadius, spaceX, frameDrawMode, count2, out framePoint);
                     foreach (Shape s in frames)
                     {
                         rubberBandShapes2.Add(s);
@@ -637,14 +636,14 @@ namespace ZalmeRex
 
             // 番号付きのパラメータグループIndexを特定する
             var withNumberGroupIndex = 0;
-            var opnly200 = false;
+            var drawPositionNumberText = false;
             ListParameterItem withNumberModeListParameterItem = (ListParameterItem)command.GetParameterItemByID(withNumberModeParameterId);
             if (withNumberModeListParameterItem != null)
             {
                 withNumberGroupIndex = 1;
                 if (withNumberModeListParameterItem.SelectedIndex == 1)
                 {
-                    opnly200 = true;
+                    drawPositionNumberText = true;
                 }
             }
 
@@ -746,10 +745,9 @@ namespace ZalmeRex
             }
             Point2d locatePoint = locatePointParameterItem.Point;
 
-            // In this method the flags mean the tables are output: true means draw the table. This
-            // is the opposite of the meaning used in the preview.
-            var outShapesTable = false;
-            var outShapesTableLow = false;
+            // True means the table is drawn.
+            var makePositionTable = false;
+            var makeQuadratureTable = false;
             SkyMapTableLocateMode tableMode = SkyMapTableLocateMode.SkyMapTableLocateMode_LowerLower;
             Point2d table1FreePoint = new Point2d();
             Point2d table2FreePoint = new Point2d();
@@ -776,7 +774,7 @@ namespace ZalmeRex
                                 return;
                             }
                             table1FreePoint = table1LocatePointParameterItem.Point;
-                            outShapesTableLow = true;
+                            makeQuadratureTable = true;
                         }
                         if (positionTableCheckBox.Checked == true)
                         {
@@ -790,19 +788,19 @@ namespace ZalmeRex
                                 return;
                             }
                             table2FreePoint = table2LocatePointParameterItem.Point;
-                            outShapesTable = true;
+                            makePositionTable = true;
                         }
                     }
                     else
                     {
-                        outShapesTableLow = quadratureTableCheckBox.Checked;
-                        outShapesTable = positionTableCheckBox.Checked;
+                        makeQuadratureTable = quadratureTableCheckBox.Checked;
+                        makePositionTable = positionTableCheckBox.Checked;
                     }
                 }
                 else
                 {
-                    outShapesTableLow = quadratureTableCheckBox.Checked;
-                    outShapesTable = positionTableCheckBox.Checked;
+                    makeQuadratureTable = quadratureTableCheckBox.Checked;
+                    makePositionTable = positionTableCheckBox.Checked;
                 }
             }
 
@@ -844,8 +842,8 @@ namespace ZalmeRex
                 int frameDrawMode = flpi.SelectedIndex;
                 if (frameDrawMode > 0)
                 {
-                    double radiusDrar = radius2 * drawScale;
-                    List<Shape> frames = CreateFrameShapes(drawing, locatePoint, radiusDrar, spaceX, frameDrawMode, count2, out framePoint);
+                    double scaledRadius = radius2 * drawScale;
+                    List<Shape> frames = CreateFrameShapes(drawing, locatePoint, scaledRadius, spaceX, frameDrawMode, count2, out framePoint);
                     foreach (Shape s in frames)
                     {
                         addShapes.Add(s);
@@ -858,8 +856,8 @@ namespace ZalmeRex
                 Point2d p = points[i];
                 double h = heightList[i];
 
-                List<Shape> shapes = CreateShapesForSkyMapCommand(drawing, opnly200, p, h, startNumber + i,
-                                                                  outShapesTableLow, outShapesTable, tableMode, table1FreePoint, table2FreePoint,
+                List<Shape> shapes = CreateShapesForSkyMapCommand(drawing, drawPositionNumberText, p, h, startNumber + i,
+                                                                  makeQuadratureTable, makePositionTable, tableMode, table1FreePoint, table2FreePoint,
                                                                   out shapesTable, out shapesTable2, out optionShapes,
                                                                   drawScale, onlySkyRate, false);
                 if (shapes == null)

@@ -425,9 +425,9 @@ namespace ZalmeRex
         {
             int samplingPointParameterItemID = -1;
             CommandParameterGroupCollection parameterGroups = command.ParameterGroups;
-            foreach(CommandParameterGroup pell in parameterGroups)
+            foreach(CommandParameterGroup parameterGroup in parameterGroups)
             {
-                int currentItemID = pell.CurrentItem.ID;
+                int currentItemID = parameterGroup.CurrentItem.ID;
                 if(currentItemID == samplingPointParameterId || currentItemID == samplingPointsParameterId)
                 {
                     samplingPointParameterItemID = currentItemID;
