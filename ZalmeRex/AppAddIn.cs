@@ -36,11 +36,10 @@ namespace ZalmeRex
                 myCustomDockingBar.UserCtrl = new DockingBarUserControl(this);
 
                 // Registers macro command for the docking bar.
-                string groupLabel = captionText;
 
                 // The caption doubles as the command name and group label; shutdown removes the
                 // command by a callback built on the same method.
-                CommandManager.AddMacroCommand(captionText, groupLabel, new MacroCommandCallback(MacroCommand));
+                CommandManager.AddMacroCommand(captionText, captionText, new MacroCommandCallback(MacroCommand));
         }
 
         private void AppAddIn_Shutdown(object sender, EventArgs e)

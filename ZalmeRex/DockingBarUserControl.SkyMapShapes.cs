@@ -257,7 +257,6 @@ namespace ZalmeRex
                             foreach (BaseLine baseLine in baseLinesAry)
                             {
                                 //対象図形取得
-                                int drawingID = (baseLine.line as Shape).Drawing.ID;
                                 int layerId = (baseLine.line as Shape).LayerID;
                                 Layer layer = layerTable.GetLayerByID(layerId);
                                 Layer parentLayer = layer.ParentLayer;

@@ -380,7 +380,6 @@ namespace ZalmeRex
                 // 「測定点」、「測定点(連続)」パラメーターの値が変更された時の処理
 
                 ParameterItemCollection parameterItems = parameterGroup.Items;
-                int count = parameterItems.Count;
 
                 int oldIndex = e.OldIndex;
                 int newIndex = e.NewIndex;
