@@ -580,8 +580,8 @@ namespace ZalmeRex
                                 if (skyMapTableLocateMode == SkyMapTableLocateMode.SkyMapTableLocateMode_Free)
                                 {
                                     // In free mode the quadrature-table point also becomes the
-                                    // starting point for the position table, until line 540
-                                    // replaces it.
+                                    // starting point for the position table, until the position
+                                    // table step below replaces it.
                                     tableHemisphereLocatePoint = quadratureTableLocatePoint;
                                 }
                                 Point2d positionTablePoint = new Point2d(tableHemisphereLocatePoint.X, tableHemisphereLocatePoint.Y);
