@@ -380,7 +380,6 @@ namespace ZalmeRex
                 // 「測定点」、「測定点(連続)」パラメーターの値が変更された時の処理
 
                 ParameterItemCollection parameterItems = parameterGroup.Items;
-                int count = parameterItems.Count;
 
                 int oldIndex = e.OldIndex;
                 int newIndex = e.NewIndex;
@@ -425,9 +424,9 @@ namespace ZalmeRex
         {
             int samplingPointParameterItemID = -1;
             CommandParameterGroupCollection parameterGroups = command.ParameterGroups;
-            foreach(CommandParameterGroup pell in parameterGroups)
+            foreach(CommandParameterGroup parameterGroup in parameterGroups)
             {
-                int currentItemID = pell.CurrentItem.ID;
+                int currentItemID = parameterGroup.CurrentItem.ID;
                 if(currentItemID == samplingPointParameterId || currentItemID == samplingPointsParameterId)
                 {
                     samplingPointParameterItemID = currentItemID;
