@@ -55,7 +55,7 @@ namespace ZalmeRex
 
         List<Shape> CreatMemeasureShapeList(Point2d centerPoint, double hemisphereRadius, double dueNorthDeg, double scaleAngleDeg, Document doc, Layer currentLayer)
         {
-            List<Shape> memeasureShapeList = new List<Shape>();
+            List<Shape> scaleShapeList = new List<Shape>();
 
             // 同心円
             int count = (int)(90 / scaleAngleDeg);
@@ -77,7 +77,7 @@ namespace ZalmeRex
                 }
                 circleShape.LinewidthNumber = customSettings.memeasureLinewidthNumber;
                 circleShape.Layer = currentLayer;
-                memeasureShapeList.Add(circleShape);
+                scaleShapeList.Add(circleShape);
             }
 
             // 放射線
@@ -98,9 +98,9 @@ namespace ZalmeRex
                 }
                 lineShape.LinewidthNumber = customSettings.memeasureLinewidthNumber;
                 lineShape.Layer = currentLayer;
-                memeasureShapeList.Add(lineShape);
+                scaleShapeList.Add(lineShape);
             }
-            return memeasureShapeList;
+            return scaleShapeList;
         }
 
         /// <summary>
@@ -111,7 +111,7 @@ namespace ZalmeRex
             List<Shape> EWSNShapeList = new List<Shape>();
             double lineLength = hemisphereRadius * customSettings.directionLineRatio;
             string[] names = new string[] { "N", "W", "S", "E", };
-            double textHight = lineLength;
+            double textHeight = lineLength;
             for (int n = 0; n < 4; n++)
             {
                 // The +90 turns the +X start direction to face north; N, W, S, E follow
@@ -142,7 +142,7 @@ namespace ZalmeRex
                 // Labels are turned by the same angle minus 90 so each letter stands upright along
                 // its direction line.
                 double fitAng = 90 * n + dueNorthDeg;
-                AddTextShape(EWSNShapeList, name, pointE, fitAng, textHight, 0, Alignment.MiddleCenter, customSettings.triclinicTextColorNumber, doc, currentLayer);
+                AddTextShape(EWSNShapeList, name, pointE, fitAng, textHeight, 0, Alignment.MiddleCenter, customSettings.triclinicTextColorNumber, doc, currentLayer);
             }
             return EWSNShapeList;
         }
@@ -150,14 +150,14 @@ namespace ZalmeRex
         /// <summary>
         /// 太陽軌跡の作図オブジェクトを作成する
         /// </summary>
-        List<Shape> CreatsolarTrajectoryShapeList(Point2d centerPoint, double hemisphereRadius, double dueNorthDeg, double latitudeDeg, bool interval10Minutes, bool drawSeasonsSolarTrajectoryFlg, double textHight, List<Shape> solarSeasonNameShape, Document doc, Layer currentLayer)
+        List<Shape> CreatsolarTrajectoryShapeList(Point2d centerPoint, double hemisphereRadius, double dueNorthDeg, double latitudeDeg, bool interval10Minutes, bool drawSeasonsSolarTrajectoryFlg, double textHeight, List<Shape> solarSeasonNameShape, Document doc, Layer currentLayer)
         {
             List<Shape> solarTrajectoryShapeList = new List<Shape>();
             double latitudeRad = latitudeDeg * (Math.PI / 180.0);
             int startHour = 8;
             int endHour = 16;
             int interval = 600;
-            double divisionalHour = textHight * 0.5;
+            double hourMarkerSize = textHeight * 0.5;
             // This circle is used only to find the intersection for the season label; it is never
             // added to a returned list.
             CircleShape hemisphereShape = app.ShapeFactory.CreateCircle(centerPoint, hemisphereRadius);
@@ -200,8 +200,8 @@ namespace ZalmeRex
                     double dirRad = (double)RCShadowDataCalculator.GetSolarDirection(latitudeRad, declination, hour, height);//太陽方位
                     // The projected radius shrinks with sun height: at 0 rad the point sits on the
                     // rim, at 90° it sits at the center.
-                    double a = hemisphereRadius * Math.Cos(height);//太陽高度値によって計算される半径の長さ
-                    Point2d rpoint = new Point2d(centerPoint.X + a, centerPoint.Y);
+                    double projectedRadius = hemisphereRadius * Math.Cos(height);//太陽高度値によって計算される半径の長さ
+                    Point2d rpoint = new Point2d(centerPoint.X + projectedRadius, centerPoint.Y);
                     double dirDeg = dirRad * (180.0 / Math.PI);
                     rpoint = app.Geometry.RotatePoint(rpoint, centerPoint, dirDeg);
 
@@ -210,15 +210,15 @@ namespace ZalmeRex
                         //最初のbeだけ必ず書き入れ
                         AddPointMarkerShape(solarTrajectoryShapeList,
                                             rpoint, RootPro.RootProCAD.PointMarkerType.DoubleCircle,
-                                            divisionalHour,
+                                            hourMarkerSize,
                                             customSettings.sunPointMarkerLColorNumber,
                                             doc, currentLayer);
 
                         //測定時刻
                         string timeText = startHour.ToString();
-                        Point2d textPoint = new Point2d(rpoint.X - textHight, rpoint.Y);
+                        Point2d textPoint = new Point2d(rpoint.X - textHeight, rpoint.Y);
                         AddTextShape(solarTrajectoryShapeList, timeText, textPoint, 90,
-                                            textHight, 0,
+                                            textHeight, 0,
                                             Alignment.MiddleRight, customSettings.triclinicTextColorNumber,
                                             doc, currentLayer);
                     }
@@ -248,7 +248,7 @@ namespace ZalmeRex
                             {
                                 AddPointMarkerShape(solarTrajectoryShapeList,
                                     rpoint, RootPro.RootProCAD.PointMarkerType.DoubleCircle,
-                                    divisionalHour * 0.5,
+                                    hourMarkerSize * 0.5,
                                     customSettings.sunPointMarkerSColorNumber,
                                     doc, currentLayer);
                             }
@@ -256,7 +256,7 @@ namespace ZalmeRex
                             {
                                 AddPointMarkerShape(solarTrajectoryShapeList,
                                     rpoint, RootPro.RootProCAD.PointMarkerType.DoubleCircle,
-                                    divisionalHour,
+                                    hourMarkerSize,
                                     customSettings.sunPointMarkerLColorNumber,
                                     doc, currentLayer);
 
@@ -265,18 +265,18 @@ namespace ZalmeRex
                                 {
                                     //測定時刻
                                     string timeText = endHour.ToString();
-                                    Point2d textPoint = new Point2d(rpoint.X - textHight, rpoint.Y);
+                                    Point2d textPoint = new Point2d(rpoint.X - textHeight, rpoint.Y);
                                     AddTextShape(solarTrajectoryShapeList, timeText, textPoint, 90,
-                                        textHight, 0,
+                                        textHeight, 0,
                                         Alignment.MiddleRight, customSettings.triclinicTextColorNumber,
                                         doc, currentLayer);
 
                                     //太陽の季節名
-                                    double margin = textHight * 1.5;
+                                    double margin = textHeight * 1.5;
                                     Point2d textPoint2 = new Point2d(rpoint.X, rpoint.Y + margin);
                                     // A vertical ray from the 16:00 point finds the rim of the
                                     // hemisphere circle above it, so the season name sits just
-                                    // outside the circle; if nothing is hit it stays textHight *
+                                    // outside the circle; if nothing is hit it stays textHeight *
                                     // 1.5 above the point.
                                     HalfInfiniteLineShape hlShape = app.ShapeFactory.CreateHalfInfiniteLine(rpoint, 90);
                                     IntersectionPoint[] ips = hemisphereShape.GetIntersectionPoint(hlShape);
@@ -288,7 +288,7 @@ namespace ZalmeRex
                                     // because they are only rotated afterwards, never mirrored
                                     // with the trajectory.
                                     AddTextShape(solarSeasonNameShape, seasonName, textPoint2, 90,
-                                        textHight, 0,
+                                        textHeight, 0,
                                         Alignment.BottomCenter, customSettings.triclinicTextColorNumber,
                                         doc, currentLayer);
                                 }
@@ -304,7 +304,7 @@ namespace ZalmeRex
                             {
                                 AddPointMarkerShape(solarTrajectoryShapeList,
                                     rpoint, RootPro.RootProCAD.PointMarkerType.DoubleCircle,
-                                    divisionalHour,
+                                    hourMarkerSize,
                                     customSettings.sunPointMarkerLColorNumber,
                                     doc, currentLayer);
 
@@ -313,14 +313,14 @@ namespace ZalmeRex
                                 {
                                     //測定時刻
                                     string timeText = endHour.ToString();
-                                    Point2d textPoint = new Point2d(rpoint.X - textHight, rpoint.Y);
+                                    Point2d textPoint = new Point2d(rpoint.X - textHeight, rpoint.Y);
                                     AddTextShape(solarTrajectoryShapeList, timeText, textPoint, 90,
-                                        textHight, 0,
+                                        textHeight, 0,
                                         Alignment.MiddleRight, customSettings.triclinicTextColorNumber,
                                         doc, currentLayer);
 
                                     //太陽の季節名
-                                    double margin = textHight * 1.5;
+                                    double margin = textHeight * 1.5;
                                     Point2d textPoint2 = new Point2d(rpoint.X, rpoint.Y + margin);
                                     HalfInfiniteLineShape hlShape = app.ShapeFactory.CreateHalfInfiniteLine(rpoint, 90);
                                     IntersectionPoint[] ips = hemisphereShape.GetIntersectionPoint(hlShape);
@@ -329,7 +329,7 @@ namespace ZalmeRex
                                         textPoint2.Y = ips[0].PointOnShape1.Point.Y + margin;
                                     }
                                     AddTextShape(solarSeasonNameShape, seasonName, textPoint2, 90,
-                                        textHight, 0,
+                                        textHeight, 0,
                                         Alignment.BottomCenter, customSettings.triclinicTextColorNumber,
                                         doc, currentLayer);
                                 }
@@ -466,7 +466,7 @@ namespace ZalmeRex
         /// CheckBoxが選択されている場合は付け足す
         /// </summary>
         List<Shape> CreateSkyRateBasicInfoShapes(int samplingPointNumber,
-                                                    Point2d centerPoint, double hemisphereRadius, double textHight,
+                                                    Point2d centerPoint, double hemisphereRadius, double textHeight,
                                                     string scaleText,
                                                     double latitudeDeg, double locationHeight,
                                                     TriclinicMode triclinicMode,
@@ -487,13 +487,13 @@ namespace ZalmeRex
             if (!(onlySkyRate))
             {
                 ptTxt.X = centerPoint.X;
-                ptTxt.Y = centerPoint.Y - hemisphereRadius - textHight * 2;
+                ptTxt.Y = centerPoint.Y - hemisphereRadius - textHeight * 2;
                 if (drawNWSEFlg)
                 {
-                    ptTxt.Y -= hemisphereRadius * customSettings.directionLineRatio + textHight;
+                    ptTxt.Y -= hemisphereRadius * customSettings.directionLineRatio + textHeight;
                 }
             }
-            double rowInterval = textHight * 0.5f;
+            double rowInterval = textHeight * 0.5f;
 
             int realRowIndex = 0;
 
@@ -506,13 +506,13 @@ namespace ZalmeRex
                 // spacing, so hidden rows leave no gaps.
                 if (realRowIndex > 0)
                 {
-                    ptTxt.Y -= textHight + rowInterval;
+                    ptTxt.Y -= textHeight + rowInterval;
                 }
 
                 cellText = samplingPointNumber.ToString();
                 cellText = "測定点 " + customSettings.samplingNumberHeadText + cellText;
 
-                AddTextShape(infoShape, cellText, ptTxt, 0, textHight, 0,
+                AddTextShape(infoShape, cellText, ptTxt, 0, textHeight, 0,
                                 Alignment.TopLeft, customSettings.triclinicTextColorNumber,
                                 doc, currentLayer);
                 realRowIndex++;
@@ -526,13 +526,13 @@ namespace ZalmeRex
                 {
                     if (realRowIndex > 0)
                     {
-                        ptTxt.Y -= textHight + rowInterval;
+                        ptTxt.Y -= textHeight + rowInterval;
                     }
 
                     string scale = scaleText == "" ? "0°" : scaleText;
                     cellText = "目盛間隔 " + scale;
 
-                    AddTextShape(infoShape, cellText, ptTxt, 0, textHight, 0,
+                    AddTextShape(infoShape, cellText, ptTxt, 0, textHeight, 0,
                                     Alignment.TopLeft, customSettings.triclinicTextColorNumber,
                                     doc, currentLayer);
                     realRowIndex++;
@@ -542,13 +542,13 @@ namespace ZalmeRex
                 {
                     if (realRowIndex > 0)
                     {
-                        ptTxt.Y -= textHight + rowInterval;
+                        ptTxt.Y -= textHeight + rowInterval;
                     }
 
                     string latitude = DegreeToString(latitudeDeg, 2, true);
                     cellText = "緯度 = " + latitude;
 
-                    AddTextShape(infoShape, cellText, ptTxt, 0, textHight, 0,
+                    AddTextShape(infoShape, cellText, ptTxt, 0, textHeight, 0,
                                     Alignment.TopLeft, customSettings.triclinicTextColorNumber,
                                     doc, currentLayer);
                     realRowIndex++;
@@ -556,7 +556,7 @@ namespace ZalmeRex
 
                 if (realRowIndex > 0)
                 {
-                    ptTxt.Y -= textHight + rowInterval;
+                    ptTxt.Y -= textHeight + rowInterval;
                 }
                 // Rounding away from zero first, then formatting with the same number of decimals,
                 // keeps halves such as 1.25 from rounding to even.
@@ -565,7 +565,7 @@ namespace ZalmeRex
                 string cellVal = string.Format(string.Format("{{0:f{0}}}", addInSettings.skymapLengthValueDecimals), fixedLocationHeight);
                 cellText = "正射影 測定面高さ = " + cellVal + " m";
 
-                AddTextShape(infoShape, cellText, ptTxt, 0, textHight, 0,
+                AddTextShape(infoShape, cellText, ptTxt, 0, textHeight, 0,
                                 Alignment.TopLeft, customSettings.triclinicTextColorNumber,
                                 doc, currentLayer);
                 realRowIndex++;
@@ -593,7 +593,7 @@ namespace ZalmeRex
                 {
                     if (realRowIndex > 0)
                     {
-                        ptTxt.Y -= textHight + rowInterval;
+                        ptTxt.Y -= textHeight + rowInterval;
                     }
 
                     double skyMapCircleArea = outputSkymapArea;
@@ -604,7 +604,7 @@ namespace ZalmeRex
 
                     cellText = "水平円射影面積 " + cellVal1L + " , " + cellVal1R;
 
-                    AddTextShape(infoShape, cellText, ptTxt, 0, textHight, 0,
+                    AddTextShape(infoShape, cellText, ptTxt, 0, textHeight, 0,
                                     Alignment.TopLeft, customSettings.triclinicTextColorNumber,
                                     doc, currentLayer);
                     realRowIndex++;
@@ -616,14 +616,14 @@ namespace ZalmeRex
                 {
                     if (realRowIndex > 0)
                     {
-                        ptTxt.Y -= textHight + rowInterval;
+                        ptTxt.Y -= textHeight + rowInterval;
                     }
 
                     double skyRate = ddyRateSkymapArea;
                     string cellVal2 = string.Format(string.Format("{{0:f{0}}}", addInSettings.skyRateValueDecimals), skyRate);
                     cellText = customSettings.skyRateHeadText + cellVal2 + " %";
 
-                    AddTextShape(infoShape, cellText, ptTxt, 0, textHight, 0,
+                    AddTextShape(infoShape, cellText, ptTxt, 0, textHeight, 0,
                                     Alignment.TopLeft, customSettings.triclinicTextColorNumber,
                                     doc, currentLayer);
                     realRowIndex++;

@@ -84,17 +84,17 @@ namespace ZalmeRex
         /// <summary>
         /// 天空図のハッチングを作成する
         /// </summary>
-        private List<Shape> CreateHatchShapes(Point2d centerPoint, double hemisphereRadius, double radialIntervalAngleDeg, List<BaseLine3D> baseLine3DList, List<OrthographicProjectionShape> orthographicProjectionShapeList, List<OrthographicProjectionShape> overhangOrthographicProjectionShapeList, bool isCenterPointInside, bool isIinsideTopRoof, Document doc, Layer currentLayer)
+        private List<Shape> CreateHatchShapes(Point2d centerPoint, double hemisphereRadius, double radialIntervalAngleDeg, List<BaseLine3D> baseLine3DList, List<OrthographicProjectionShape> orthographicProjectionShapeList, List<OrthographicProjectionShape> overhangOrthographicProjectionShapeList, bool isCenterPointInside, bool isInsideTopRoof, Document doc, Layer currentLayer)
         {
             // The ray count truncates, e.g. 360/7 = 51.43 gives 51 rays, so the last gap is wider;
-            // GetIntersectionPointInfoList pairs ray i with ray i + num/2, which is the opposite
-            // direction only when num is even.
-            int num = (int)(360.0 / radialIntervalAngleDeg);
+            // GetIntersectionPointInfoList pairs ray i with ray i + rayCount/2, which is the opposite
+            // direction only when rayCount is even.
+            int rayCount = (int)(360.0 / radialIntervalAngleDeg);
             // Overhang outlines are added with crossing type -1 so that they lower the running
             // crossing count used to cut the hatch lines.
             bool isOverhang = overhangOrthographicProjectionShapeList.Count > 0;
             List<IntersectionPointInfoListSet> intersectionPointInfoListSetList = new List<IntersectionPointInfoListSet>();
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < rayCount; i++)
             {
                 // Every ray starts at the hemisphere's east point and is rotated by i steps, so
                 // ray i points at i × interval degrees and has length hemisphereRadius.
@@ -122,7 +122,7 @@ namespace ZalmeRex
             {
                 // Each ray is cut on its own, but it also receives the list of the ray opposite
                 // it, which is used when the center lies inside a roof.
-                List<Shape> lineShapes = GetCutHatchLineShapes(intersectionPointInfoListSetList, i, isCenterPointInside, isIinsideTopRoof, baseLine3DList);
+                List<Shape> lineShapes = GetCutHatchLineShapes(intersectionPointInfoListSetList, i, isCenterPointInside, isInsideTopRoof, baseLine3DList);
                 cutHatchLinesShapes.AddRange(lineShapes);
             }
             foreach (LineShape item in cutHatchLinesShapes)
@@ -185,15 +185,15 @@ namespace ZalmeRex
         /// <param name="oppositesideIntersectionPointInfoList">交点情報のリスト（線の反対側分）</param>
         private void GetIntersectionPointInfoList(List<IntersectionPointInfoListSet> intersectionPointInfoListSetList, int listIndex, out LineShape lineShape, out List<IntersectionPointInfo> intersectionPointInfoList, out List<IntersectionPointInfo> oppositesideIntersectionPointInfoList)
         {
-            int num = intersectionPointInfoListSetList.Count;
+            int rayCount = intersectionPointInfoListSetList.Count;
             lineShape = intersectionPointInfoListSetList[listIndex].lineShape;
             intersectionPointInfoList = intersectionPointInfoListSetList[listIndex].intersectionPointInfoList;
             // The opposite ray is half the ray count ahead, wrapping past the end. With 36 rays,
             // ray 30 pairs with 30 + 18 − 36 = 12.
-            int oppositesideIndex = listIndex + num / 2;
-            if (oppositesideIndex >= num)
+            int oppositesideIndex = listIndex + rayCount / 2;
+            if (oppositesideIndex >= rayCount)
             {
-                oppositesideIndex -= num;
+                oppositesideIndex -= rayCount;
             }
             oppositesideIntersectionPointInfoList = intersectionPointInfoListSetList[oppositesideIndex].intersectionPointInfoList;
         }
@@ -201,7 +201,7 @@ namespace ZalmeRex
         /// <summary>
         /// 交点から2点ごとにハッチング用線分をとる
         /// </summary>
-        private List<Shape> GetCutHatchLineShapes(List<IntersectionPointInfoListSet> intersectionPointInfoListSetList, int listIndex, bool insideFlg, bool isIinsideTopRoof, List<BaseLine3D> baseLine3DList)
+        private List<Shape> GetCutHatchLineShapes(List<IntersectionPointInfoListSet> intersectionPointInfoListSetList, int listIndex, bool insideFlg, bool isInsideTopRoof, List<BaseLine3D> baseLine3DList)
         {
             GetIntersectionPointInfoList(intersectionPointInfoListSetList, listIndex, out var lineShape, out var intersectionPointInfoList, out var oppositesideIntersectionPointInfoList);
             List<Shape> ret = new List<Shape>();
@@ -210,11 +210,11 @@ namespace ZalmeRex
             int count = intersectionPointInfoList.Count;
             // This is the running sum of crossing types (+1 when entering an outline, −1 for an
             // overhang). Zero means the current point on the ray is not covered.
-            int cuttingFlag = 0;
+            int crossingCount = 0;
             bool isInside = false;
             // When the center is inside a roof, the first segment starts at the center (the ray's
             // start point) instead of at the first crossing.
-            if (insideFlg && isIinsideTopRoof)
+            if (insideFlg && isInsideTopRoof)
             {
                 isInside = true;
             }
@@ -226,7 +226,7 @@ namespace ZalmeRex
                 int crossLineType = intersectionPointInfoList[i].crossLineType;
                 Point2d point = intersectionPointInfoList[i].point;
                 //交点カウントがゼロ＆線の種類が1を含んでいたら
-                if (cuttingFlag == 0 && crossLineType == 1)
+                if (crossingCount == 0 && crossLineType == 1)
                 {
                     // The start point is kept when a side-connected crossing was just skipped, so
                     // the hatch continues across the join without a gap.
@@ -243,7 +243,7 @@ namespace ZalmeRex
                     }
                 }
                 //交点カウントが1＆線の種類が-1を含んでいたら
-                else if (cuttingFlag == 1 && crossLineType == -1)
+                else if (crossingCount == 1 && crossLineType == -1)
                 {
                     // An overhang crossing closes the segment unless an earlier crossing on this
                     // ray belongs to an outline connected to a later crossing, which means the
@@ -304,7 +304,7 @@ namespace ZalmeRex
                 else
                 {
                     //線上の交点リストの末端だった場合
-                    if (cuttingFlag > 0 && isLastIndex)
+                    if (crossingCount > 0 && isLastIndex)
                     {
                         endPoint = lineShape.EndPoint;
                         LineShape line = app.ShapeFactory.CreateLine(startPoint, endPoint);
@@ -313,7 +313,7 @@ namespace ZalmeRex
                 }
                 // The count is updated after the crossing is handled, so every branch above tests
                 // the state before this crossing.
-                cuttingFlag += crossLineType;
+                crossingCount += crossLineType;
             }
             return ret;
         }
@@ -356,7 +356,7 @@ namespace ZalmeRex
         /// 天空図の建物の角のポイント（と桁行布設の原点）に位置番号を作成する
         /// 重なりを検査したTriangleInfoのリストを使用する
         /// </summary>
-        private List<PositionNumberShape> CreateSkymapPositionTexts(List<BaseLine3D> baseLine3DList, List<OrthographicProjectionShape> orthographicProjectionShapeList, List<BaseTriangleInfo> triangleInfoList, TriclinicMode triclinicMode, bool drawPositionNumberText, bool drawAllPointNumber, List<PositionNumberShape> optionShapes, Document doc, Layer currentLayer, double positionNumberTextHight, double textHight)
+        private List<PositionNumberShape> CreateSkymapPositionTexts(List<BaseLine3D> baseLine3DList, List<OrthographicProjectionShape> orthographicProjectionShapeList, List<BaseTriangleInfo> triangleInfoList, TriclinicMode triclinicMode, bool drawPositionNumberText, bool drawAllPointNumber, List<PositionNumberShape> optionShapes, Document doc, Layer currentLayer, double positionNumberTextHeight, double textHeight)
         {
             List<PositionNumberShape> positionNumberTextList = new List<PositionNumberShape>();
             // Brackets stay empty in any mode other than Standard or Plan, so the number is
@@ -386,7 +386,7 @@ namespace ZalmeRex
                         // These texts go into optionShapes and the local list positionTextShapes,
                         // which is never returned. They are separate from the marker labels
                         // returned by the method.
-                        TextShape textShape = AddTextShape(positionTextShapes, text, insPoint, 0.0, positionNumberTextHight, 0, Alignment.MiddleCenter, customSettings.triclinicTextColorNumber, doc, currentLayer);
+                        TextShape textShape = AddTextShape(positionTextShapes, text, insPoint, 0.0, positionNumberTextHeight, 0, Alignment.MiddleCenter, customSettings.triclinicTextColorNumber, doc, currentLayer);
                         PositionNumberShape item = new PositionNumberShape();
                         item.Number = baseLine3D.startPointSidePositionNumber;
                         item.Shapes.Add(textShape);
@@ -400,7 +400,7 @@ namespace ZalmeRex
                         {
                             string text = kakkoStart + baseLine3D.endPointSidePositionNumber.ToString() + kakkoEnd;
                             Point2d insPoint = baseLine3D.line.EndPoint;
-                            TextShape textShape = AddTextShape(positionTextShapes, text, insPoint, 0.0, positionNumberTextHight, 0, Alignment.MiddleCenter, customSettings.triclinicTextColorNumber, doc, currentLayer);
+                            TextShape textShape = AddTextShape(positionTextShapes, text, insPoint, 0.0, positionNumberTextHeight, 0, Alignment.MiddleCenter, customSettings.triclinicTextColorNumber, doc, currentLayer);
                             PositionNumberShape item = new PositionNumberShape();
                             item.Number = baseLine3D.endPointSidePositionNumber;
                             item.Shapes.Add(textShape);
@@ -468,7 +468,7 @@ namespace ZalmeRex
                     Point2d insPoint = startPoint;
                     PositionNumberShape positionNumberShape = new PositionNumberShape();
                     positionNumberShape.Number = startPointSidePositionNumber;
-                    TextShape textShape = AddTextShape(positionNumberShape.Shapes, text, insPoint, 0.0, textHight, 0, Alignment.MiddleCenter, customSettings.triclinicTextColorNumber, doc, currentLayer);
+                    TextShape textShape = AddTextShape(positionNumberShape.Shapes, text, insPoint, 0.0, textHeight, 0, Alignment.MiddleCenter, customSettings.triclinicTextColorNumber, doc, currentLayer);
                     int positionPointMarkerColorNumber = customSettings.positionPointMarkerColorNumber;
                     // A -1 marker color follows the text's resolved color. AddPointMarkerShape
                     // alone would treat -1 as "keep the document default".
@@ -478,7 +478,7 @@ namespace ZalmeRex
                     }
                     // The marker size is 20% of the text height, e.g. text 2.5 gives a marker of
                     // 0.5.
-                    AddPointMarkerShape(positionNumberShape.Shapes, insPoint, customSettings.positionPointMarkerType, textHight * 0.2, positionPointMarkerColorNumber, doc, currentLayer);
+                    AddPointMarkerShape(positionNumberShape.Shapes, insPoint, customSettings.positionPointMarkerType, textHeight * 0.2, positionPointMarkerColorNumber, doc, currentLayer);
                     positionNumberTextList.Add(positionNumberShape);
                 }
                 if (drawEnd)
@@ -487,13 +487,13 @@ namespace ZalmeRex
                     Point2d insPoint = endPoint;
                     PositionNumberShape positionNumberShape = new PositionNumberShape();
                     positionNumberShape.Number = endPointSidePositionNumber;
-                    TextShape textShape = AddTextShape(positionNumberShape.Shapes, text, insPoint, 0.0, textHight, 0, Alignment.MiddleCenter, customSettings.triclinicTextColorNumber, doc, currentLayer);
+                    TextShape textShape = AddTextShape(positionNumberShape.Shapes, text, insPoint, 0.0, textHeight, 0, Alignment.MiddleCenter, customSettings.triclinicTextColorNumber, doc, currentLayer);
                     int positionPointMarkerColorNumber = customSettings.positionPointMarkerColorNumber;
                     if (customSettings.positionPointMarkerColorNumber == -1)
                     {
                         positionPointMarkerColorNumber = textShape.ColorNumber;
                     }
-                    AddPointMarkerShape(positionNumberShape.Shapes, insPoint, customSettings.positionPointMarkerType, textHight * 0.2, positionPointMarkerColorNumber, doc, currentLayer);
+                    AddPointMarkerShape(positionNumberShape.Shapes, insPoint, customSettings.positionPointMarkerType, textHeight * 0.2, positionPointMarkerColorNumber, doc, currentLayer);
                     positionNumberTextList.Add(positionNumberShape);
                 }
                 // The flags are stored on the baseline so that later steps know which corners got

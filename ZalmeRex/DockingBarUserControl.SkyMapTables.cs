@@ -23,7 +23,7 @@ namespace ZalmeRex
         /// <param name="triclinicSkyRateAttribute"></param>
         /// <param name="skyMapTableLocateMode"></param>
         /// <param name="locatePoint"></param>
-        /// <param name="textHight"></param>
+        /// <param name="textHeight"></param>
         /// <param name="forRubberBand"></param>
         /// <param name="doc"></param>
         /// <param name="currentLayer"></param>
@@ -38,7 +38,7 @@ namespace ZalmeRex
             TriclinicSkyRateAttribute triclinicSkyRateAttribute,
             SkyMapTableLocateMode skyMapTableLocateMode,
             Point2d locatePoint,
-            double textHight,
+            double textHeight,
             bool forRubberBand,
             Document doc,
             Layer currentLayer)
@@ -87,8 +87,8 @@ namespace ZalmeRex
                 triangleNumberKakkoEnd = customSettings.standard_TriangleNumberKakkoEnd;
             }
             s += modeTitle + " 三斜計算    最大分割角 = " + maxSeparateAngleText;
-            double lineSpacing = textHight * 0.5;
-            var textShape = AddTextShape(shapes, s, locatePoint, 0.0, textHight, lineSpacing, Alignment.TopLeft, customSettings.triclinicTextColorNumber, doc, currentLayer);
+            double lineSpacing = textHeight * 0.5;
+            var textShape = AddTextShape(shapes, s, locatePoint, 0.0, textHeight, lineSpacing, Alignment.TopLeft, customSettings.triclinicTextColorNumber, doc, currentLayer);
             Point2d[] bbox = textShape.GetBoundingBox();
             var bndBox = new BndBox(bbox[0], bbox[1]);
 
@@ -97,20 +97,20 @@ namespace ZalmeRex
             triclinicTriangleList.Sort((a, b) => Math.Sign(a.triangleNumber - b.triangleNumber));
             int triangleCount = triclinicTriangleList.Count;
 
-            double yTextSpace = textHight * 0.25;
-            double xTextSpace = textHight * 0.5;
-            double rowHeight = textHight + yTextSpace * 2;
+            double yTextSpace = textHeight * 0.25;
+            double xTextSpace = textHeight * 0.5;
+            double rowHeight = textHeight + yTextSpace * 2;
             // The two extra rows are the title row and the total row.
             int extraRows = 2;
-            // For example, textHight 2.5 gives yTextSpace 0.625 and rowHeight 3.75. With 10
+            // For example, textHeight 2.5 gives yTextSpace 0.625 and rowHeight 3.75. With 10
             // triangles that makes 12 rows, so tableHeight is 45.
             double tableHeight = rowHeight * (triangleCount + extraRows);
-            double tableWidth = textHight * customSettings.tableWidthTextScale;
-            int colmnCount = 4;
-            double colmnSpan = tableWidth / colmnCount;
-            double yLowerSpan = textHight * 0.5;
+            double tableWidth = textHeight * customSettings.tableWidthTextScale;
+            int columnCount = 4;
+            double columnSpan = tableWidth / columnCount;
+            double yLowerSpan = textHeight * 0.5;
 
-            double xSpaceRight = textHight * 4;
+            double xSpaceRight = textHeight * 4;
 
             Point2d locatePointCopy = new Point2d();
             if (skyMapTableLocateMode == SkyMapTableLocateMode.SkyMapTableLocateMode_LowerLower)
@@ -131,24 +131,24 @@ namespace ZalmeRex
                 locatePointCopy = locatePoint;
             }
 
-            double xInset = textHight;
+            double xInset = textHeight;
 
             // The heading was first placed at locatePoint only to measure its height. Here it is
             // moved to sit above the table's top edge, so the bounding box must be taken before
             // this move.
             textShape.Point = new Point2d(locatePointCopy.X + xInset, locatePointCopy.Y + yLowerSpan + bndBox.GetHeight());
-            for (int i = 0; i < colmnCount + 1; i++)
+            for (int i = 0; i < columnCount + 1; i++)
             {
-                double colmnHeight = tableHeight;
+                double columnHeight = tableHeight;
                 // Column lines 1 and 2 stop one row short of the bottom. This leaves the total row
                 // open across the first three columns, so the right-aligned total label in column
                 // 2 has room.
                 if (i > 0 && i < 3)
                 {
-                    colmnHeight -= rowHeight;
+                    columnHeight -= rowHeight;
                 }
-                Point2d p1 = new Point2d(locatePointCopy.X + colmnSpan * i, locatePointCopy.Y);
-                Point2d p2 = new Point2d(p1.X, locatePointCopy.Y - colmnHeight);
+                Point2d p1 = new Point2d(locatePointCopy.X + columnSpan * i, locatePointCopy.Y);
+                Point2d p2 = new Point2d(p1.X, locatePointCopy.Y - columnHeight);
                 LineShape lineShape = app.ShapeFactory.CreateLine(p1, p2);
                 doc.BasicShapeSettings.CopyToShape(lineShape);
                 lineShape.Layer = currentLayer;
@@ -204,17 +204,17 @@ namespace ZalmeRex
                     {
                         data = triclinicTriangleList[i - 1];
                     }
-                    for (int j = 0; j < colmnCount; j++)
+                    for (int j = 0; j < columnCount; j++)
                     {
                         if (j == 0)
                         {
                             alignment = Alignment.BottomCenter;
-                            p.X = locatePointCopy.X + colmnSpan * 0.5;
+                            p.X = locatePointCopy.X + columnSpan * 0.5;
                         }
                         else
                         {
                             alignment = Alignment.BottomRight;
-                            p.X = locatePointCopy.X + colmnSpan * (j + 1) - xTextSpace;
+                            p.X = locatePointCopy.X + columnSpan * (j + 1) - xTextSpace;
                         }
 
                         if (i == 0)
@@ -245,8 +245,8 @@ namespace ZalmeRex
                                 // raw areas, so the total row always equals the sum of the numbers
                                 // shown above it. TryParse uses the same current culture as
                                 // string.Format. If a value fails to parse, it adds 0.
-                                Double.TryParse(text, out double tmpArea);
-                                sum += tmpArea;
+                                Double.TryParse(text, out double printedArea);
+                                sum += printedArea;
                             }
                         }
                         else
@@ -262,7 +262,7 @@ namespace ZalmeRex
                         }
                         if (text != "")
                         {
-                            AddTextShape(shapes, text, p, 0.0, textHight, 0.0, alignment, customSettings.triclinicTextColorNumber, doc, currentLayer);
+                            AddTextShape(shapes, text, p, 0.0, textHeight, 0.0, alignment, customSettings.triclinicTextColorNumber, doc, currentLayer);
                         }
                     }
                 }
@@ -272,9 +272,9 @@ namespace ZalmeRex
             string sectorAngleString = string.Format(string.Format("{{0:f{0}}}", addInSettings.skymapAngleValueDecimals), sectorAngle);
             s = "扇形面積(扇形中心角 = " + sectorAngleString + "°)";
             // The footer starts one gap plus one text height below the table's bottom edge. Each
-            // later line steps down by lineSpacing + textHight from the previous line's anchor.
-            Point2d locationPoint = new Point2d(locatePointCopy.X + xInset, locatePointCopy.Y - tableHeight - yLowerSpan - textHight);
-            textShape = AddTextShape(shapes, s, locationPoint, 0.0, textHight, 0.0, Alignment.BottomLeft, customSettings.triclinicTextColorNumber, doc, currentLayer);
+            // later line steps down by lineSpacing + textHeight from the previous line's anchor.
+            Point2d locationPoint = new Point2d(locatePointCopy.X + xInset, locatePointCopy.Y - tableHeight - yLowerSpan - textHeight);
+            textShape = AddTextShape(shapes, s, locationPoint, 0.0, textHeight, 0.0, Alignment.BottomLeft, customSettings.triclinicTextColorNumber, doc, currentLayer);
             var sectorArea = triclinicSkyRateAttribute.sectorArea;
             string formatString = string.Format("{{0:f{0}}}", addInSettings.skymapAreaValueDecimals);
             s = string.Format(formatString, sectorArea);
@@ -282,43 +282,43 @@ namespace ZalmeRex
             // The value shares the baseline of its label and is right-aligned just inside the
             // table's right edge.
             locationPoint.Y = textShape.Point.Y;
-            textShape = AddTextShape(shapes, s, locationPoint, 0.0, textHight, 0.0, Alignment.BottomRight, customSettings.triclinicTextColorNumber, doc, currentLayer);
+            textShape = AddTextShape(shapes, s, locationPoint, 0.0, textHeight, 0.0, Alignment.BottomRight, customSettings.triclinicTextColorNumber, doc, currentLayer);
             s = "扇形面積 - 三斜面積合計 = 水平円射影面積";
             locationPoint.X = locatePointCopy.X + xInset;
-            locationPoint.Y = textShape.Point.Y - lineSpacing - textHight;
-            textShape = AddTextShape(shapes, s, locationPoint, 0.0, textHight, 0.0, Alignment.BottomLeft, customSettings.triclinicTextColorNumber, doc, currentLayer);
+            locationPoint.Y = textShape.Point.Y - lineSpacing - textHeight;
+            textShape = AddTextShape(shapes, s, locationPoint, 0.0, textHeight, 0.0, Alignment.BottomLeft, customSettings.triclinicTextColorNumber, doc, currentLayer);
             var circularProjectionArea = triclinicSkyRateAttribute.circularProjectionArea;
             string circularProjectionAreaString = string.Format(formatString, circularProjectionArea);
             s = circularProjectionAreaString;
             locationPoint.X = locatePointCopy.X + tableWidth - xTextSpace;
             locationPoint.Y = textShape.Point.Y;
-            textShape = AddTextShape(shapes, s, locationPoint, 0.0, textHight, 0.0, Alignment.BottomRight, customSettings.triclinicTextColorNumber, doc, currentLayer);
+            textShape = AddTextShape(shapes, s, locationPoint, 0.0, textHeight, 0.0, Alignment.BottomRight, customSettings.triclinicTextColorNumber, doc, currentLayer);
             s = "天空図円面積";
             locationPoint.X = locatePointCopy.X + xInset;
-            locationPoint.Y = textShape.Point.Y - lineSpacing - textHight;
-            textShape = AddTextShape(shapes, s, locationPoint, 0.0, textHight, 0.0, Alignment.BottomLeft, customSettings.triclinicTextColorNumber, doc, currentLayer);
+            locationPoint.Y = textShape.Point.Y - lineSpacing - textHeight;
+            textShape = AddTextShape(shapes, s, locationPoint, 0.0, textHeight, 0.0, Alignment.BottomLeft, customSettings.triclinicTextColorNumber, doc, currentLayer);
             var skyMapCircleArea = triclinicSkyRateAttribute.skyMapCircleArea;
             string skyMapCircleAreaString = string.Format(formatString, skyMapCircleArea);
             s = skyMapCircleAreaString;
             locationPoint.X = locatePointCopy.X + tableWidth - xTextSpace;
             locationPoint.Y = textShape.Point.Y;
-            textShape = AddTextShape(shapes, s, locationPoint, 0.0, textHight, 0.0, Alignment.BottomRight, customSettings.triclinicTextColorNumber, doc, currentLayer);
+            textShape = AddTextShape(shapes, s, locationPoint, 0.0, textHeight, 0.0, Alignment.BottomRight, customSettings.triclinicTextColorNumber, doc, currentLayer);
             s = "三斜計算";
             locationPoint.X = locatePointCopy.X + xInset;
-            locationPoint.Y = textShape.Point.Y - lineSpacing - textHight;
-            textShape = AddTextShape(shapes, s, locationPoint, 0.0, textHight, 0.0, Alignment.BottomLeft, customSettings.triclinicTextColorNumber, doc, currentLayer);
+            locationPoint.Y = textShape.Point.Y - lineSpacing - textHeight;
+            textShape = AddTextShape(shapes, s, locationPoint, 0.0, textHeight, 0.0, Alignment.BottomLeft, customSettings.triclinicTextColorNumber, doc, currentLayer);
             var skyRate = triclinicSkyRateAttribute.skyRate;
             string skyRateString = string.Format(string.Format("{{0:f{0}}}", addInSettings.skyRateValueDecimals), skyRate);
             // This formula line only shows the already formatted strings. The sky rate printed is
             // the stored skyRate, not a value recomputed from these strings.
             s = "(" + skyMapCircleAreaString + " - " + circularProjectionAreaString + ") / " + skyMapCircleAreaString + " * 100.0 = " + skyRateString;
             locationPoint.X = locatePointCopy.X + xInset;
-            locationPoint.Y = textShape.Point.Y - lineSpacing - textHight;
-            textShape = AddTextShape(shapes, s, locationPoint, 0.0, textHight, 0.0, Alignment.BottomLeft, customSettings.triclinicTextColorNumber, doc, currentLayer);
+            locationPoint.Y = textShape.Point.Y - lineSpacing - textHeight;
+            textShape = AddTextShape(shapes, s, locationPoint, 0.0, textHeight, 0.0, Alignment.BottomLeft, customSettings.triclinicTextColorNumber, doc, currentLayer);
             s = customSettings.skyRateHeadText + skyRateString + " %";
             locationPoint.X = locatePointCopy.X + tableWidth;
-            locationPoint.Y = textShape.Point.Y - lineSpacing - textHight;
-            textShape = AddTextShape(shapes, s, locationPoint, 0.0, textHight, 0.0, Alignment.BottomRight, customSettings.triclinicTextColorNumber, doc, currentLayer);
+            locationPoint.Y = textShape.Point.Y - lineSpacing - textHeight;
+            textShape = AddTextShape(shapes, s, locationPoint, 0.0, textHeight, 0.0, Alignment.BottomRight, customSettings.triclinicTextColorNumber, doc, currentLayer);
 
             return shapes;
         }
@@ -333,7 +333,7 @@ namespace ZalmeRex
         /// <param name="triclinicMode"></param>
         /// <param name="skyMapTableLocateMode"></param>
         /// <param name="locatePoint"></param>
-        /// <param name="textHight"></param>
+        /// <param name="textHeight"></param>
         /// <param name="forRubberBand"></param>
         /// <param name="doc"></param>
         /// <param name="currentLayer"></param>
@@ -346,7 +346,7 @@ namespace ZalmeRex
             TriclinicMode triclinicMode,
             SkyMapTableLocateMode skyMapTableLocateMode,
             Point2d locatePoint,
-            double textHight,
+            double textHeight,
             bool forRubberBand,
             Document doc,
             Layer currentLayer)
@@ -393,24 +393,24 @@ namespace ZalmeRex
 
             s += "建物位置確認表" + "  " + modeTitle;
 
-            double lineSpacing = textHight * 0.5;
-            var textShape = AddTextShape(shapes, s, locatePoint, 0.0, textHight, lineSpacing, Alignment.TopLeft, customSettings.triclinicTextColorNumber, doc, currentLayer);
+            double lineSpacing = textHeight * 0.5;
+            var textShape = AddTextShape(shapes, s, locatePoint, 0.0, textHeight, lineSpacing, Alignment.TopLeft, customSettings.triclinicTextColorNumber, doc, currentLayer);
             Point2d[] bbox = textShape.GetBoundingBox();
             var bndBox = new BndBox(bbox[0], bbox[1]);
 
             int positionRecordCount = positionDataItemList.Count;
 
-            double yTextSpace = textHight * 0.25;
-            double xTextSpace = textHight * 0.5;
-            double rowHeight = textHight + yTextSpace * 2;
+            double yTextSpace = textHeight * 0.25;
+            double xTextSpace = textHeight * 0.5;
+            double rowHeight = textHeight + yTextSpace * 2;
             // The three extra rows are the three header rows: group titles, column names and
             // units.
             int extraRows = 3;
             double tableHeight = rowHeight * (positionRecordCount + extraRows);
-            double tableWidth = textHight * customSettings.tableWidthTextScale;
-            int colmnCount = 6;
-            double colmnSpan = tableWidth / colmnCount;
-            double yLowerSpan = textHight * 0.5;
+            double tableWidth = textHeight * customSettings.tableWidthTextScale;
+            int columnCount = 6;
+            double columnSpan = tableWidth / columnCount;
+            double yLowerSpan = textHeight * 0.5;
 
             Point2d locatePointCopy = new Point2d();
             if (skyMapTableLocateMode == SkyMapTableLocateMode.SkyMapTableLocateMode_LowerLower || skyMapTableLocateMode == SkyMapTableLocateMode.SkyMapTableLocateMode_RightLower)
@@ -424,19 +424,18 @@ namespace ZalmeRex
                 locatePointCopy = locatePoint;
             }
             
-            double xInset = textHight;
+            double xInset = textHeight;
             textShape.Point = new Point2d(locatePointCopy.X + xInset, locatePointCopy.Y + yLowerSpan + bndBox.GetHeight());
-            for (int i = 0; i < colmnCount + 1; i++)
+            for (int i = 0; i < columnCount + 1; i++)
             {
-                double colmnHeight = locatePointCopy.Y;
-                // The value here is the top y of the line, despite its name. Lines 2, 4 and 5
-                // start one row below the top, which merges the first header row across columns
-                // 1–2 and 3–5. That is why 配置図 is centred on line 2 and 天空図 in column 4.
+                double columnTopY = locatePointCopy.Y;
+                // Lines 2, 4 and 5 start one row below the top, which merges the first header row across
+                // columns 1–2 and 3–5. That is why 配置図 is centred on line 2 and 天空図 in column 4.
                 if (i == 2 || i == 4 || i == 5)
                 {
-                    colmnHeight -= rowHeight;
+                    columnTopY -= rowHeight;
                 }
-                Point2d p1 = new Point2d(locatePointCopy.X + colmnSpan * i, colmnHeight);
+                Point2d p1 = new Point2d(locatePointCopy.X + columnSpan * i, columnTopY);
                 Point2d p2 = new Point2d(p1.X, locatePointCopy.Y - tableHeight);
                 LineShape lineShape = app.ShapeFactory.CreateLine(p1, p2);
                 doc.BasicShapeSettings.CopyToShape(lineShape);
@@ -458,7 +457,7 @@ namespace ZalmeRex
                 double x1 = locatePointCopy.X;
                 if (i == 1)
                 {
-                    x1 += colmnSpan;
+                    x1 += columnSpan;
                 }
                 else if (i == 2)
                 {
@@ -497,7 +496,7 @@ namespace ZalmeRex
                     if (i == 0)
                     {
                         alignment = Alignment.MiddleCenter;
-                        for (int j = 0; j < colmnCount; j++)
+                        for (int j = 0; j < columnCount; j++)
                         {
                             text = titles1[j];
                             if (text == "")
@@ -507,26 +506,26 @@ namespace ZalmeRex
                             if (j == 0)
                             {
                                 p.Y = locatePointCopy.Y - rowHeight;
-                                p.X = locatePointCopy.X + colmnSpan * 0.5;
+                                p.X = locatePointCopy.X + columnSpan * 0.5;
                             }
                             else if (j == 1)
                             {
-                                p.X = locatePointCopy.X + colmnSpan * (j + 1);
+                                p.X = locatePointCopy.X + columnSpan * (j + 1);
                                 p.Y = locatePointCopy.Y - rowHeight * (i + 1) + rowHeight * 0.5;
                             }
                             else if (j == 4)
                             {
-                                p.X = locatePointCopy.X + colmnSpan * (j + 1) - colmnSpan * 0.5;
+                                p.X = locatePointCopy.X + columnSpan * (j + 1) - columnSpan * 0.5;
                                 p.Y = locatePointCopy.Y - rowHeight * (i + 1) + rowHeight * 0.5;
                             }
                             
-                            AddTextShape(shapes, text, p, 0.0, textHight, 0.0, alignment, customSettings.triclinicTextColorNumber, doc, currentLayer);
+                            AddTextShape(shapes, text, p, 0.0, textHeight, 0.0, alignment, customSettings.triclinicTextColorNumber, doc, currentLayer);
                         }
                     }
                     else if (i == 1)
                     {
                         p.Y = locatePointCopy.Y - rowHeight * (i + 1) + rowHeight * 0.5;
-                        for (int j = 0; j < colmnCount; j++)
+                        for (int j = 0; j < columnCount; j++)
                         {
                             text = titles2[j];
                             if (text == "")
@@ -536,29 +535,29 @@ namespace ZalmeRex
                             if (j == 0)
                             {
                                 alignment = Alignment.TopCenter;
-                                p.X = locatePointCopy.X + colmnSpan * 0.5;
+                                p.X = locatePointCopy.X + columnSpan * 0.5;
                             }
                             else
                             {
                                 alignment = Alignment.MiddleRight;
-                                p.X = locatePointCopy.X + colmnSpan * (j + 1) - xTextSpace;
+                                p.X = locatePointCopy.X + columnSpan * (j + 1) - xTextSpace;
                             }
-                            AddTextShape(shapes, text, p, 0.0, textHight, 0.0, alignment, customSettings.triclinicTextColorNumber, doc, currentLayer);
+                            AddTextShape(shapes, text, p, 0.0, textHeight, 0.0, alignment, customSettings.triclinicTextColorNumber, doc, currentLayer);
                         }
                     }
                     else if (i == 2)
                     {
                         alignment = Alignment.MiddleRight;
                         p.Y = locatePointCopy.Y - rowHeight * (i + 1) + rowHeight * 0.5;
-                        for (int j = 0; j < colmnCount; j++)
+                        for (int j = 0; j < columnCount; j++)
                         {
                             text = titles3[j];
                             if (text == "")
                             {
                                 continue;
                             }
-                            p.X = locatePointCopy.X + colmnSpan * (j + 1) - xTextSpace;
-                            AddTextShape(shapes, text, p, 0.0, textHight, 0.0, alignment, customSettings.triclinicTextColorNumber, doc, currentLayer);
+                            p.X = locatePointCopy.X + columnSpan * (j + 1) - xTextSpace;
+                            AddTextShape(shapes, text, p, 0.0, textHeight, 0.0, alignment, customSettings.triclinicTextColorNumber, doc, currentLayer);
                         }
                     }
                     else
@@ -566,7 +565,7 @@ namespace ZalmeRex
                         // Data rows start after the three header rows, so item index = row −
                         // extraRows.
                         var data = positionDataItemList[i - extraRows];
-                        for (int j = 0; j < colmnCount; j++)
+                        for (int j = 0; j < columnCount; j++)
                         {
                             var number = 0;
                             var length = 0.0;
@@ -598,14 +597,14 @@ namespace ZalmeRex
                             if (j == 0)
                             {
                                 p.Y = locatePointCopy.Y - rowHeight * (i + 1) + yTextSpace;
-                                p.X = locatePointCopy.X + colmnSpan * 0.5;
+                                p.X = locatePointCopy.X + columnSpan * 0.5;
                                 text = positionNumberKakkoStart + number.ToString() + positionNumberKakkoEnd;
                                 alignment = Alignment.BottomCenter;
                             }
                             else
                             {
                                 p.Y = locatePointCopy.Y - rowHeight * (i + 1) + yTextSpace;
-                                p.X = locatePointCopy.X + colmnSpan * (j + 1) - xTextSpace;
+                                p.X = locatePointCopy.X + columnSpan * (j + 1) - xTextSpace;
                                 if (j == 3 || j == 4)
                                 {
                                     double length2 = Math.Round(length, addInSettings.skymapAngleValueDecimals, MidpointRounding.AwayFromZero);
@@ -618,7 +617,7 @@ namespace ZalmeRex
                                 }
                                 alignment = Alignment.BottomRight;
                             }
-                            AddTextShape(shapes, text, p, 0.0, textHight, 0.0, alignment, customSettings.triclinicTextColorNumber, doc, currentLayer);
+                            AddTextShape(shapes, text, p, 0.0, textHeight, 0.0, alignment, customSettings.triclinicTextColorNumber, doc, currentLayer);
                         }
                     }
                 }
@@ -666,8 +665,8 @@ namespace ZalmeRex
                     {
                         var number = baseLine3D.startPointSidePositionNumber;
                         var baseLinePoint = baseLine3D.line.StartPoint;
-                        var baseLineHight = baseLine3D.startPointHeight;
-                        var positionDataItem = CreatePositionDataItem(dueNorthDeg, samplingPoint, hemisphereRadius, number, baseLinePoint, baseLineHight);
+                        var baseLineHeight = baseLine3D.startPointHeight;
+                        var positionDataItem = CreatePositionDataItem(dueNorthDeg, samplingPoint, hemisphereRadius, number, baseLinePoint, baseLineHeight);
                         // Points whose projection cannot be computed are left out of the list.
                         if (positionDataItem == null)
                         {
@@ -696,8 +695,8 @@ namespace ZalmeRex
                     {
                         var number = baseLine3D.endPointSidePositionNumber;
                         var baseLinePoint = baseLine3D.line.EndPoint;
-                        var baseLineHight = baseLine3D.endPointHeight;
-                        var positionDataItem = CreatePositionDataItem(dueNorthDeg, samplingPoint, hemisphereRadius, number, baseLinePoint, baseLineHight);
+                        var baseLineHeight = baseLine3D.endPointHeight;
+                        var positionDataItem = CreatePositionDataItem(dueNorthDeg, samplingPoint, hemisphereRadius, number, baseLinePoint, baseLineHeight);
                         if (positionDataItem != null)
                         {
                             positionDataItemList.Add(positionDataItem);
@@ -733,7 +732,7 @@ namespace ZalmeRex
         /// <param name="hemisphereRadius"></param>
         /// <param name="number"></param>
         /// <param name="baseLinePoint"></param>
-        /// <param name="baseLineHight"></param>
+        /// <param name="baseLineHeight"></param>
         /// <returns></returns>
         private PositionDataItem CreatePositionDataItem(
             double dueNorthDeg,
@@ -741,7 +740,7 @@ namespace ZalmeRex
             double hemisphereRadius,
             int number,
             Point2d baseLinePoint,
-            double baseLineHight)
+            double baseLineHeight)
         {
             // 射影上の距離
             double x;
@@ -753,7 +752,7 @@ namespace ZalmeRex
                 samplingPoint,
                 hemisphereRadius,
                 baseLinePoint,
-                baseLineHight,
+                baseLineHeight,
                 out x,
                 out y))
             {
@@ -763,15 +762,15 @@ namespace ZalmeRex
             // The distance and height are divided by 1000 to give the metre values listed under
             // 実寸(m).
             double dist = app.Geometry.GetDistance(samplingPoint, baseLinePoint) / 1000.0;
-            double hight = baseLineHight / 1000.0;
+            double height = baseLineHeight / 1000.0;
             double angle = y;
             double dist2D = x;
             // The projected distance is x = R·cos(h), so h = acos(x / R). For example, R = 100 and
             // x = 50 gives h = 60°. A ratio outside [-1, 1] makes Math.Acos return NaN.
             double drc = dist2D / hemisphereRadius;
-            double angl3 = app.Geometry.RadianToDegree(Math.Acos(drc));
+            double angleDegH = app.Geometry.RadianToDegree(Math.Acos(drc));
             double distr = dist2D;
-            var postitionDataItem = new PositionDataItem(number, dist, hight, angle, angl3, distr);
+            var postitionDataItem = new PositionDataItem(number, dist, height, angle, angleDegH, distr);
 
             return postitionDataItem;
         }
@@ -783,7 +782,7 @@ namespace ZalmeRex
         /// <param name="str"></param>
         /// <param name="locatePoint"></param>
         /// <param name="angle"></param>
-        /// <param name="textHight"></param>
+        /// <param name="textHeight"></param>
         /// <param name="lineSpacing"></param>
         /// <param name="alignment"></param>
         /// <param name="colorNumber"></param>
@@ -795,7 +794,7 @@ namespace ZalmeRex
             string str,
             Point2d locatePoint,
             double angle,
-            double textHight,
+            double textHeight,
             double lineSpacing,
             Alignment alignment,
             int colorNumber,
@@ -806,7 +805,7 @@ namespace ZalmeRex
             // The document text settings are copied first, so the explicit height, spacing,
             // alignment and colour below override them.
             doc.TextSettings.CopyToShape(textShape);
-            textShape.FontHeight = textHight;
+            textShape.FontHeight = textHeight;
             textShape.DirectionVertical = false;
             textShape.LineSpacing = lineSpacing;
             textShape.Alignment = alignment;

@@ -282,7 +282,7 @@ namespace ZalmeRex
         private List<Shape> CreateTriclinicTriangleShapeList(List<TriclinicTriangle> triclinicTriangleList,
             TriclinicMode triclinicMode,
             double hemisphereRadius, bool isCenterPointInside, Document doc, Layer currentLayer,
-            double textHight)
+            double textHeight)
         {
 
 
@@ -427,16 +427,16 @@ namespace ZalmeRex
                 kakkoEnd = customSettings.plan_TriangleNumberKakkoEnd;
             }
 
-            foreach (TriclinicTriangle tlinicTriangle in triclinicTriangleList)
+            foreach (TriclinicTriangle triclinicTriangle in triclinicTriangleList)
             {
-                string text = kakkoStart + tlinicTriangle.triangleNumber.ToString() + kakkoEnd;
+                string text = kakkoStart + triclinicTriangle.triangleNumber.ToString() + kakkoEnd;
 
                 var triangleNumberTextShape = app.ShapeFactory.CreateText(text, centerPoint, 0);
                 doc.TextSettings.CopyToShape(triangleNumberTextShape);
                 triangleNumberTextShape.DirectionVertical = false;
 
-                Point2d bLinePoint = tlinicTriangle.baselinePoint;
-                Point2d hLinePoint = tlinicTriangle.hightlineTopPoint;
+                Point2d bLinePoint = triclinicTriangle.baselinePoint;
+                Point2d hLinePoint = triclinicTriangle.hightlineTopPoint;
 
                 var middlePoint = app.Geometry.GetMiddlePoint(bLinePoint, hLinePoint);
 
@@ -451,7 +451,7 @@ namespace ZalmeRex
                 point2 = app.Geometry.RotatePoint(point2, centerPoint, angleDeg);
 
                 triangleNumberTextShape.Point = point2;
-                triangleNumberTextShape.FontHeight = textHight;
+                triangleNumberTextShape.FontHeight = textHeight;
                 triangleNumberTextShape.Alignment = Alignment.MiddleCenter;
                 triangleNumberTextShape.Layer = currentLayer;
 
@@ -544,11 +544,11 @@ namespace ZalmeRex
 
             selectedOtherLineIndex = -1;
 
-            Point2d radStart = new Point2d(centerPoint.X + radius, centerPoint.Y);
+            Point2d radEnd = new Point2d(centerPoint.X + radius, centerPoint.Y);
 
-            radStart = app.Geometry.RotatePoint(radStart, centerPoint, lineAngleDeg);
+            radEnd = app.Geometry.RotatePoint(radEnd, centerPoint, lineAngleDeg);
 
-            LineShape radiusLine = app.ShapeFactory.CreateLine(centerPoint, radStart);
+            LineShape radiusLine = app.ShapeFactory.CreateLine(centerPoint, radEnd);
 
             List<IntersectionPointInfo2> ip2List = new List<IntersectionPointInfo2>();
 
@@ -615,17 +615,17 @@ namespace ZalmeRex
 
             usedBaseLineID = -1;
 
-            Point2d radStart1 = new Point2d(centerPoint.X + radius, centerPoint.Y);
+            Point2d radEnd1 = new Point2d(centerPoint.X + radius, centerPoint.Y);
 
-            radStart1 = app.Geometry.RotatePoint(radStart1, centerPoint, lineAngleDeg1);
+            radEnd1 = app.Geometry.RotatePoint(radEnd1, centerPoint, lineAngleDeg1);
 
-            LineShape radiusLine1 = app.ShapeFactory.CreateLine(centerPoint, radStart1);
+            LineShape radiusLine1 = app.ShapeFactory.CreateLine(centerPoint, radEnd1);
 
-            Point2d radStart2 = new Point2d(centerPoint.X + radius, centerPoint.Y);
+            Point2d radEnd2 = new Point2d(centerPoint.X + radius, centerPoint.Y);
 
-            radStart2 = app.Geometry.RotatePoint(radStart2, centerPoint, lineAngleDeg2);
+            radEnd2 = app.Geometry.RotatePoint(radEnd2, centerPoint, lineAngleDeg2);
 
-            LineShape radiusLine2 = app.ShapeFactory.CreateLine(centerPoint, radStart2);
+            LineShape radiusLine2 = app.ShapeFactory.CreateLine(centerPoint, radEnd2);
 
             List<IntersectionPointInfo3> sameAngleLine1SpList =
                 GetIntersectionPointInfo3List(radiusLine1,
@@ -693,11 +693,11 @@ namespace ZalmeRex
 
                 int baseLineID = triangleLines[sameAngleLineIndex].baseLineID;
 
-                int c1_2 = triangleLines.Count((o) => o.baseLineID == baseLineID);
+                int sameIdLineCount = triangleLines.Count((o) => o.baseLineID == baseLineID);
 
                 // Indices whose base line ID appears on more than one triangle line are skipped
                 // entirely.
-                if (c1_2 == 1)
+                if (sameIdLineCount == 1)
                 {
                     //同角度での該当ラインIDがかぶっているのは除く
                     //割り切れないデータではありえないのでありえないデータは判別できているから対応した
@@ -861,14 +861,14 @@ namespace ZalmeRex
         /// Rotates first and then mirrors across the line through the centre at mirrorLineAngle;
         /// swapping the order changes the result. The 100 only gives that line a direction.
         /// </summary>
-        public void RotateAndMirrorShapes(List<Shape> ewsnShapes, Point2d centerPoint, double rotateAngle, double mirrorLineAngle)
+        public void RotateAndMirrorShapes(List<Shape> shapes, Point2d centerPoint, double rotateAngle, double mirrorLineAngle)
         {
             Point2d pt1 = centerPoint;
             Point2d pt2 = new Point2d(centerPoint.X + 100, centerPoint.Y);
 
             pt2 = app.Geometry.RotatePoint(pt2, centerPoint, mirrorLineAngle);
 
-            foreach (var sp in ewsnShapes)
+            foreach (var sp in shapes)
             {
                 sp.Rotate(centerPoint, rotateAngle);
                 sp.Mirror(pt1, pt2);
