@@ -4,8 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using RootPro.RootProCAD;
 using RootPro.RootProCAD.Geometry;
-using System.Resources;
-using System.Security.Cryptography;
 
 
 namespace ZalmeRex
@@ -18,8 +16,6 @@ namespace ZalmeRex
         /// </summary>
         public bool IsConnectedBaseLine3D(BaseLine3D baseLine1, BaseLine3D baseLine2)
         {
-            //ベースライン１：ベースライン番号
-            int baseLineID1 = baseLine1.baseLineID;
             //ベースライン１：水平線始点
             Point2d point1 = baseLine1.line.StartPoint;
             //ベースライン１：水平線終点
@@ -28,8 +24,6 @@ namespace ZalmeRex
             double height1 = baseLine1.startPointHeight;
             //ベースライン１：指定高さ終点
             double height2 = baseLine1.endPointHeight;
-            //ベースライン２：ベースライン番号
-            int baseLineID2 = baseLine2.baseLineID;
             //ベースライン２：水平線始点
             Point2d point11 = baseLine2.line.StartPoint;
             //ベースライン２：水平線終点
@@ -153,7 +147,7 @@ namespace ZalmeRex
         List<Shape> CreatsolarTrajectoryShapeList(Point2d centerPoint, double hemisphereRadius, double dueNorthDeg, double latitudeDeg, bool interval10Minutes, bool drawSeasonsSolarTrajectoryFlg, double textHeight, List<Shape> solarSeasonNameShape, Document doc, Layer currentLayer)
         {
             List<Shape> solarTrajectoryShapeList = new List<Shape>();
-            double latitudeRad = latitudeDeg * (Math.PI / 180.0);
+            double latitudeRad = latitudeDeg * DtoR;
             int startHour = 8;
             int endHour = 16;
             int interval = 600;
@@ -202,7 +196,7 @@ namespace ZalmeRex
                     // rim, at 90° it sits at the center.
                     double projectedRadius = hemisphereRadius * Math.Cos(height);//太陽高度値によって計算される半径の長さ
                     Point2d rpoint = new Point2d(centerPoint.X + projectedRadius, centerPoint.Y);
-                    double dirDeg = dirRad * (180.0 / Math.PI);
+                    double dirDeg = dirRad * RtoD;
                     rpoint = app.Geometry.RotatePoint(rpoint, centerPoint, dirDeg);
 
                     if (count == 0)
@@ -576,17 +570,17 @@ namespace ZalmeRex
             {
                 // Without measured data, the circle area is computed from the radius and the
                 // projection area and sky rate stay 0.
-                double outputSkymapArea = hemisphereRadius * hemisphereRadius * Math.PI;
-                outputSkymapArea = GetSkymapRoundValue(outputSkymapArea, triclinicMode, addInSettings.skymapAreaValueDecimals);
-                double ordinorySkymapArea = 0;
-                double ddyRateSkymapArea = 0;
+                double skyMapCircleArea = hemisphereRadius * hemisphereRadius * Math.PI;
+                skyMapCircleArea = GetSkymapRoundValue(skyMapCircleArea, triclinicMode, addInSettings.skymapAreaValueDecimals);
+                double circularProjectionArea = 0;
+                double skyRate = 0;
 
                 //実測時
                 if (triclinicSkyRateAttribute != null)
                 {
-                    outputSkymapArea = triclinicSkyRateAttribute.skyMapCircleArea;
-                    ordinorySkymapArea = triclinicSkyRateAttribute.circularProjectionArea;
-                    ddyRateSkymapArea = triclinicSkyRateAttribute.skyRate;
+                    skyMapCircleArea = triclinicSkyRateAttribute.skyMapCircleArea;
+                    circularProjectionArea = triclinicSkyRateAttribute.circularProjectionArea;
+                    skyRate = triclinicSkyRateAttribute.skyRate;
                 }
 
                 if (circularProjectionAreaCheckBox.Checked && !(onlySkyRate))
@@ -596,11 +590,9 @@ namespace ZalmeRex
                         ptTxt.Y -= textHeight + rowInterval;
                     }
 
-                    double skyMapCircleArea = outputSkymapArea;
                     string cellFormat = string.Format("{{0:f{0}}}", addInSettings.skymapAreaValueDecimals);
                     string cellVal1L = string.Format(cellFormat, skyMapCircleArea);
-                    double aBezierArea = ordinorySkymapArea;
-                    string cellVal1R = string.Format(cellFormat, aBezierArea);
+                    string cellVal1R = string.Format(cellFormat, circularProjectionArea);
 
                     cellText = "水平円射影面積 " + cellVal1L + " , " + cellVal1R;
 
@@ -619,7 +611,6 @@ namespace ZalmeRex
                         ptTxt.Y -= textHeight + rowInterval;
                     }
 
-                    double skyRate = ddyRateSkymapArea;
                     string cellVal2 = string.Format(string.Format("{{0:f{0}}}", addInSettings.skyRateValueDecimals), skyRate);
                     cellText = customSettings.skyRateHeadText + cellVal2 + " %";
 

@@ -160,8 +160,7 @@ namespace ZalmeRex
                 int baseLineID = orthographicProjectionShape.baseLineID;
                 //十字線のXの＋方向の線でアウトラインとの交点を検査（Intersectionメソッドで評価（面と線の重なり判定））
                 IntersectionPoint[] array = crossLineShape.GetIntersectionPoint(polylineShape);
-                int num3 = array.Length;
-                for (int j = 0; j < num3; j++)
+                for (int j = 0; j < array.Length; j++)
                 {
                     IntersectionPoint intersectionPoint = array[j];
                     // The parameter is taken on the ray (shape 1), so it orders crossings by their
@@ -348,8 +347,7 @@ namespace ZalmeRex
 
             // The hemisphere radius is passed as the denominator together with the summed angles
             // and areas. The ratio itself is worked out inside TriclinicSkyRateAttribute.
-            TriclinicSkyRateAttribute triclinicSkyRateAttribute = new TriclinicSkyRateAttribute(triclinicMode, denominator, totalAngle, totalArea, addInSettings);
-            return triclinicSkyRateAttribute;
+            return new TriclinicSkyRateAttribute(triclinicMode, denominator, totalAngle, totalArea, addInSettings);
         }
 
         /// <summary>
@@ -413,7 +411,6 @@ namespace ZalmeRex
             foreach (OrthographicProjectionShape orthographicProjectionShape in orthographicProjectionShapeList)
             {
                 Point2d[] polylinePoints = orthographicProjectionShape.polylineShape.Points;
-                int length = polylinePoints.Length;
                 Point2d startPoint = polylinePoints.First();
                 Point2d endPoint = polylinePoints.Last();
 
@@ -532,8 +529,7 @@ namespace ZalmeRex
                     {
                         PolylineShape polylineShape2 = shapes[j].polylineShape;
                         IntersectionPoint[] array = polylineShape.GetIntersectionPoint(polylineShape2);
-                        int num2 = array.Length;
-                        for (int k = 0; k < num2; k++)
+                        for (int k = 0; k < array.Length; k++)
                         {
                             Point2d vertexPoint = array[k].PointOnShape1.Point;
                             TriangleLine triangleLine = new TriangleLine(basePolyId, centerPoint, vertexPoint);
@@ -561,8 +557,7 @@ namespace ZalmeRex
                     IntersectionPoint[] array = linepolyline.GetIntersectionPoint(shape2);
                     if (array.Length != 0)
                     {
-                        int num2 = array.Length;
-                        for (int k = 0; k < num2; k++)
+                        for (int k = 0; k < array.Length; k++)
                         {
                             Point2d vertexPoint2 = array[k].PointOnShape1.Point;
                             // Any crossing other than the vertex itself means the sight line

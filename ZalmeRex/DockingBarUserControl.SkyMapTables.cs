@@ -1,7 +1,6 @@
 using RootPro.RootProCAD;
 using RootPro.RootProCAD.Geometry;
 using System;
-using System.AddIn;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
@@ -167,9 +166,8 @@ namespace ZalmeRex
             // A table with n rows needs n + 1 horizontal lines.
             for (int i = 0; i < triangleCount + extraRows + 1; i++)
             {
-                double rowWidth = tableWidth;
                 Point2d p1 = new Point2d(locatePointCopy.X, locatePointCopy.Y - rowHeight * i);
-                Point2d p2 = new Point2d(locatePointCopy.X + rowWidth, p1.Y);
+                Point2d p2 = new Point2d(locatePointCopy.X + tableWidth, p1.Y);
                 LineShape lineShape = app.ShapeFactory.CreateLine(p1, p2);
                 doc.BasicShapeSettings.CopyToShape(lineShape);
                 lineShape.Layer = currentLayer;
@@ -229,18 +227,15 @@ namespace ZalmeRex
                             }
                             else if (j == 1)
                             {
-                                var baseLineLength = data.baselineLength;
-                                text = string.Format(string.Format("{{0:f{0}}}", addInSettings.skymapTriangleLengthValueDecimals), baseLineLength);
+                                text = string.Format(string.Format("{{0:f{0}}}", addInSettings.skymapTriangleLengthValueDecimals), data.baselineLength);
                             }
                             else if (j == 2)
                             {
-                                var hight = data.hight;
-                                text = string.Format(string.Format("{{0:f{0}}}", addInSettings.skymapTriangleLengthValueDecimals), hight);
+                                text = string.Format(string.Format("{{0:f{0}}}", addInSettings.skymapTriangleLengthValueDecimals), data.hight);
                             }
                             else if (j == 3)
                             {
-                                var area = data.triangleArea;
-                                text = string.Format(string.Format("{{0:f{0}}}", addInSettings.skymapAreaValueDecimals), area);
+                                text = string.Format(string.Format("{{0:f{0}}}", addInSettings.skymapAreaValueDecimals), data.triangleArea);
                                 // The total adds up the rounded, printed values rather than the
                                 // raw areas, so the total row always equals the sum of the numbers
                                 // shown above it. TryParse uses the same current culture as
@@ -268,8 +263,7 @@ namespace ZalmeRex
                 }
             }
 
-            double sectorAngle = triclinicSkyRateAttribute.sectorAngleDeg;
-            string sectorAngleString = string.Format(string.Format("{{0:f{0}}}", addInSettings.skymapAngleValueDecimals), sectorAngle);
+            string sectorAngleString = string.Format(string.Format("{{0:f{0}}}", addInSettings.skymapAngleValueDecimals), triclinicSkyRateAttribute.sectorAngleDeg);
             s = "扇形面積(扇形中心角 = " + sectorAngleString + "°)";
             // The footer starts one gap plus one text height below the table's bottom edge. Each
             // later line steps down by lineSpacing + textHeight from the previous line's anchor.
@@ -287,8 +281,7 @@ namespace ZalmeRex
             locationPoint.X = locatePointCopy.X + xInset;
             locationPoint.Y = textShape.Point.Y - lineSpacing - textHeight;
             textShape = AddTextShape(shapes, s, locationPoint, 0.0, textHeight, 0.0, Alignment.BottomLeft, customSettings.triclinicTextColorNumber, doc, currentLayer);
-            var circularProjectionArea = triclinicSkyRateAttribute.circularProjectionArea;
-            string circularProjectionAreaString = string.Format(formatString, circularProjectionArea);
+            string circularProjectionAreaString = string.Format(formatString, triclinicSkyRateAttribute.circularProjectionArea);
             s = circularProjectionAreaString;
             locationPoint.X = locatePointCopy.X + tableWidth - xTextSpace;
             locationPoint.Y = textShape.Point.Y;
@@ -297,8 +290,7 @@ namespace ZalmeRex
             locationPoint.X = locatePointCopy.X + xInset;
             locationPoint.Y = textShape.Point.Y - lineSpacing - textHeight;
             textShape = AddTextShape(shapes, s, locationPoint, 0.0, textHeight, 0.0, Alignment.BottomLeft, customSettings.triclinicTextColorNumber, doc, currentLayer);
-            var skyMapCircleArea = triclinicSkyRateAttribute.skyMapCircleArea;
-            string skyMapCircleAreaString = string.Format(formatString, skyMapCircleArea);
+            string skyMapCircleAreaString = string.Format(formatString, triclinicSkyRateAttribute.skyMapCircleArea);
             s = skyMapCircleAreaString;
             locationPoint.X = locatePointCopy.X + tableWidth - xTextSpace;
             locationPoint.Y = textShape.Point.Y;
@@ -307,8 +299,7 @@ namespace ZalmeRex
             locationPoint.X = locatePointCopy.X + xInset;
             locationPoint.Y = textShape.Point.Y - lineSpacing - textHeight;
             textShape = AddTextShape(shapes, s, locationPoint, 0.0, textHeight, 0.0, Alignment.BottomLeft, customSettings.triclinicTextColorNumber, doc, currentLayer);
-            var skyRate = triclinicSkyRateAttribute.skyRate;
-            string skyRateString = string.Format(string.Format("{{0:f{0}}}", addInSettings.skyRateValueDecimals), skyRate);
+            string skyRateString = string.Format(string.Format("{{0:f{0}}}", addInSettings.skyRateValueDecimals), triclinicSkyRateAttribute.skyRate);
             // This formula line only shows the already formatted strings. The sky rate printed is
             // the stored skyRate, not a value recomputed from these strings.
             s = "(" + skyMapCircleAreaString + " - " + circularProjectionAreaString + ") / " + skyMapCircleAreaString + " * 100.0 = " + skyRateString;
@@ -743,18 +734,18 @@ namespace ZalmeRex
             double baseLineHeight)
         {
             // 射影上の距離
-            double x;
+            double dist2D;
             // 方位角
-            double y;
-            // x receives the distance on the projection and y the bearing. A false result means no
-            // item is made and null is returned.
+            double angle;
+            // dist2D receives the distance on the projection and angle the bearing. A false result
+            // means no item is made and null is returned.
             if (!GetOrthographicProjectionDistanceAndAngle(
                 samplingPoint,
                 hemisphereRadius,
                 baseLinePoint,
                 baseLineHeight,
-                out x,
-                out y))
+                out dist2D,
+                out angle))
             {
                 return null;
             }
@@ -763,16 +754,11 @@ namespace ZalmeRex
             // 実寸(m).
             double dist = app.Geometry.GetDistance(samplingPoint, baseLinePoint) / 1000.0;
             double height = baseLineHeight / 1000.0;
-            double angle = y;
-            double dist2D = x;
             // The projected distance is x = R·cos(h), so h = acos(x / R). For example, R = 100 and
             // x = 50 gives h = 60°. A ratio outside [-1, 1] makes Math.Acos return NaN.
             double drc = dist2D / hemisphereRadius;
             double angleDegH = app.Geometry.RadianToDegree(Math.Acos(drc));
-            double distr = dist2D;
-            var postitionDataItem = new PositionDataItem(number, dist, height, angle, angleDegH, distr);
-
-            return postitionDataItem;
+            return new PositionDataItem(number, dist, height, angle, angleDegH, dist2D);
         }
 
         /// <summary>

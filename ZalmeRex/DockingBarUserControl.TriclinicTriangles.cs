@@ -3,7 +3,6 @@ using RootPro.RootProCAD.Geometry;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Windows;
 using System.Windows.Forms;
 using Point2d = RootPro.RootProCAD.Geometry.Point2d;
 
@@ -239,10 +238,6 @@ namespace ZalmeRex
             {
                 return triangleInfoShapeList;
             }
-
-            // Every entry is taken to share this centre; it is read from the first entry once the
-            // empty case has returned.
-            Point2d centerPoint = triangleInfoList[0].centerPoint;
 
             for (int t = 0; t < triangleInfoListCount; t++)
             {
