@@ -226,8 +226,8 @@ namespace ZalmeRex // 過去の履歴があるのでデフォルトのNameSpace�
 
             string folderPath = Path.GetDirectoryName(app.AddInFullPath) + @"\";
 
-            string objectFileName = folderPath + helpFileNameA;
-            string objectFileName2 = folderPath + helpFileNameB;
+            string objectFileName = folderPath + shadowDrawingHelpFileName;
+            string objectFileName2 = folderPath + skyMapHelpFileName;
 
             DocumentCollection dc = app.Documents;
             // Both help drawings are opened each time; the selected tab only decides which one

@@ -32,8 +32,8 @@ namespace ZalmeRex
 		public string RC_AddInSettingsXmlFileName = "ZalmeRexAddInSettings.xml";
 
 		string AddInProgramName = "ObleTia CAD";
-		string helpFileNameA = "使い方(日影図).rpcd";
-		string helpFileNameB = "使い方(天空図).rpcd";
+		string shadowDrawingHelpFileName = "使い方(日影図).rpcd";
+		string skyMapHelpFileName = "使い方(天空図).rpcd";
 
 		//=====================================================
 		//  コマンド
@@ -259,12 +259,12 @@ namespace ZalmeRex
 			Point2d basePoint = locatePointItem.Point;
 
 			// Shapeを作成する
-			List<Shape> shapeltsResult = CreateSkyRateCompValueShapes(drawing, (TextShape)shapeA, (TextShape)shapeB, skyRateA, skyRateB, basePoint);
+			List<Shape> resultShapes = CreateSkyRateCompValueShapes(drawing, (TextShape)shapeA, (TextShape)shapeB, skyRateA, skyRateB, basePoint);
 
 			// Both shapes are added inside one undo unit, so a single undo removes the result text
 			// and the symbol together.
 			document.UndoManager.BeginUndoUnit();
-			foreach (var shape in shapeltsResult) {
+			foreach (var shape in resultShapes) {
 				drawing.Shapes.Add(shape);
 			}
 			document.UndoManager.EndUndoUnit();
@@ -281,7 +281,7 @@ namespace ZalmeRex
 			// Trailing spaces are removed first so that a final "%" followed by blanks still
 			// passes the check below.
 			text = text.TrimEnd();
-			int textLegth = text.Length;
+			int textLength = text.Length;
 
 			// 天空率文字列位置取得
 			int headTextPos = text.IndexOf(customSettings.skyRateHeadText);
@@ -292,7 +292,7 @@ namespace ZalmeRex
 			// 天空率値文字列取得
 			int headTextLength = customSettings.skyRateHeadText.Length;
 			int startPos = headTextPos + headTextLength;
-			int textSize = textLegth - startPos;
+			int textSize = textLength - startPos;
 			// If the head text ends the string, no value follows, so the label is rejected.
 			if (textSize <= 0) {
 				return false; }
@@ -324,7 +324,7 @@ namespace ZalmeRex
 		{
 			Document doc = drawing.Document;
 			var layer = doc.LayerTable.CurrentLayer;
-			List<Shape> shapeltsResult = new List<Shape>();
+			List<Shape> resultShapes = new List<Shape>();
 
 			// The difference is rounded half away from zero to skyRateValueDecimals places. With 2
 			// places, 55.236 - 55.0 gives 0.24, and -0.125 gives -0.13.
@@ -333,10 +333,10 @@ namespace ZalmeRex
 			// always shows exactly that many digits, for example 0.2 becomes "0.20".
 			string text1 = string.Format(string.Format("{{0:f{0}}}", addInSettings.skyRateValueDecimals), skyRateValue);
 
-			Point2d[] bouding_box1 = textShapeA.GetBoundingBox();
-			Point2d center1 = CenterPoint(bouding_box1[0], bouding_box1[1]);
-			Point2d[] bouding_box2 = textShapeB.GetBoundingBox();
-			Point2d center2 = CenterPoint(bouding_box2[0], bouding_box2[1]);
+			Point2d[] bounding_box1 = textShapeA.GetBoundingBox();
+			Point2d center1 = CenterPoint(bounding_box1[0], bounding_box1[1]);
+			Point2d[] bounding_box2 = textShapeB.GetBoundingBox();
+			Point2d center2 = CenterPoint(bounding_box2[0], bounding_box2[1]);
 			// When both label centres coincide, 270 is used, which falls in the 225 to 315 sector,
 			// so dirInd becomes 4.
 			double angleCenter1ToCenter2 = 270;
@@ -360,18 +360,18 @@ namespace ZalmeRex
 			if (dirInd == 1 || dirInd == 3)
 				target_angle = 90;
 
-			int iclo = customSettings.skyRateCompOKValueColorNumber;
-			string ok_No = customSettings.skyRateCompOKMark;
+			int colorNumber = customSettings.skyRateCompOKValueColorNumber;
+			string okNgMark = customSettings.skyRateCompOKMark;
 			// The comparison passes only when A exceeds B by more than skyRateCompOKValueRange
 			// plus the 0.001 tolerance. For example, with A = 55.2, B = 55.0 and a range of 0.2,
 			// the result is 0, which is at or below the tolerance, so the NG colour and mark are
 			// used.
 			if ((valueA - (valueB + customSettings.skyRateCompOKValueRange)) <= RcPrecisionConfusion)
 			{
-				iclo = customSettings.skyRateCompNGValueColorNumber;
-				ok_No = customSettings.skyRateCompNGMark;
+				colorNumber = customSettings.skyRateCompNGValueColorNumber;
+				okNgMark = customSettings.skyRateCompNGMark;
 			}
-			text1 = text1 + " " + ok_No;
+			text1 = text1 + " " + okNgMark;
 
 			TextShape textShape1;
 			textShape1 = app.ShapeFactory.CreateText(text1, locatePoint, target_angle);
@@ -379,11 +379,11 @@ namespace ZalmeRex
 			textShape1.DirectionVertical = false;
 			double target_height = GetSkymapTextSizeRatio();
 			textShape1.FontHeight = textShapeA.FontHeight * target_height;
-			textShape1.ColorNumber = iclo;
+			textShape1.ColorNumber = colorNumber;
 			textShape1.Layer = layer;
 			textShape1.Alignment = Alignment.MiddleLeft;
 			textShape1.Point = locatePoint;
-			shapeltsResult.Add(textShape1);
+			resultShapes.Add(textShape1);
 
 			// "=", "<"
 			Point2d text2_point = new Point2d(locatePoint.X, locatePoint.Y);
@@ -434,9 +434,9 @@ namespace ZalmeRex
 			textShape2.Angle = text2_angle;
 			textShape2.Alignment = Alignment.MiddleCenter;
 			textShape2.Point = text2_point;
-			shapeltsResult.Add(textShape2);
+			resultShapes.Add(textShape2);
 
-			return shapeltsResult;
+			return resultShapes;
 		}
 
 		#endregion
