@@ -266,12 +266,12 @@ namespace ZalmeRex
 		private bool EditControlChk()
 		{
 			double latitude;
-			double altitude;
-			double longitude;
+			double solarDeclination;
+			double locationHeight;
 
 			// Only the success flag of the base data check is used; the parsed values are thrown
 			// away.
-			return GetShadowBaseData(out latitude, out altitude, out longitude);
+			return GetShadowBaseData(out latitude, out solarDeclination, out locationHeight);
 		}
 
 		private void SeasonComboBox_SelectedIndexChanged(object sender, EventArgs e)
@@ -475,7 +475,7 @@ namespace ZalmeRex
 				angle = this.Get2PointsAngle(drawTextPoint, angleDirectionPoint);
 				text = heightTextBox.Text.ToString();
 
-				if (this.ChekHeightText(text) == false)
+				if (this.CheckHeightText(text) == false)
 				{
 					return;
 				}
@@ -485,15 +485,15 @@ namespace ZalmeRex
 				// The angle is measured from the far end back toward the near end, then turned by
 				// -90 and wrapped into (-180, 180]. For example, 270 becomes 180, and a raw 0
 				// becomes -90.
-				var temp_angle = this.Get2PointsAngle(angleDirectionPoint, drawTextPoint);
-				temp_angle -= 90.00;
-				if (temp_angle <= -180.00)
+				var dueNorthAngle = this.Get2PointsAngle(angleDirectionPoint, drawTextPoint);
+				dueNorthAngle -= 90.00;
+				if (dueNorthAngle <= -180.00)
 				{
-					temp_angle += 360.00;
+					dueNorthAngle += 360.00;
 				}
-				else if (temp_angle > 180.00)
+				else if (dueNorthAngle > 180.00)
 				{
-					temp_angle -= 360.00;
+					dueNorthAngle -= 360.00;
 				}
 
 				Command.ListParameterItem angleTypePar = (Command.ListParameterItem) command.GetTemporaryParameterItemByID(this.angleTypeListParameterId);
@@ -505,12 +505,12 @@ namespace ZalmeRex
 				if (angleTypePar.SelectedIndex == 0)
 				{
 					// 度分秒
-					text = this.DegreeToDmsString(temp_angle, 4);
+					text = this.DegreeToDmsString(dueNorthAngle, 4);
 				}
 				else
 				{
 					// 度
-					text = this.DegreeToString(temp_angle, 6, true);
+					text = this.DegreeToString(dueNorthAngle, 6, true);
 				}
 			}
 
@@ -631,7 +631,7 @@ namespace ZalmeRex
 				angle = this.Get2PointsAngle(drawTextPoint, angleDirectionPoint);
 				text = heightTextBox.Text.ToString();
 
-				if (this.ChekHeightText(text) == false)
+				if (this.CheckHeightText(text) == false)
 				{
 					MessageBox.Show("高さに適切な数値文字を指定してください。", AddInProgramName, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 					e.CommandState = Command.CommandState.TemporaryParameter;
@@ -643,15 +643,15 @@ namespace ZalmeRex
 			}
 			else if (command.UniqueName == this.ShadowDrawingDueNorthCommandName)
 			{
-				var temp_angle = this.Get2PointsAngle(angleDirectionPoint, drawTextPoint);
-				temp_angle -= 90.00;
-				if (temp_angle <= -180.00)
+				var dueNorthAngle = this.Get2PointsAngle(angleDirectionPoint, drawTextPoint);
+				dueNorthAngle -= 90.00;
+				if (dueNorthAngle <= -180.00)
 				{
-					temp_angle += 360.00;
+					dueNorthAngle += 360.00;
 				}
-				else if (temp_angle > 180.00)
+				else if (dueNorthAngle > 180.00)
 				{
-					temp_angle -= 360.00;
+					dueNorthAngle -= 360.00;
 				}
 
 				Command.ListParameterItem angleTypePar = (Command.ListParameterItem) command.GetTemporaryParameterItemByID(this.angleTypeListParameterId);
@@ -663,12 +663,12 @@ namespace ZalmeRex
 				if (angleTypePar.SelectedIndex == 0)
 				{
 					// 度分秒
-					text = this.DegreeToDmsString(temp_angle, 4);
+					text = this.DegreeToDmsString(dueNorthAngle, 4);
 				}
 				else
 				{
 					// 度
-					text = this.DegreeToString(temp_angle, 6, true);
+					text = this.DegreeToString(dueNorthAngle, 6, true);
 				}
 
 				attributeValue = this.attributesValueDueNorth;
@@ -794,24 +794,24 @@ namespace ZalmeRex
 		/// Accepts one number, or two numbers separated by a comma. An empty string fails, because
 		/// the single empty part does not parse.
 		/// </summary>
-		private bool ChekHeightText(string heightText)
+		private bool CheckHeightText(string heightText)
 		{
 			// カンマで分けれるかまず試す
 			const char comma = ',';
-			string[] tempHeightText = heightText.Split(comma);
+			string[] heightTextParts = heightText.Split(comma);
 
-			if (tempHeightText.Length > 2)
+			if (heightTextParts.Length > 2)
 			{
 				return false;
 			}
 
-			for (int ii = 0; ii < tempHeightText.Length; ii++)
+			for (int ii = 0; ii < heightTextParts.Length; ii++)
 			{
 				// パースできなければダメ
 				double test;
 				// With an empty array, TrimStart removes whitespace, as far as the .NET Framework
 				// overload behaves.
-				if (double.TryParse(tempHeightText[ii].TrimStart(new char[] { }), out test) == false)
+				if (double.TryParse(heightTextParts[ii].TrimStart(new char[] { }), out test) == false)
 				{
 					return false;
 				}
@@ -823,12 +823,12 @@ namespace ZalmeRex
 		{
 			Command.Command command = (Command.Command) sender;
 			// 実時刻 取得
-			Command.DoubleParameterItem strParam = (Command.DoubleParameterItem) command.GetParameterItemByID(this.solarTimeId);
-			if (strParam == null)
+			Command.DoubleParameterItem solarTimeParam = (Command.DoubleParameterItem) command.GetParameterItemByID(this.solarTimeId);
+			if (solarTimeParam == null)
 				return;
-			if (strParam.IsEmpty)
+			if (solarTimeParam.IsEmpty)
 				return;
-			double solarTime = strParam.Value;
+			double solarTime = solarTimeParam.Value;
 			if (command.UniqueName == this.ShadowDrawingSpecifyTimeCommandName)
 			{
 				// The first time command accepts 8.0 to 16.0 hours and the B command accepts 1.0

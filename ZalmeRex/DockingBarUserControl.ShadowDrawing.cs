@@ -483,7 +483,7 @@ namespace ZalmeRex
         /// <summary>
         /// 指定された属性を持つ文字図形のリストを取得する
         /// </summary>
-        private int GetWithAttributesTextShapeList(Document doc, string attributesValue, List<TextShape> heightTextShapeList)
+        private int GetWithAttributesTextShapeList(Document doc, string attributesValue, List<TextShape> textShapeList)
         {
             List<int> drawingIDList = GetSearchDrawingIDList(doc);
             RootPro.RootProCAD.DrawingCollection drawings = doc.Drawings;
@@ -510,11 +510,11 @@ namespace ZalmeRex
                     if (shape is TextShape && AttributeSearch(shape, attributesName, attributesValue))
                     {
                         TextShape textShape = (TextShape)shape;
-                        heightTextShapeList.Add(textShape);
+                        textShapeList.Add(textShape);
                     }
                 }
             }
-            return heightTextShapeList.Count;
+            return textShapeList.Count;
         }
 
         /// <summary>
