@@ -326,8 +326,7 @@ namespace ZalmeRex // 過去の履歴があるのでデフォルトのNameSpace�
             List<RC3DForm.RcLine> lines = new List<RC3DForm.RcLine>();
             foreach (var bl in baseLines)
             {
-                RC3DForm.RcLine line = new RC3DForm.RcLine(bl[0], bl[1], System.Windows.Media.Colors.Black, 1.0);
-                lines.Add(line);
+                lines.Add(new RC3DForm.RcLine(bl[0], bl[1], System.Windows.Media.Colors.Black, 1.0));
             }
 
             // 0m高の図枠の設置
@@ -492,8 +491,7 @@ namespace ZalmeRex // 過去の履歴があるのでデフォルトのNameSpace�
                     angleTypeListParameterId, "角度表記タイプ");
                 ListParameterItem item = (ListParameterItem)
                 command.GetParameterItemByID(angleTypeListParameterId);
-                string[] items = new string[] { "度分秒", "度" };
-                item.Items = items;
+                item.Items = new string[] { "度分秒", "度" };
                 item.SelectedIndex = 0;
                 // LocalMemory keeps the chosen notation between runs, and SelectedIndex 0
                 // (degrees, minutes, seconds) applies only until a choice is kept.
@@ -648,8 +646,7 @@ namespace ZalmeRex // 過去の履歴があるのでデフォルトのNameSpace�
             {
                 CommandParameterGroup group = command.ParameterGroups.Add(ParameterItemType.ListItem, graphModeId, "グラフ");
                 ListParameterItem item = (ListParameterItem)command.GetParameterItemByID(graphModeId);
-                string[] items = new string[] { "なし", "あり" };
-                item.Items = items;
+                item.Items = new string[] { "なし", "あり" };
                 // The initial choice comes from the saved add-in setting, index 1 meaning with
                 // graph, so addInSettings must be loaded before this runs, as the Load handler
                 // does.

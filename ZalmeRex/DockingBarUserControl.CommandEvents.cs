@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using System.Windows.Forms;
-using System.Drawing.Drawing2D;
 
 using RootPro.RootProCAD;
 using Geo = RootPro.RootProCAD.Geometry;
@@ -859,9 +858,7 @@ namespace ZalmeRex
 			else if (command.UniqueName == this.ShadowDrawingSpecifyTimeBCommandName)
 			{
 				// 描画へ
-				float t = (float) (solarTime * 60.0);
-
-				this.DrawShadowDrawing(t);
+				this.DrawShadowDrawing((float) (solarTime * 60.0));
 			}
 
 			// Returning to the temporary parameter state lets another time be entered without

@@ -177,7 +177,7 @@ namespace ZalmeRex
 		{
 			// The radian tolerance is converted to degrees, about 0.0573 degrees, and the bound
 			// itself counts as equal.
-			if (Math.Abs(angleDeg1 - angleDeg2) <= RcPrecisionAngular * (180 / Math.PI))
+			if (Math.Abs(angleDeg1 - angleDeg2) <= RcPrecisionAngular * RtoD)
 				return true;
 			else
 				return false;
@@ -309,8 +309,7 @@ namespace ZalmeRex
 
 			// 天空率文字数値をdoubleに変換
 			double value;
-			var result = double.TryParse(skyRateText, out value);
-			if (result == false) {
+			if (double.TryParse(skyRateText, out value) == false) {
 				return false; }
 			skyRate = value;
 
@@ -377,8 +376,7 @@ namespace ZalmeRex
 			textShape1 = app.ShapeFactory.CreateText(text1, locatePoint, target_angle);
 			doc.TextSettings.CopyToShape(textShape1);
 			textShape1.DirectionVertical = false;
-			double target_height = GetSkymapTextSizeRatio();
-			textShape1.FontHeight = textShapeA.FontHeight * target_height;
+			textShape1.FontHeight = textShapeA.FontHeight * GetSkymapTextSizeRatio();
 			textShape1.ColorNumber = colorNumber;
 			textShape1.Layer = layer;
 			textShape1.Alignment = Alignment.MiddleLeft;

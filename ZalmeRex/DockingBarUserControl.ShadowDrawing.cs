@@ -254,8 +254,7 @@ namespace ZalmeRex
                     // the point (1200, 500) becomes (2, 0, 0).
                     points[0] = new Point3D((line.StartPoint.X - centerPoint3D.X) * scale, (line.StartPoint.Y - centerPoint3D.Y) * scale, 0.0);
                     points[1] = new Point3D((line.EndPoint.X - centerPoint3D.X) * scale, (line.EndPoint.Y - centerPoint3D.Y) * scale, 0.0);
-                    RcLine rcLine = new RcLine(points[0], points[1], color, 1.0);
-                    line3ds.Add(rcLine);
+                    line3ds.Add(new RcLine(points[0], points[1], color, 1.0));
                 }
             }
         }
@@ -341,8 +340,8 @@ namespace ZalmeRex
             }
 
             Point2d centerPoint = GetLinesBoxCenterPoint(baseLinesList);
-            double latitudeRad = latitudeDeg * (Math.PI / 180.0);
-            double declinationRad = declinationDeg * (Math.PI / 180.0);
+            double latitudeRad = latitudeDeg * DtoR;
+            double declinationRad = declinationDeg * DtoR;
             // The default interval is one hour and is used unless the half-hour mode changes it.
             // For a single chosen time it only affects the line types further down.
             int intervalSeconds = 3600;
@@ -509,8 +508,7 @@ namespace ZalmeRex
                     }
                     if (shape is TextShape && AttributeSearch(shape, attributesName, attributesValue))
                     {
-                        TextShape textShape = (TextShape)shape;
-                        textShapeList.Add(textShape);
+                        textShapeList.Add((TextShape)shape);
                     }
                 }
             }
@@ -812,8 +810,7 @@ namespace ZalmeRex
                     }
                 }
 
-                Quadrilateral quadrilateral = new Quadrilateral(this.app, solarTime, startBottomPoint, startTopPoint, endTopPoint, endBottomPoint, hasBottom);
-                quadrilateralList.Add(quadrilateral);
+                quadrilateralList.Add(new Quadrilateral(this.app, solarTime, startBottomPoint, startTopPoint, endTopPoint, endBottomPoint, hasBottom));
             }
             return quadrilateralList;
         }
