@@ -254,8 +254,7 @@ namespace ZalmeRex
                     // the point (1200, 500) becomes (2, 0, 0).
                     points[0] = new Point3D((line.StartPoint.X - centerPoint3D.X) * scale, (line.StartPoint.Y - centerPoint3D.Y) * scale, 0.0);
                     points[1] = new Point3D((line.EndPoint.X - centerPoint3D.X) * scale, (line.EndPoint.Y - centerPoint3D.Y) * scale, 0.0);
-                    RcLine rcLine = new RcLine(points[0], points[1], color, 1.0);
-                    line3ds.Add(rcLine);
+                    line3ds.Add(new RcLine(points[0], points[1], color, 1.0));
                 }
             }
         }
@@ -341,8 +340,8 @@ namespace ZalmeRex
             }
 
             Point2d centerPoint = GetLinesBoxCenterPoint(baseLinesList);
-            double latitudeRad = latitudeDeg * (Math.PI / 180.0);
-            double declinationRad = declinationDeg * (Math.PI / 180.0);
+            double latitudeRad = latitudeDeg * DtoR;
+            double declinationRad = declinationDeg * DtoR;
             // The default interval is one hour and is used unless the half-hour mode changes it.
             // For a single chosen time it only affects the line types further down.
             int intervalSeconds = 3600;
@@ -483,7 +482,7 @@ namespace ZalmeRex
         /// <summary>
         /// 指定された属性を持つ文字図形のリストを取得する
         /// </summary>
-        private int GetWithAttributesTextShapeList(Document doc, string attributesValue, List<TextShape> heightTextShapeList)
+        private int GetWithAttributesTextShapeList(Document doc, string attributesValue, List<TextShape> textShapeList)
         {
             List<int> drawingIDList = GetSearchDrawingIDList(doc);
             RootPro.RootProCAD.DrawingCollection drawings = doc.Drawings;
@@ -509,12 +508,11 @@ namespace ZalmeRex
                     }
                     if (shape is TextShape && AttributeSearch(shape, attributesName, attributesValue))
                     {
-                        TextShape textShape = (TextShape)shape;
-                        heightTextShapeList.Add(textShape);
+                        textShapeList.Add((TextShape)shape);
                     }
                 }
             }
-            return heightTextShapeList.Count;
+            return textShapeList.Count;
         }
 
         /// <summary>
@@ -812,8 +810,7 @@ namespace ZalmeRex
                     }
                 }
 
-                Quadrilateral quadrilateral = new Quadrilateral(this.app, solarTime, startBottomPoint, startTopPoint, endTopPoint, endBottomPoint, hasBottom);
-                quadrilateralList.Add(quadrilateral);
+                quadrilateralList.Add(new Quadrilateral(this.app, solarTime, startBottomPoint, startTopPoint, endTopPoint, endBottomPoint, hasBottom));
             }
             return quadrilateralList;
         }
