@@ -17,14 +17,14 @@ namespace ZalmeRex
             // A cell is 3.3 circle radii tall, and the optional top band and left column are each
             // 15% of that height. Types 3 and 4 add the top band; types 2 and 4 add the left
             // column.
-            double cellHeigth = circleRadius * 2.0 * 1.65;
+            double cellHeight = circleRadius * 2.0 * 1.65;
 
             double upperH = 0.0;
             bool addUpperH = false;
             if (frameType == 3 ||
                 frameType == 4)
             {
-                upperH = cellHeigth * 0.15;
+                upperH = cellHeight * 0.15;
                 addUpperH = true;
             }
             double leftW = 0.0;
@@ -32,7 +32,7 @@ namespace ZalmeRex
             if (frameType == 2 ||
                 frameType == 4)
             {
-                leftW = cellHeigth * 0.15;
+                leftW = cellHeight * 0.15;
                 addLeftW = true;
             }
 
@@ -53,13 +53,13 @@ namespace ZalmeRex
             double hX2 = frameLTPoint.X + leftW + cellWidth * locateSize;
             for (int h = 0; h < hLineNumber; h++)
             {
-                double hY = frameLTPoint.Y - h * cellHeigth;
+                double hY = frameLTPoint.Y - h * cellHeight;
                 if (addUpperH && h >= 1)
                 {
                     // With a top band, the lines after the first move up by cellHeight minus band:
                     // the second line lands at the band's lower edge and the third at the cell's
                     // bottom.
-                    hY += (cellHeigth - upperH);
+                    hY += (cellHeight - upperH);
                 }
                 Point2d hp1 = new Point2d(hX1, hY);
                 Point2d hp2 = new Point2d(hX2, hY);
@@ -79,7 +79,7 @@ namespace ZalmeRex
             }
 
             double vY1 = frameLTPoint.Y;
-            double vY2 = frameLTPoint.Y - upperH - cellHeigth;
+            double vY2 = frameLTPoint.Y - upperH - cellHeight;
             int vLineNumber = addLeftW ? locateSize + 2 : locateSize + 1;
             for (int v = 0; v < vLineNumber; v++)
             {
@@ -262,8 +262,8 @@ namespace ZalmeRex
             }
 
             double latitudeDeg = 0.0;
-            double longitudeDeg = 0.0;
-            double gmtSaOffsetInHours = 0.0;
+            double declinationDeg = 0.0;
+            double locationHeight = 0.0;
             double dueNorthDeg = 0.0;
             int dueNorthSearchRet = DueNorthSearch(document, out dueNorthDeg);
             if (dueNorthSearchRet != 1)
@@ -278,22 +278,22 @@ namespace ZalmeRex
                 }
                 return;
             }
-            if (GetShadowBaseData(out latitudeDeg, out longitudeDeg, out gmtSaOffsetInHours) == false)
+            if (GetShadowBaseData(out latitudeDeg, out declinationDeg, out locationHeight) == false)
             {
                 return;
             }
 
             List<TextShape> heightTextShapeList = new List<TextShape>();
-            int hesLevelsWithAttributesNumber = GetWithAttributesTextShapeList(document, attributesValueZ, heightTextShapeList);
-            double measurementHeight = 0.0;
-            if (hesLevelsWithAttributesNumber == 0)
+            int heightTextCount = GetWithAttributesTextShapeList(document, attributesValueZ, heightTextShapeList);
+            double maxHeightValue = 0.0;
+            if (heightTextCount == 0)
             {
                 MessageBox.Show("高さの設定された線がありません。", AddInProgramName, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 return;
             }
             else
             {
-                if (!ChkHeightTextShapeList(heightTextShapeList, out measurementHeight))
+                if (!ChkHeightTextShapeList(heightTextShapeList, out maxHeightValue))
                 {
                     MessageBox.Show("高さのデータまたは測定面の高さが正しくありません。", AddInProgramName, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                     return;
@@ -349,7 +349,7 @@ namespace ZalmeRex
             foreach (List<BaseLine> baseLines in baseLinesList)
             {
                 List<BaseLinePolygon> _baseLinesPolygonList =
-                     GetBaseLinesPolygonList(document, gmtSaOffsetInHours, baseLines);
+                     GetBaseLinesPolygonList(document, locationHeight, baseLines);
                 if (_baseLinesPolygonList.Count > 0)
                 {
                     allBaseLinesPolygonList.AddRange(_baseLinesPolygonList);
@@ -361,7 +361,7 @@ namespace ZalmeRex
                 linesBoxCenterPoint, -dueNorthDeg);
 
             double latitudeRad = latitudeDeg * Math.PI / 180.0;
-            double longitudeRad = longitudeDeg * Math.PI / 180.0;
+            double declinationRad = declinationDeg * Math.PI / 180.0;
 
             // The button value is minutes of shade times six, and dividing by 60 gives hours: the
             // "20" button sends 120, which becomes 2.0 hours.
@@ -369,30 +369,30 @@ namespace ZalmeRex
 
             // Default day window is 8:00 to 16:00 solar time; combo index 1 narrows it to 9:00 to
             // 15:00.
-            double wagonTimeFrom = 8.0;
-            double wagonTimeTo = 16.0;
+            double startSolarTime = 8.0;
+            double endSolarTime = 16.0;
             if (this.timeRangeComboBox.SelectedIndex == 1)
             {
-                wagonTimeFrom = 9.0;
-                wagonTimeTo = 15.0;
+                startSolarTime = 9.0;
+                endSolarTime = 15.0;
             }
 
             double referenceScale = 1.0 / 200.0;
             // Sheet sides divided by the 1/200 reference scale give model lengths: 420 / (1/200) =
             // 84000 and 594 / (1/200) = 118800.
-            double a4w = 420.0 / referenceScale;
-            double a4h = 594.0 / referenceScale;
-            double baseLineMaxHeight = 660.0; // デフォルトの値
-            // Taller measurement planes widen the assumed shade reach: a height of 400 gives a
+            double a2w = 420.0 / referenceScale;
+            double a2h = 594.0 / referenceScale;
+            double referenceGridPitch = 660.0; // デフォルトの値
+            // Taller buildings widen the assumed shade reach: a maximum height of 400 gives a
             // factor of 5.0.
-            double shadowMargin = measurementHeight / 100.0 + 1.0; 
+            double shadowMargin = maxHeightValue / 100.0 + 1.0; 
             // Without a calculation range, the area is the building box widened 3x across and 4x
             // north-south by that factor, capped at the sheet size.
-            double chk1 = linesBndBox.GetWidth() * 3.0 * shadowMargin;
-            double chk2 = linesBndBox.GetHeight() * 4.0 * shadowMargin;
+            double widenedWidth = linesBndBox.GetWidth() * 3.0 * shadowMargin;
+            double widenedHeight = linesBndBox.GetHeight() * 4.0 * shadowMargin;
 
-            double useAreaWidth = a4w;
-            double useAreaHeight = a4h;
+            double useAreaWidth = a2w;
+            double useAreaHeight = a2h;
             Point2d useOriginPoint = new Point2d();
             if (this.rangeCalculationCheckBox.Checked == true)
             {
@@ -402,8 +402,8 @@ namespace ZalmeRex
             }
             else
             {
-                useAreaWidth = Math.Min(chk1, a4w);
-                useAreaHeight = Math.Min(chk2, a4h);
+                useAreaWidth = Math.Min(widenedWidth, a2w);
+                useAreaHeight = Math.Min(widenedHeight, a2h);
                 useOriginPoint = new Point2d(
                     linesBoxCenterPoint.X - useAreaWidth * 0.5, linesBoxCenterPoint.Y - linesBndBox.GetHeight() * 0.5);
                 useOriginPoint = app.Geometry.RotatePoint(useOriginPoint, linesBoxCenterPoint, dueNorthDeg);
@@ -411,7 +411,7 @@ namespace ZalmeRex
 
             // Pitch scales with the larger side of the used area against the larger side of the
             // reference sheet: an area of 84000 x 118800 gives 660 * 118800 / 118800 = 660.
-            double gridPitch = baseLineMaxHeight * Math.Max(useAreaWidth, useAreaHeight) / Math.Max(a4w, a4h);
+            double gridPitch = referenceGridPitch * Math.Max(useAreaWidth, useAreaHeight) / Math.Max(a2w, a2h);
             if (app.ActiveTabView is DrawingView dv && dv.Drawing is Paper)
             {
                 double sx = document.CurrentLayout.ScaleX;
@@ -434,7 +434,7 @@ namespace ZalmeRex
             Grid shadowCellCenterPointGrid = new Grid(app, useOriginPoint,
                 vCountForShadowArea, hCountForShadowArea, gridPitch, dueNorthDeg);
 
-            List<ShadowData> shadowDataList = GetShadowDataList(latitudeRad, longitudeRad, calcSpanForShadowDrawingInSeconds, wagonTimeFrom, wagonTimeTo);
+            List<ShadowData> shadowDataList = GetShadowDataList(latitudeRad, declinationRad, calcSpanForShadowDrawingInSeconds, startSolarTime, endSolarTime);
             List<List<Quadrilateral>> shadowQuadsList = new List<List<Quadrilateral>>(shadowDataList.Count);
 
             for (int j = 0; j < shadowDataList.Count; j++)
@@ -449,7 +449,7 @@ namespace ZalmeRex
                 {
                     List<Quadrilateral> temp =
                         GetQuadrilateralList(document, bp, heightTextShapeList,
-                        solarTime, xMagnification, yMagnification, gmtSaOffsetInHours, dueNorthDeg);
+                        solarTime, xMagnification, yMagnification, locationHeight, dueNorthDeg);
                     _quadList.AddRange(temp);
                 }
                 shadowQuadsList.Add(_quadList);
@@ -701,7 +701,7 @@ namespace ZalmeRex
             // Each entry of shadowQuadsList is one sun sample in time order. Consecutive hits form
             // one shade run from its first hit to its last hit, and a miss ends the run.
             double latestHitSolarTime = 0;
-            double beforeHitSolarTime = 0;
+            double firstHitSolarTime = 0;
             bool valid = false;
             for (int i = 0, n = shadowQuadsList.Count; i < n; i++)
             {
@@ -712,7 +712,7 @@ namespace ZalmeRex
                     if (!valid)
                     {
                         valid = true;
-                        beforeHitSolarTime = currentHitSolarTime;
+                        firstHitSolarTime = currentHitSolarTime;
                     }
                     latestHitSolarTime = currentHitSolarTime;
                 }
@@ -722,9 +722,9 @@ namespace ZalmeRex
                     {
                         // A run of a single sample has equal start and end times and is dropped,
                         // so a point shaded at only one sample gets no shade time.
-                        if (latestHitSolarTime > beforeHitSolarTime)
+                        if (latestHitSolarTime > firstHitSolarTime)
                         {
-                            ShadowTimes st = new ShadowTimes(beforeHitSolarTime, latestHitSolarTime);
+                            ShadowTimes st = new ShadowTimes(firstHitSolarTime, latestHitSolarTime);
                             info.AddShadowTimes(st);
                         }
                     }
@@ -734,9 +734,9 @@ namespace ZalmeRex
             // Closes a run that is still open at the last sample of the day.
             if (valid)
             {
-                if (latestHitSolarTime > beforeHitSolarTime)
+                if (latestHitSolarTime > firstHitSolarTime)
                 {
-                    ShadowTimes st = new ShadowTimes(beforeHitSolarTime, latestHitSolarTime);
+                    ShadowTimes st = new ShadowTimes(firstHitSolarTime, latestHitSolarTime);
                     info.AddShadowTimes(st);
                 }
             }
