@@ -395,8 +395,8 @@ namespace ZalmeRex {
 
 			// 基礎情報を取得する。
 			// 方位角・緯度・基準高さ
-			double azimuth = 0;
-			double latitudeDegree = 0;
+			double latitudeDeg = 0;
+			double declinationDeg = 0;
 			double baseHeight = 0;
 			// 真北
 			double dueNorth;
@@ -415,7 +415,7 @@ namespace ZalmeRex {
 					return false;
 			}
 			// 影情報作成基礎データ取得
-			if (GetShadowBaseData(out azimuth, out latitudeDegree, out baseHeight) == false) {
+			if (GetShadowBaseData(out latitudeDeg, out declinationDeg, out baseHeight) == false) {
 				return false;
 			}
 			// 測定面高さデータを持つ文字一覧取得
@@ -441,11 +441,11 @@ namespace ZalmeRex {
 			if (allBaseLineShapeList.Count == 0) {
 				return false;
 			}
-			System.Collections.Generic.List<BaseLinePolygon> allBaseLinePolygonLlist = new System.Collections.Generic.List<BaseLinePolygon>();
-			System.Collections.Generic.List<BaseLinePolygon> baseLinePolygonLlist = null;
+			System.Collections.Generic.List<BaseLinePolygon> allBaseLinePolygonList = new System.Collections.Generic.List<BaseLinePolygon>();
+			System.Collections.Generic.List<BaseLinePolygon> baseLinePolygonList = null;
 			foreach (System.Collections.Generic.List<BaseLine> baseLineList in allBaseLineShapeList) {
-				baseLinePolygonLlist = GetBaseLinesPolygonList(document, baseHeight, baseLineList);
-				if (baseLinePolygonLlist.Count > 0) allBaseLinePolygonLlist.AddRange(baseLinePolygonLlist);
+				baseLinePolygonList = GetBaseLinesPolygonList(document, baseHeight, baseLineList);
+				if (baseLinePolygonList.Count > 0) allBaseLinePolygonList.AddRange(baseLinePolygonList);
 			}
 
 			// 影情報リストを取得する。
@@ -459,18 +459,18 @@ namespace ZalmeRex {
 				upperLimit = 15;
 			}
 
-			double latitude = latitudeDegree * (Math.PI / 180.0);
-			double azimuthRad = azimuth * (Math.PI / 180.0);
+			double declinationRad = declinationDeg * (Math.PI / 180.0);
+			double latitudeRad = latitudeDeg * (Math.PI / 180.0);
 
 			// 影情報リストの作成
-			int minute = 60;
+			int calcSpanInSeconds = 60;
 			if (calculationSpanLongRadioButtonB.Checked == true) {
-				minute = 60;
+				calcSpanInSeconds = 60;
 			}
 			else if (calculationSpanShortRadioButtonB.Checked == true) {
-				minute = 10;
+				calcSpanInSeconds = 10;
 			}
-			System.Collections.Generic.List<ShadowData> shadowDataList = GetShadowDataList(azimuthRad, latitude, minute, lowerLimit, upperLimit);
+			System.Collections.Generic.List<ShadowData> shadowDataList = GetShadowDataList(latitudeRad, declinationRad, calcSpanInSeconds, lowerLimit, upperLimit);
 			// 影エリア一覧を取得する。
 			System.Collections.Generic.List<System.Collections.Generic.List<Quadrilateral>> shadowQuadrilateralListList = new System.Collections.Generic.List<System.Collections.Generic.List<Quadrilateral>>(shadowDataList.Count);
 			// For each sampled time, every building polygon's shadow is gathered into one list, so
@@ -480,8 +480,8 @@ namespace ZalmeRex {
 				double solarTime = shadowData.solarTime;
 				double xMagnification = shadowData.xMagnification;
 				double yMagnification = shadowData.yMagnification;
-				System.Collections.Generic.List<Quadrilateral> quadrilateralList = new System.Collections.Generic.List<Quadrilateral>(allBaseLinePolygonLlist.Count);
-				foreach (BaseLinePolygon baseLinePolygon in allBaseLinePolygonLlist) {
+				System.Collections.Generic.List<Quadrilateral> quadrilateralList = new System.Collections.Generic.List<Quadrilateral>(allBaseLinePolygonList.Count);
+				foreach (BaseLinePolygon baseLinePolygon in allBaseLinePolygonList) {
 					System.Collections.Generic.List<Quadrilateral> shadowQuadrilateralList = GetQuadrilateralList(document, baseLinePolygon, textShapeList, solarTime, xMagnification, yMagnification, baseHeight, dueNorth);
 					quadrilateralList.AddRange(shadowQuadrilateralList);
 				}
@@ -544,7 +544,7 @@ namespace ZalmeRex {
 			Document document = app.ActiveDocument;
 			System.Collections.ArrayList shapes = new System.Collections.ArrayList();
 
-			double textHight = GetTextFontHeight() * customSettings.locateComputationTextHightRatio;
+			double textHeight = GetTextFontHeight() * customSettings.locateComputationTextHightRatio;
 			int count = 0;
 
             foreach (System.Collections.Generic.KeyValuePair<int, PinpointShadowAreaInfo> keyValue in pinpointShadowAreaInfoList) {
@@ -575,36 +575,36 @@ namespace ZalmeRex {
 				}
 
 				// TextShape 情報
-				double pitch = textHight * 1.5;
-				double graphBottomSpase = 0;
-				double graphLowerSpase = 0;
+				double pitch = textHeight * 1.5;
+				double graphBottomSpace = 0;
+				double graphLowerSpace = 0;
 				if (withGraph == true) {
 					// In graph mode each row gets a tenth of a text height of gap and one text
 					// height of graph band below the text.
-					graphBottomSpase = textHight * 0.1;
-					graphLowerSpase = textHight;
+					graphBottomSpace = textHeight * 0.1;
+					graphLowerSpace = textHeight;
 				}
 				// Each block is pushed down by one row height per earlier entry. With graph off a
 				// row is 1.5 text heights; with graph on it adds 0.1 plus 1.0, so 2.6 text heights
 				// per row, e.g. text height 2 gives rows 5.2 apart.
-				Point2d baseLocatePoint = new Point2d(locatePoint.X, locatePoint.Y - (pitch + graphBottomSpase + graphLowerSpase) * count);
+				Point2d baseLocatePoint = new Point2d(locatePoint.X, locatePoint.Y - (pitch + graphBottomSpace + graphLowerSpace) * count);
 				TextShape textShape = (TextShape)app.ShapeFactory.CreateText(infoText, baseLocatePoint, 0);
 				document.TextSettings.CopyToShape(textShape);
 				textShape.DirectionVertical = false;
-				textShape.FontHeight = textHight;
+				textShape.FontHeight = textHeight;
 				textShape.Alignment = Alignment.BottomLeft; // 左下
 				shapes.Add(textShape);
 				if (withGraph == true) {
 					int leftTimeH = 8;
 					int rightTimeH = 16;
-					double colWidth = graphLowerSpase * customSettings.locateComputationGraphColWidthRatio;
+					double colWidth = graphLowerSpace * customSettings.locateComputationGraphColWidthRatio;
 					// Graph width is one column per hour, e.g. eight columns for 8 to 16.
 					double graphWidth = colWidth * (rightTimeH - leftTimeH); 
-					double graphMargin = graphLowerSpase * 0.1;
-					Point2d graphLeftTop = new Point2d(baseLocatePoint.X, baseLocatePoint.Y - (textHight + graphBottomSpase + graphMargin));
+					double graphMargin = graphLowerSpace * 0.1;
+					Point2d graphLeftTop = new Point2d(baseLocatePoint.X, baseLocatePoint.Y - (textHeight + graphBottomSpace + graphMargin));
 					Point2d graphRightTop = new Point2d(graphLeftTop.X + graphWidth, graphLeftTop.Y);
-					Point2d grapLeftBottom = new Point2d(graphLeftTop.X, graphLeftTop.Y - (graphLowerSpase - graphMargin));
-					Point2d grapRightBottom = new Point2d(grapLeftBottom.X + graphWidth, grapLeftBottom.Y);
+					Point2d graphLeftBottom = new Point2d(graphLeftTop.X, graphLeftTop.Y - (graphLowerSpace - graphMargin));
+					Point2d graphRightBottom = new Point2d(graphLeftBottom.X + graphWidth, graphLeftBottom.Y);
 					int range = (rightTimeH - leftTimeH) * 3600;
 
 					for (int j = 0; j < count1; j++) {
@@ -625,8 +625,8 @@ namespace ZalmeRex {
 							Point2d[] points = new Point2d[5];
 							points[0] = new Point2d(startTimeX, graphLeftTop.Y);
 							points[1] = new Point2d(endTimeX, graphLeftTop.Y);
-							points[2] = new Point2d(endTimeX, grapRightBottom.Y);
-							points[3] = new Point2d(startTimeX, grapRightBottom.Y);
+							points[2] = new Point2d(endTimeX, graphRightBottom.Y);
+							points[3] = new Point2d(startTimeX, graphRightBottom.Y);
 							// The outline is closed by repeating the first point, so the hatch
 							// boundary is a closed rectangle.
 							points[4] = points[0];
@@ -644,7 +644,7 @@ namespace ZalmeRex {
 					}
 
 					LineShape lineShape1 = app.ShapeFactory.CreateLine(graphLeftTop, graphRightTop);
-					LineShape lineShape2 = app.ShapeFactory.CreateLine(grapLeftBottom, grapRightBottom);
+					LineShape lineShape2 = app.ShapeFactory.CreateLine(graphLeftBottom, graphRightBottom);
 					shapes.Add(lineShape1);
 					document.BasicShapeSettings.CopyToShape(lineShape1);
 					shapes.Add(lineShape2);
@@ -653,7 +653,7 @@ namespace ZalmeRex {
 					// 8 to 16, including both ends.
 					for (int j = 0; j < rightTimeH - leftTimeH + 1; j++) {
 						Point2d startPoint = new Point2d(graphLeftTop.X + colWidth * j, graphLeftTop.Y + graphMargin);
-						Point2d endPoint = new Point2d(startPoint.X, startPoint.Y - graphLowerSpase - graphMargin);
+						Point2d endPoint = new Point2d(startPoint.X, startPoint.Y - graphLowerSpace - graphMargin);
 						LineShape lineShape = app.ShapeFactory.CreateLine(startPoint, endPoint);
 						shapes.Add(lineShape);
 						document.BasicShapeSettings.CopyToShape(lineShape);
@@ -672,10 +672,10 @@ namespace ZalmeRex {
 			// Splits seconds into hours, minutes and seconds, e.g. 5025 gives 1, 23, 45 and the
 			// text 1:23'45".
 			int hourToValueS = Math.DivRem(timeValueS, 3600, out int minuteValueS);
-			int minuteToValueS = Math.DivRem(minuteValueS, 60, out int hightToValueS);
+			int minuteToValueS = Math.DivRem(minuteValueS, 60, out int secondToValueS);
 			string hTimeValue = hourToValueS.ToString();
 			string mTimeValue = string.Format("{0:00}", minuteToValueS);
-			string sTimeValue = string.Format("{0:00}", hightToValueS);
+			string sTimeValue = string.Format("{0:00}", secondToValueS);
 			string result = hTimeValue + ":" + mTimeValue + "'" + sTimeValue + "\"";
 
 			return result;
