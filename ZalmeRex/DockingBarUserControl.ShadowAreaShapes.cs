@@ -62,7 +62,7 @@ namespace ZalmeRex
                 bool isLoopEnd = false;
                 while (isLoopEnd == false)
                 {
-                    if (GetNextShadowPosintIndex(shadowGrid, ref jointToThisPointVector, ref v, ref h) == true)
+                    if (GetNextShadowPointIndex(shadowGrid, ref jointToThisPointVector, ref v, ref h) == true)
                     {
                         // The loop stops on reaching any point already marked as on an outline,
                         // not only the start point. The revisited point is still appended, so a
@@ -104,9 +104,9 @@ namespace ZalmeRex
         }
 
         // --------------------------------------------------------
-        // GetNextShadowPosintIndex
+        // GetNextShadowPointIndex
         // --------------------------------------------------------
-        private bool GetNextShadowPosintIndex(Grid grid, ref JointToThisPointVector jointToThisPointVector, ref int v, ref int h)
+        private bool GetNextShadowPointIndex(Grid grid, ref JointToThisPointVector jointToThisPointVector, ref int v, ref int h)
         {
             // 本メソッドでは、影があるポイントの中で、影の外郭線になるポイントの
             // 情報だけを取得するようにしている。
@@ -165,8 +165,8 @@ namespace ZalmeRex
                     break;
             }
 
-            int tempV = 0;
-            int tempH = 0;
+            int nextV = 0;
+            int nextH = 0;
             // Only seven of the eight neighbours are examined, starting at index1 and going
             // counter-clockwise; the position just before index1 is never tried. For example,
             // index1 = 1 tries positions 1 to 7 and skips 8.
@@ -183,13 +183,13 @@ namespace ZalmeRex
                 }
 
                 // この位置は次のポイント位置としてふさわしいか？
-                GetShadowPointPositin(nextPosition, v, h, ref tempV, ref tempH);
+                GetShadowPointPosition(nextPosition, v, h, ref nextV, ref nextH);
                 // Out-of-range indices return false, so the trace never steps off the grid.
                 // Grid-edge points can still lie on an outline.
-                if (IsMoreThanATimeShadowPoint(grid, tempV, tempH) == true)
+                if (IsMoreThanATimeShadowPoint(grid, nextV, nextH) == true)
                 {
-                    v = tempV;
-                    h = tempH;
+                    v = nextV;
+                    h = nextH;
 
                     // その位置は次に通ってきたポイントベクトルを示すようにする
                     // ここでのベクトル値は、トレース先で最初にいく位置のことを指しており
@@ -231,9 +231,9 @@ namespace ZalmeRex
         }
 
         // --------------------------------------------------------
-        // GetShadowPointPositin
+        // GetShadowPointPosition
         // --------------------------------------------------------
-        private void GetShadowPointPositin(int nextPosition, int v, int h, ref int positinV, ref int positinH)
+        private void GetShadowPointPosition(int nextPosition, int v, int h, ref int positionV, ref int positionH)
         {
             //    ■ ▽▽▽▽▽   受取る位置は、１～8のうちのどれか。
             //    △　▽▽▽▽▽    h = 0   index1
@@ -248,38 +248,38 @@ namespace ZalmeRex
             switch (nextPosition)
             {
                 case 1:
-                    positinV = v + 1;
-                    positinH = h - 1;
+                    positionV = v + 1;
+                    positionH = h - 1;
                     break;
                 case 2:
-                    positinV = v + 1;
-                    positinH = h;
+                    positionV = v + 1;
+                    positionH = h;
                     break;
                 case 3:
-                    positinV = v + 1;
-                    positinH = h + 1;
+                    positionV = v + 1;
+                    positionH = h + 1;
                     break;
                 case 4:
-                    positinV = v;
-                    positinH = h + 1;
+                    positionV = v;
+                    positionH = h + 1;
                     break;
                 case 5:
-                    positinV = v - 1;
-                    positinH = h + 1;
+                    positionV = v - 1;
+                    positionH = h + 1;
                     break;
                 case 6:
-                    positinV = v - 1;
-                    positinH = h;
+                    positionV = v - 1;
+                    positionH = h;
                     break;
                 case 7:
-                    positinV = v - 1;
-                    positinH = h - 1;
+                    positionV = v - 1;
+                    positionH = h - 1;
                     break;
                 case 8:
-                    positinV = v;
-                    positinH = h - 1;
+                    positionV = v;
+                    positionH = h - 1;
                     break;
-                // An unknown position leaves positinV and positinH unchanged, and the caller then
+                // An unknown position leaves positionV and positionH unchanged, and the caller then
                 // tests that previous position.
                 default:
                     break;
@@ -415,9 +415,9 @@ namespace ZalmeRex
                 LinePoints nextLine = linePointsList[i + 1];
                 if (IsPointEquals(line1.point2, nextLine.point1) == true)
                 {
-                    Point2d toPoint = CenterPoint(line1.point1, line1.point2);
-                    Point2d fromPoint = CenterPoint(nextLine.point1, nextLine.point2);
-                    LineShape aLine = app.ShapeFactory.CreateLine(toPoint, fromPoint);
+                    Point2d fromPoint = CenterPoint(line1.point1, line1.point2);
+                    Point2d toPoint = CenterPoint(nextLine.point1, nextLine.point2);
+                    LineShape aLine = app.ShapeFactory.CreateLine(fromPoint, toPoint);
                     shadowShapes.Add(aLine);
                     doc.BasicShapeSettings.CopyToShape(aLine);
 
@@ -506,16 +506,16 @@ namespace ZalmeRex
 
             // The polygon is closed by appending the first point when the trace did not return to
             // it. For example, five open points become a six-point array.
-            int lastPointIndex = pointsCount;
+            int polygonPointCount = pointsCount;
             if (isFirstLastSame == false)
             {
-                lastPointIndex = pointsCount + 1;
+                polygonPointCount = pointsCount + 1;
             }
-            Point2d[] points = new Point2d[lastPointIndex];
-            for (int i = 0; i < lastPointIndex; i++)
+            Point2d[] points = new Point2d[polygonPointCount];
+            for (int i = 0; i < polygonPointCount; i++)
             {
                 Point2d point;
-                if (isFirstLastSame == false && i == lastPointIndex - 1)
+                if (isFirstLastSame == false && i == polygonPointCount - 1)
                 {
                     point = firstShapePoint;
                 }
@@ -775,11 +775,11 @@ namespace ZalmeRex
             // Lines through A and B at the north angle and at the angle plus 90 degrees meet at
             // the two other corners of a north-aligned rectangle.
             InfiniteLineShape northLineOfA = app.ShapeFactory.CreateInfiniteLine(locatePointA, dueNorthDeg);
-            InfiniteLineShape badLineOfA = app.ShapeFactory.CreateInfiniteLine(locatePointA, dueNorthDeg + 90.0);
+            InfiniteLineShape crossLineOfA = app.ShapeFactory.CreateInfiniteLine(locatePointA, dueNorthDeg + 90.0);
             InfiniteLineShape northLineOfB = app.ShapeFactory.CreateInfiniteLine(locatePointB, dueNorthDeg);
-            InfiniteLineShape badLineOfB = app.ShapeFactory.CreateInfiniteLine(locatePointB, dueNorthDeg + 90.0);
+            InfiniteLineShape crossLineOfB = app.ShapeFactory.CreateInfiniteLine(locatePointB, dueNorthDeg + 90.0);
 
-            IntersectionPoint[] locateBIntersectionPoints = northLineOfA.GetIntersectionPoint(badLineOfB);
+            IntersectionPoint[] locateBIntersectionPoints = northLineOfA.GetIntersectionPoint(crossLineOfB);
             // Anything other than exactly one intersection means no corner can be found, and the
             // caller retries.
             if (locateBIntersectionPoints.Length != 1)
@@ -788,7 +788,7 @@ namespace ZalmeRex
                 return null;
             }
 
-            IntersectionPoint[] locateAIntersectionPoints = badLineOfA.GetIntersectionPoint(northLineOfB);
+            IntersectionPoint[] locateAIntersectionPoints = crossLineOfA.GetIntersectionPoint(northLineOfB);
             if (locateAIntersectionPoints.Length != 1)
             {
                 // 交点が無い場合は「範囲」が作れないのでnullを返す。
@@ -837,12 +837,12 @@ namespace ZalmeRex
                     points[1] = GetRotatePoint(points[1], points[0], ToRadian(dueNorthDeg));
 
                     // The other side is kept but capped at maxSize.
-                    double a1f = a2;
+                    double a2f = a2;
                     if (a2 - maxSize > RcPrecisionConfusion)
                     {
-                        a1f = maxSize;
+                        a2f = maxSize;
                     }
-                    points[3] = new Point2d(points[0].X, points[0].Y - a1f);
+                    points[3] = new Point2d(points[0].X, points[0].Y - a2f);
                     points[3] = GetRotatePoint(points[3], points[0], ToRadian(dueNorthDeg));
 
 
