@@ -231,7 +231,7 @@ namespace ZalmeRex
 			{
 				LineShape line = lines[i];
 				Point2d middlePt = CenterPoint(line.StartPoint, line.EndPoint);
-				int findedIndex = -1;
+				int foundIndex = -1;
 				int findedCount = 0;
 				bool isHiddenLine = false;
 				for (int j = 0; j < quads.Count; j++)
@@ -255,14 +255,14 @@ namespace ZalmeRex
 						//多角形の内部にある
 						findedCount++;
 						//1回目
-						if (findedIndex < 0)
+						if (foundIndex < 0)
 						{
-							findedIndex = j;
+							foundIndex = j;
 						}
 						else
 						{
 							//対象と前回に発見されたquadが重なっていなければ非表示
-							if (!IsOverlap(quads[findedIndex], quad))
+							if (!IsOverlap(quads[foundIndex], quad))
 							{
 								isHiddenLine = true;
 								break;
@@ -353,11 +353,11 @@ namespace ZalmeRex
 		//見つからない場合はindex<0になる
 		#pragma warning disable S107, S1059
 		#pragma warning disable CS0169
-		private int FindeFirstSingleConectLine(List<BaseLine> lines, out Point2d singlePoint, out Point2d conectPoint)
+		private int FindFirstSingleConnectLine(List<BaseLine> lines, out Point2d singlePoint, out Point2d connectPoint)
 		{
 			int index = -1;
 			singlePoint = new Point2d(0, 0);
-			conectPoint = new Point2d(0, 0);
+			connectPoint = new Point2d(0, 0);
 
 			int count = lines.Count;
 			bool directFlg = false;
@@ -414,11 +414,11 @@ namespace ZalmeRex
 					LineShape l = lines[index].line;
 					if (IsPointEquals(singlePoint, l.StartPoint))
 					{
-						conectPoint = l.EndPoint;
+						connectPoint = l.EndPoint;
 					}
 					else
 					{
-						conectPoint = l.StartPoint;
+						connectPoint = l.StartPoint;
 					}
 					break;
 				}
@@ -493,7 +493,7 @@ namespace ZalmeRex
 
 			// One overhang flag is worked out for the whole input and given to every polygon built
 			// below.
-			bool isAry = IsOverhangBaseLines(doc, locationHeight, usableBaseLineList);
+			bool isOverhang = IsOverhangBaseLines(doc, locationHeight, usableBaseLineList);
 			int baseLineCount = usableBaseLineList.Count;
 
 			BaseLinePolygon bPolygon = null;
@@ -511,12 +511,12 @@ namespace ZalmeRex
 					LineShape firstLine = usableBaseLineList[firstIndex].line;
 					Point2d sPt = firstLine.StartPoint;
 					Point2d ePt = firstLine.EndPoint;
-					bPolygon = new BaseLinePolygon(firstLine.Drawing.ID, firstLine.LayerID, isAry);
+					bPolygon = new BaseLinePolygon(firstLine.Drawing.ID, firstLine.LayerID, isOverhang);
 					//孤立した線を先に処理
 					int isolInx;
 					Point2d isolSingle;
 					Point2d isolConnect;
-					isolInx = FindeFirstSingleConectLine(usableBaseLineList, out isolSingle, out isolConnect);
+					isolInx = FindFirstSingleConnectLine(usableBaseLineList, out isolSingle, out isolConnect);
 					// Starting from an open end makes an open chain get walked from one end, so it
 					// does not stop partway along.
 					if (isolInx >= 0)
@@ -593,8 +593,8 @@ namespace ZalmeRex
 				Point2d endPoint1 = quad1Pts[i + 1];
 
 				LineShape line1 = app.ShapeFactory.CreateLine(startPoint1, endPoint1);
-				double startPram1 = line1.StartParameter;
-				double endPram1 = line1.EndParameter;
+				double startParam1 = line1.StartParameter;
+				double endParam1 = line1.EndParameter;
 
 				for (int j = 0; j < 4; j++)
 				{
@@ -602,17 +602,17 @@ namespace ZalmeRex
 					Point2d endPoint2 = quad2Pts[j + 1];
 
 					LineShape line2 = app.ShapeFactory.CreateLine(startPoint2, endPoint2);
-					double startPram2 = line2.StartParameter;
-					double endPram2 = line2.EndParameter;
+					double startParam2 = line2.StartParameter;
+					double endParam2 = line2.EndParameter;
 
 					var ipts = line1.GetIntersectionPoint(line2);
 					// A single crossing means overlap only if it lies inside the first edge and
 					// not at one of its ends. Shared corners and shared edges alone do not count.
 					if (ipts.Length == 1)
 					{
-						double pram1 = ipts[0].PointOnShape1.Parameter;
-						if ((!app.Geometry.IsParameterEquals(startPram1, pram1)) &&
-						    (!app.Geometry.IsParameterEquals(endPram1, pram1)))
+						double param1 = ipts[0].PointOnShape1.Parameter;
+						if ((!app.Geometry.IsParameterEquals(startParam1, param1)) &&
+						    (!app.Geometry.IsParameterEquals(endParam1, param1)))
 						{
 							//端点ではない交差位置なので重複している
 							return true;
@@ -620,15 +620,15 @@ namespace ZalmeRex
 					}
 					else if (ipts.Length == 2)
 					{
-						double pram1 = ipts[0].PointOnShape1.Parameter;
+						double param1 = ipts[0].PointOnShape1.Parameter;
 						// The second intersection is read from shape 2 and compared with the
 						// second edge's own ends.
-						double pram2 = ipts[1].PointOnShape2.Parameter;
+						double param2 = ipts[1].PointOnShape2.Parameter;
 						if (
-							((!app.Geometry.IsParameterEquals(startPram1, pram1)) &&
-							(!app.Geometry.IsParameterEquals(endPram1, pram1))) ||
-							((!app.Geometry.IsParameterEquals(startPram2, pram2)) &&
-							(!app.Geometry.IsParameterEquals(endPram2, pram2)))
+							((!app.Geometry.IsParameterEquals(startParam1, param1)) &&
+							(!app.Geometry.IsParameterEquals(endParam1, param1))) ||
+							((!app.Geometry.IsParameterEquals(startParam2, param2)) &&
+							(!app.Geometry.IsParameterEquals(endParam2, param2)))
 						)
 						{
 							//端点ではない交差位置なので重複している
@@ -817,10 +817,10 @@ namespace ZalmeRex
 					for (int j = 0; j < target.Count; j++)
 					{
 						LineShape targetLine = target[j];
-						Point2d tagetS = targetLine.StartPoint;
-						Point2d tagetE = targetLine.EndPoint;
-						if (IsPointEquals(frameS, tagetS) || IsPointEquals(frameS, tagetE) ||
-						    IsPointEquals(frameE, tagetS) || IsPointEquals(frameE, tagetE))
+						Point2d targetS = targetLine.StartPoint;
+						Point2d targetE = targetLine.EndPoint;
+						if (IsPointEquals(frameS, targetS) || IsPointEquals(frameS, targetE) ||
+						    IsPointEquals(frameE, targetS) || IsPointEquals(frameE, targetE))
 						{
 							return false;
 						}
@@ -898,17 +898,17 @@ namespace ZalmeRex
 			{
 				//真北チェック
 				double dueNorthDeg;
-				int resultPurpose = DueNorthSearch(doc, out dueNorthDeg);
+				int dueNorthSearchRet = DueNorthSearch(doc, out dueNorthDeg);
 				// Drawing is only allowed when exactly one due-north marker is found. 0 means
 				// none, and -1 means more than one.
-				if (resultPurpose != 1)
+				if (dueNorthSearchRet != 1)
 				{
-					if (resultPurpose == 0)
+					if (dueNorthSearchRet == 0)
 					{
 						MessageBox.Show("真北が設定されていません。", AddInProgramName, MessageBoxButtons.OK,
 							MessageBoxIcon.Hand);
 					}
-					else if (resultPurpose == -1)
+					else if (dueNorthSearchRet == -1)
 					{
 						MessageBox.Show("真北が図面中に複数あります。", AddInProgramName, MessageBoxButtons.OK,
 							MessageBoxIcon.Hand);
