@@ -447,10 +447,9 @@ namespace ZalmeRex
                 List<Quadrilateral> _quadList = new List<Quadrilateral>(allBaseLinesPolygonList.Count);
                 foreach (BaseLinePolygon bp in allBaseLinesPolygonList)
                 {
-                    List<Quadrilateral> temp =
+                    _quadList.AddRange(
                         GetQuadrilateralList(document, bp, heightTextShapeList,
-                        solarTime, xMagnification, yMagnification, locationHeight, dueNorthDeg);
-                    _quadList.AddRange(temp);
+                        solarTime, xMagnification, yMagnification, locationHeight, dueNorthDeg));
                 }
                 shadowQuadsList.Add(_quadList);
             }
@@ -492,8 +491,7 @@ namespace ZalmeRex
             // The text box shows the pitch divided by 1000. An empty box marks that no drawing has
             // been made yet, and the pitch button checks for that state.
             double pitch = gridPitch / 1000.0;
-            string st = pitch.ToString();
-            this.pitchTextBox.Text = st;
+            this.pitchTextBox.Text = pitch.ToString();
         }
 
         private bool GetCalcRangeData(double dueNorthDeg,
@@ -682,9 +680,8 @@ namespace ZalmeRex
             {
                 for (int h = 0; h < hCount; h++)
                 {
-                    Point2d t = gps[v, h].point;
                     PinpointShadowAreaInfo pinpointShadowAreaInfo =
-                    CreatePinpointShadowAreaInfo(shadowQuadsList, "0", t);
+                    CreatePinpointShadowAreaInfo(shadowQuadsList, "0", gps[v, h].point);
                     int shadowTotalSeconds = pinpointShadowAreaInfo.GetTotalShadowTimesSeconds();
                     if (shadowTotalSeconds >= shadowTimeSeconds)
                     {
@@ -802,9 +799,6 @@ namespace ZalmeRex
 
         private void AddShadowStatusTo4Points(Grid shadowGrid, int v, int h, GridPointStatus gridPointStatus)
         {
-            int vCount = shadowGrid.GetVCount();
-            int hCount = shadowGrid.GetHCount();
-
             GridPoint[,] gps = shadowGrid.GetGridPoints();
 
             // Indices v+1 and h+1 stay in range only because the corner grid is one larger than

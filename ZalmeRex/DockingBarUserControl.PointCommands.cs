@@ -37,7 +37,7 @@ namespace ZalmeRex {
 			foreach (Shape rubberBandShape in rubberBandShapes) {
 				// The shapes are cloned before transforming so the cached originals stay at the
 				// origin. Transforming them in place would add up the offsets with each move.
-				Shape transformedShape = (Shape)rubberBandShape.Clone();
+				Shape transformedShape = rubberBandShape.Clone();
 				// Scale 1, 1 and rotation 0 make this a pure translation from the origin to the
 				// cursor.
 				transformedShape.Transform(baseLocatePoint, 1, 1, 0, locatePoint);
@@ -113,7 +113,7 @@ namespace ZalmeRex {
 
 			string text = "[ 測定ピッチ：" + pitchValue + "m ]";
 			// TextShape
-			TextShape textShape = (TextShape)app.ShapeFactory.CreateText(text, locatePoint, 0);
+			TextShape textShape = app.ShapeFactory.CreateText(text, locatePoint, 0);
 			document.TextSettings.CopyToShape(textShape);
 			textShape.DirectionVertical = false;
 			textShape.FontHeight = GetTextFontHeight();
@@ -184,7 +184,7 @@ namespace ZalmeRex {
 
 			System.Collections.Generic.List<Shape> transformedShapes = new System.Collections.Generic.List<Shape>();
 			foreach (Shape rubberBandShape in rubberBandShapes) {
-				Shape transformedShape = (Shape)rubberBandShape.Clone();
+				Shape transformedShape = rubberBandShape.Clone();
 				transformedShape.Transform(baseLocatePoint, 1, 1, 0, locatePoint);
 				transformedShapes.Add(transformedShape);
 			}
@@ -258,7 +258,7 @@ namespace ZalmeRex {
 
 			string text = customSettings.markDotNumberHeadText + numberText;
 			// TextShape
-			TextShape textShape = (TextShape)app.ShapeFactory.CreateText(text, locatePoint, 0);
+			TextShape textShape = app.ShapeFactory.CreateText(text, locatePoint, 0);
 			document.TextSettings.CopyToShape(textShape);
 			// This attribute is how later computations find marker texts, so markers without it
 			// are ignored.
@@ -313,7 +313,7 @@ namespace ZalmeRex {
 
 			System.Collections.Generic.List<Shape> transformedShapes = new System.Collections.Generic.List<Shape>();
 			foreach (Shape rubberBandShape in rubberBandShapes) {
-				Shape transformedShape = (Shape)rubberBandShape.Clone();
+				Shape transformedShape = rubberBandShape.Clone();
 				transformedShape.Transform(baseLocatePoint, 1, 1, 0, locatePoint);
 				transformedShapes.Add(transformedShape);
 			}
@@ -459,8 +459,8 @@ namespace ZalmeRex {
 				upperLimit = 15;
 			}
 
-			double declinationRad = declinationDeg * (Math.PI / 180.0);
-			double latitudeRad = latitudeDeg * (Math.PI / 180.0);
+			double declinationRad = declinationDeg * DtoR;
+			double latitudeRad = latitudeDeg * DtoR;
 
 			// 影情報リストの作成
 			int calcSpanInSeconds = 60;
@@ -548,7 +548,6 @@ namespace ZalmeRex {
 			int count = 0;
 
             foreach (System.Collections.Generic.KeyValuePair<int, PinpointShadowAreaInfo> keyValue in pinpointShadowAreaInfoList) {
-                _ = keyValue.Key;
                 PinpointShadowAreaInfo pinpointShadowAreaInfo = keyValue.Value;
                 int totalShadowTimesSeconds = pinpointShadowAreaInfo.GetTotalShadowTimesSeconds();
                 string totalShadowTimesSecondsStr = ConvertTimeValueToHMSText(totalShadowTimesSeconds);
@@ -588,7 +587,7 @@ namespace ZalmeRex {
 				// row is 1.5 text heights; with graph on it adds 0.1 plus 1.0, so 2.6 text heights
 				// per row, e.g. text height 2 gives rows 5.2 apart.
 				Point2d baseLocatePoint = new Point2d(locatePoint.X, locatePoint.Y - (pitch + graphBottomSpace + graphLowerSpace) * count);
-				TextShape textShape = (TextShape)app.ShapeFactory.CreateText(infoText, baseLocatePoint, 0);
+				TextShape textShape = app.ShapeFactory.CreateText(infoText, baseLocatePoint, 0);
 				document.TextSettings.CopyToShape(textShape);
 				textShape.DirectionVertical = false;
 				textShape.FontHeight = textHeight;
@@ -676,9 +675,7 @@ namespace ZalmeRex {
 			string hTimeValue = hourToValueS.ToString();
 			string mTimeValue = string.Format("{0:00}", minuteToValueS);
 			string sTimeValue = string.Format("{0:00}", secondToValueS);
-			string result = hTimeValue + ":" + mTimeValue + "'" + sTimeValue + "\"";
-
-			return result;
+			return hTimeValue + ":" + mTimeValue + "'" + sTimeValue + "\"";
 		}
 
 		/// <summary>

@@ -71,7 +71,6 @@ namespace ZalmeRex
                         {                           
                             isLoopEnd = true;
                         }
-                        Point2d point = gridPoints[v, h].point;
                         gridPoints[v, h].shadowStatus |= GridPointStatus.OnMoreThanATimeShadowAreaOutline;
                         PointIndexVH nextPointIndexVH = new PointIndexVH(v, h);
                         pointIndexVHList.Add(nextPointIndexVH);
@@ -496,7 +495,6 @@ namespace ZalmeRex
 
             Point2d firstShapePoint = gridPoints[firstV, firstH].point;
             Point2d lastShapePoint = gridPoints[lastV, lastH].point;
-            GridPointStatus lastShapePointStatus = gridPoints[firstV, firstH].shadowStatus;
 
             bool isFirstLastSame = false;
             if (IsPointEquals(firstShapePoint, lastShapePoint))
@@ -663,7 +661,6 @@ namespace ZalmeRex
             Point2d locatePointA = cornerPointAParameterItem.Point;
             Point2d locatePointB = cornerPointBParameterItem.Point;
             Document doc = app.ActiveDocument;
-            Layout layout = doc.CurrentLayout;
             Drawing drawing = doc.CurrentDrawing;
 
             double dueNorthDeg = dueNorthDegForDrawRangeCommand;
@@ -708,7 +705,6 @@ namespace ZalmeRex
             Point2d locatePointB = cornerPointBParameterItem.Point;
             Document doc = app.ActiveDocument;
             Drawing drawing = doc.CurrentDrawing;
-            Layout layout = doc.CurrentLayout;
 
             double dueNorthDeg = dueNorthDegForDrawRangeCommand;
 

@@ -232,7 +232,6 @@ namespace ZalmeRex
 				LineShape line = lines[i];
 				Point2d middlePt = CenterPoint(line.StartPoint, line.EndPoint);
 				int foundIndex = -1;
-				int findedCount = 0;
 				bool isHiddenLine = false;
 				for (int j = 0; j < quads.Count; j++)
 				{
@@ -253,7 +252,6 @@ namespace ZalmeRex
 					else if (Math.Abs(inPro) == 1)
 					{
 						//多角形の内部にある
-						findedCount++;
 						//1回目
 						if (foundIndex < 0)
 						{
@@ -948,7 +946,7 @@ namespace ZalmeRex
 				Layer layer = doc.LayerTable.CurrentLayer;
 				// Every shape is put on the current layer, whatever layer it was built on.
 				shp.Layer = layer;
-				Shape dropShape = dra.Shapes.Add((Shape) shp);
+				Shape dropShape = dra.Shapes.Add(shp);
 
 				dropGroup.Add(dropShape);
 			}
