@@ -876,8 +876,8 @@ namespace ZalmeRex
                 // which is the quadrant above 270 degrees. B's angle from A in that frame decides
                 // which 180-degree turns flip the rectangle toward B. For example, with north 0, A
                 // (0,0) and B (5,5) the angle is 45, so points[3] moves from (0,-s) to (0,s).
-                Point2d check1 = GetRotatePoint(locatePointB, locatePointA, ToRadian(-dueNorthDeg));
-                double checkAngle = Get2PointsAngle(locatePointA, check1);
+                Point2d unrotatedPointB = GetRotatePoint(locatePointB, locatePointA, ToRadian(-dueNorthDeg));
+                double checkAngle = Get2PointsAngle(locatePointA, unrotatedPointB);
                 checkAngle = app.Geometry.WrapAngleTo360(checkAngle);
                 if (checkAngle <= 90)
                 {
