@@ -88,10 +88,10 @@ namespace ZalmeRex
 
             // Index 1 of the time range combo box picks the 9:00–15:00 window. Every other index,
             // including -1 when nothing is selected, falls back to 8:00–16:00.
-            bool winterSolsticeTime = (timeRangeComboBox.SelectedIndex == 1);
+            bool nineToFifteen = (timeRangeComboBox.SelectedIndex == 1);
             double shadowStartTime = 8;
             double shadowEndTime = 16;
-            if (winterSolsticeTime)
+            if (nineToFifteen)
             {
                 shadowStartTime = 9;
                 shadowEndTime = 15;
@@ -143,9 +143,9 @@ namespace ZalmeRex
                 double tableHeight = (sunDataCount + 1) * cellMinHeight;
 
                 //表の外枠左線　下向き
-                LineShape wkLineShape;
-                Point2d wk1Point;
-                Point2d wk2Point;
+                LineShape lineShape;
+                Point2d lineStartPoint;
+                Point2d lineEndPoint;
                 {//表のタイトル
                     //表のタイトルを　作成
                     Point2d editPointForTitle;
@@ -170,44 +170,44 @@ namespace ZalmeRex
                     tableWidth += cellWidthList[i];
                     if (i == 0)
                     {
-                        wk1Point = locatePoint;
-                        wk2Point = wk1Point;
-                        wk2Point.Y -= tableHeight;
-                        wkLineShape = app.ShapeFactory.CreateLine(wk1Point, wk2Point);
-                        doc.BasicShapeSettings.CopyToShape(wkLineShape);
-                        shapeArrayList.Add(wkLineShape);//c
+                        lineStartPoint = locatePoint;
+                        lineEndPoint = lineStartPoint;
+                        lineEndPoint.Y -= tableHeight;
+                        lineShape = app.ShapeFactory.CreateLine(lineStartPoint, lineEndPoint);
+                        doc.BasicShapeSettings.CopyToShape(lineShape);
+                        shapeArrayList.Add(lineShape);//c
                     }
                     //表の外枠右線　下向き
-                    wk1Point = locatePoint;
-                    wk2Point = wk1Point;
-                    wk1Point.X += tableWidth;
-                    wk2Point.X = wk1Point.X;
-                    wk2Point.Y -= tableHeight;
-                    wkLineShape = app.ShapeFactory.CreateLine(wk1Point, wk2Point);
-                    doc.BasicShapeSettings.CopyToShape(wkLineShape);
-                    shapeArrayList.Add(wkLineShape);//c
+                    lineStartPoint = locatePoint;
+                    lineEndPoint = lineStartPoint;
+                    lineStartPoint.X += tableWidth;
+                    lineEndPoint.X = lineStartPoint.X;
+                    lineEndPoint.Y -= tableHeight;
+                    lineShape = app.ShapeFactory.CreateLine(lineStartPoint, lineEndPoint);
+                    doc.BasicShapeSettings.CopyToShape(lineShape);
+                    shapeArrayList.Add(lineShape);//c
                 }
                 // The top edge and the header row are drawn inside the first data pass because
                 // they need tableWidth, which the column loop above has already added up.
                 for (int i = 0; i < sunDataCount; i++)
                 {
-                    ShadowData ShadowData = sunDataList[i];
+                    ShadowData shadowData = sunDataList[i];
                     if (i == 0)
                     {
                         //表の外枠　上辺
-                        wk1Point = locatePoint;
-                        wk2Point = wk1Point;
-                        wk2Point.X += tableWidth;
-                        wkLineShape = app.ShapeFactory.CreateLine(wk1Point, wk2Point);
-                        doc.BasicShapeSettings.CopyToShape(wkLineShape);
-                        shapeArrayList.Add(wkLineShape);//h
-                        wk1Point.Y -= cellMinHeight;
-                        wk2Point.Y = wk1Point.Y;
-                        wkLineShape = app.ShapeFactory.CreateLine(wk1Point, wk2Point);
-                        doc.BasicShapeSettings.CopyToShape(wkLineShape);
-                        shapeArrayList.Add(wkLineShape);//h
+                        lineStartPoint = locatePoint;
+                        lineEndPoint = lineStartPoint;
+                        lineEndPoint.X += tableWidth;
+                        lineShape = app.ShapeFactory.CreateLine(lineStartPoint, lineEndPoint);
+                        doc.BasicShapeSettings.CopyToShape(lineShape);
+                        shapeArrayList.Add(lineShape);//h
+                        lineStartPoint.Y -= cellMinHeight;
+                        lineEndPoint.Y = lineStartPoint.Y;
+                        lineShape = app.ShapeFactory.CreateLine(lineStartPoint, lineEndPoint);
+                        doc.BasicShapeSettings.CopyToShape(lineShape);
+                        shapeArrayList.Add(lineShape);//h
 
-                        Point2d titlePoint = wk1Point;
+                        Point2d titlePoint = lineStartPoint;
                         for (int j = 0; j < cellMaxCount; j++)
                         {
                             String str = titleNameList[j];
@@ -227,40 +227,40 @@ namespace ZalmeRex
                         }
                     }
                     //表の外枠　下辺
-                    wk1Point = locatePoint;
-                    wk2Point = wk1Point;
+                    lineStartPoint = locatePoint;
+                    lineEndPoint = lineStartPoint;
                     // Row i's bottom line sits i + 2 row heights below the top, because the header
                     // takes the first row.
-                    wk1Point.Y -= cellMinHeight * (i + 2);
+                    lineStartPoint.Y -= cellMinHeight * (i + 2);
 
 
-                    wk2Point = wk1Point;
-                    wk2Point.X += tableWidth;
-                    wkLineShape = app.ShapeFactory.CreateLine(wk1Point, wk2Point);
-                    doc.BasicShapeSettings.CopyToShape(wkLineShape);
-                    shapeArrayList.Add(wkLineShape);
+                    lineEndPoint = lineStartPoint;
+                    lineEndPoint.X += tableWidth;
+                    lineShape = app.ShapeFactory.CreateLine(lineStartPoint, lineEndPoint);
+                    doc.BasicShapeSettings.CopyToShape(lineShape);
+                    shapeArrayList.Add(lineShape);
 
 
-                    Point2d dataPoint = wk1Point;
+                    Point2d dataPoint = lineStartPoint;
                     for (int j = 0; j < cellMaxCount; j++)
                     {
                         String dataStr = "";
                         if (j == 0)
                         {
-                            dataStr = TimeToString(ShadowData.solarTime);
+                            dataStr = TimeToString(shadowData.solarTime);
                         }
                         else if (j == 1)
                         {
                             if (command.UniqueName == ShadowDrawingShadowMagnificationTableCommandName)
                             {
-                                dataStr = DegreeToDmsString(ShadowData.solarHeight * RtoD, 1);
+                                dataStr = DegreeToDmsString(shadowData.solarHeight * RtoD, 1);
                             }
                             else if (command.UniqueName == ShadowDrawingShadowLengthTableCommandName)
                             {
                                 // In the length table, column 1 holds the shadow factor, not the
                                 // altitude, so the same index j means different things depending
                                 // on the command.
-                                double data1 = Math.Round(ShadowData.shadowMagnification, 3, MidpointRounding.AwayFromZero);
+                                double data1 = Math.Round(shadowData.shadowMagnification, 3, MidpointRounding.AwayFromZero);
                                 dataStr = data1.ToString("F3");
                             }
                         }
@@ -268,31 +268,31 @@ namespace ZalmeRex
                         {
                             if (command.UniqueName == ShadowDrawingShadowMagnificationTableCommandName)
                             {
-                                dataStr = DegreeToDmsString(ShadowData.solarDirection * RtoD, 1);
+                                dataStr = DegreeToDmsString(shadowData.solarDirection * RtoD, 1);
                             }
                             else if (command.UniqueName == ShadowDrawingShadowLengthTableCommandName)
                             {
                                 // The length is worked out from the factor after it is rounded to
                                 // 3 places, so it agrees with the printed factor column. For
                                 // example, 1.2346 rounds to 1.235, and 1.235 × 6 = 7.410.
-                                double data1 = Math.Round(ShadowData.shadowMagnification, 3, MidpointRounding.AwayFromZero);
+                                double data1 = Math.Round(shadowData.shadowMagnification, 3, MidpointRounding.AwayFromZero);
                                 data1 *= locationHeightForCalc;
                                 dataStr = data1.ToString("F3");
                             }
                         }
                         else if (j == 3)
                         {
-                            double data1 = Math.Round(ShadowData.shadowMagnification, 3, MidpointRounding.AwayFromZero);
+                            double data1 = Math.Round(shadowData.shadowMagnification, 3, MidpointRounding.AwayFromZero);
                             dataStr = data1.ToString("F3");
                         }
                         else if (j == 4)
                         {
-                            double data1 = Math.Round(ShadowData.xMagnification, 3, MidpointRounding.AwayFromZero);
+                            double data1 = Math.Round(shadowData.xMagnification, 3, MidpointRounding.AwayFromZero);
                             dataStr = data1.ToString("F3");
                         }
                         else if (j == 5)
                         {
-                            double data1 = Math.Round(ShadowData.yMagnification, 3, MidpointRounding.AwayFromZero);
+                            double data1 = Math.Round(shadowData.yMagnification, 3, MidpointRounding.AwayFromZero);
                             dataStr = data1.ToString("F3");
                         }
                         dataPoint.X += cellWidthList[j];
@@ -365,11 +365,11 @@ namespace ZalmeRex
                         editPoint5.X -= TextShapeForDrawing1.FontHeight * 1.1d;
                         editPoint5.Y += lengthForDrawing * 0.6;
                         editPoint5 = app.Geometry.RotatePoint(editPoint5, locatePoint, degree);
-                        TextShape TextShapeForDrawing5 = app.ShapeFactory.CreateText("太陽方位角", editPoint5, degree + 90);
-                        doc.TextSettings.CopyToShape(TextShapeForDrawing5);
-                        TextShapeForDrawing5.FontHeight = drawingTextFontHeight;
-                        TextShapeForDrawing5.Alignment = Alignment.BottomCenter;
-                        shapeArrayList.Add(TextShapeForDrawing5);
+                        TextShape captionTextShape = app.ShapeFactory.CreateText("太陽方位角", editPoint5, degree + 90);
+                        doc.TextSettings.CopyToShape(captionTextShape);
+                        captionTextShape.FontHeight = drawingTextFontHeight;
+                        captionTextShape.Alignment = Alignment.BottomCenter;
+                        shapeArrayList.Add(captionTextShape);
 
                     }
                     double data4 = Math.Round(shadowData.shadowMagnification, 3, MidpointRounding.AwayFromZero);
@@ -390,12 +390,12 @@ namespace ZalmeRex
                         editPoint5.X -= TextShapeForDrawing4.FontHeight * 1.1d;
                         editPoint5.Y += lengthForDrawing * 0.85;
                         editPoint5 = app.Geometry.RotatePoint(editPoint5, locatePoint, degree);
-                        TextShape TextShapeForDrawing5 = app.ShapeFactory.CreateText("影長倍率", editPoint5, degree + 90);
-                        doc.TextSettings.CopyToShape(TextShapeForDrawing5);
-                        TextShapeForDrawing5.DirectionVertical = false;
-                        TextShapeForDrawing5.FontHeight = drawingTextFontHeight;
-                        TextShapeForDrawing5.Alignment = Alignment.BottomCenter;
-                        shapeArrayList.Add(TextShapeForDrawing5);
+                        TextShape captionTextShape = app.ShapeFactory.CreateText("影長倍率", editPoint5, degree + 90);
+                        doc.TextSettings.CopyToShape(captionTextShape);
+                        captionTextShape.DirectionVertical = false;
+                        captionTextShape.FontHeight = drawingTextFontHeight;
+                        captionTextShape.Alignment = Alignment.BottomCenter;
+                        shapeArrayList.Add(captionTextShape);
 
                     }
                     string data5Str = TimeToString(shadowData.solarTime);
@@ -404,12 +404,12 @@ namespace ZalmeRex
                     // unscaled font height, not drawingTextFontHeight.
                     editPoint6.Y += lengthForDrawing + doc.TextSettings.FontHeight * 0.5d;
                     editPoint6 = app.Geometry.RotatePoint(editPoint6, locatePoint, degree);
-                    TextShape textShapeForDrawing5 = app.ShapeFactory.CreateText(data5Str, editPoint6, degree + 90);
-                    doc.TextSettings.CopyToShape(textShapeForDrawing5);
-                    textShapeForDrawing5.DirectionVertical = false;
-                    textShapeForDrawing5.FontHeight = drawingTextFontHeight;
-                    textShapeForDrawing5.Alignment = Alignment.MiddleLeft;
-                    shapeArrayList.Add(textShapeForDrawing5);
+                    TextShape timeTextShape = app.ShapeFactory.CreateText(data5Str, editPoint6, degree + 90);
+                    doc.TextSettings.CopyToShape(timeTextShape);
+                    timeTextShape.DirectionVertical = false;
+                    timeTextShape.FontHeight = drawingTextFontHeight;
+                    timeTextShape.Alignment = Alignment.MiddleLeft;
+                    shapeArrayList.Add(timeTextShape);
                 }
             }
             else if (command.UniqueName == ShadowDrawingSettingsOutptCommandName)
@@ -499,23 +499,23 @@ namespace ZalmeRex
                 if (drawing is Paper)
                 {
                     //用紙の配置先リスト
-                    List<int> wk2DrawingIdList;
+                    List<int> partDrawingIdList;
                     LayoutCollection layoutCollection = drawing.Layouts;
-                    wk2DrawingIdList = new List<int>();
+                    partDrawingIdList = new List<int>();
                     for (int j = 0; j < layoutCollection.Count; j++)
                     {
                         Layout layout = layoutCollection[j];
                         int partDrawingId = layout.Drawing.ID;
-                        if (!wk2DrawingIdList.Contains(partDrawingId))
+                        if (!partDrawingIdList.Contains(partDrawingId))
                         {
-                            wk2DrawingIdList.Add(partDrawingId);
+                            partDrawingIdList.Add(partDrawingId);
                         }
                     }
                     // Papers with no layouts are left out, so they never count toward the
                     // more-than-one-paper check below.
-                    if (wk2DrawingIdList.Count > 0)
+                    if (partDrawingIdList.Count > 0)
                     {
-                        paperDrawingIdListList.Add(wk2DrawingIdList);
+                        paperDrawingIdListList.Add(partDrawingIdList);
                     }
                 }
             }
@@ -532,23 +532,23 @@ namespace ZalmeRex
             // drawing blocks the run only if it is current or visible.
             for (int paperStart = 0; paperStart < paperCount; paperStart++)
             {
-                List<int> wk2DrawingIdList = paperDrawingIdListList[paperStart];
-                foreach (int partDrawingId in wk2DrawingIdList)
+                List<int> partDrawingIdList = paperDrawingIdListList[paperStart];
+                foreach (int partDrawingId in partDrawingIdList)
                 {
                     for (int paperend = paperStart + 1; paperend < paperCount; paperend++)
                     {
-                        List<int> wk3DrawingIdList = paperDrawingIdListList[paperend];
-                        foreach (int partDrawingId2 in wk3DrawingIdList)
+                        List<int> otherPartDrawingIdList = paperDrawingIdListList[paperend];
+                        foreach (int partDrawingId2 in otherPartDrawingIdList)
                         {
                             //複数の用紙で同じ部分図が配置されている、カレントまたは表示のとき
                             if (partDrawingId == partDrawingId2)
                             {
-                                Drawing wkDrawing = drawingCollection.GetDrawingByID(partDrawingId);
-                                if (wkDrawing.IsCurrent || wkDrawing.Visible)
+                                Drawing partDrawing = drawingCollection.GetDrawingByID(partDrawingId);
+                                if (partDrawing.IsCurrent || partDrawing.Visible)
                                 {
                                     if (showErrMessage)
                                     {
-                                        String errStr = wkDrawing.Name;
+                                        String errStr = partDrawing.Name;
                                         System.Windows.Forms.MessageBox.Show("表示している部分図(" + errStr + ")のレイアウトが複数の用紙に配置されているため実行できません。", AddInProgramName, MessageBoxButtons.OK, MessageBoxIcon.Error);
                                     }
                                     return false;
@@ -613,11 +613,11 @@ namespace ZalmeRex
                     }
                     else
                     {
-                        LayoutCollection layoutColletion = paperDrawing.Layouts;
+                        LayoutCollection layoutCollection = paperDrawing.Layouts;
                         bool existCurrentLayout = false;
-                        for (int i = 0; i < layoutColletion.Count; i++)
+                        for (int i = 0; i < layoutCollection.Count; i++)
                         {
-                            Layout layout = layoutColletion[i];
+                            Layout layout = layoutCollection[i];
                             if (currentLayout.ID == layout.ID)
                             {
                                 existCurrentLayout = true;
@@ -641,16 +641,16 @@ namespace ZalmeRex
                                 }
                             }
 
-                            Point2d wkOrigin = new Point2d();
+                            Point2d firstOrigin = new Point2d();
 
-                            double wkScaleX = -1;
-                            double wkScaleY = -1;
-                            double wkAngle = 0;
-                            int wkCount = 0;
-                            for (int i = 0; i < layoutColletion.Count; i++)
+                            double firstScaleX = -1;
+                            double firstScaleY = -1;
+                            double firstAngle = 0;
+                            int matchingLayoutCount = 0;
+                            for (int i = 0; i < layoutCollection.Count; i++)
                             {
                                 //配置点、スケール、配置角度のチェック
-                                Layout layout = layoutColletion[i];
+                                Layout layout = layoutCollection[i];
                                 Drawing workDrawing = layout.Drawing;
                                 if (workDrawing as Paper != null)
                                 {
@@ -667,32 +667,32 @@ namespace ZalmeRex
                                 }
                                 if (drawingIdList.Contains(layout.Drawing.ID))
                                 {
-                                    wkCount++;
+                                    matchingLayoutCount++;
                                     //配置点、スケール、配置角度のチェック
-                                    if (wkCount == 1)
+                                    if (matchingLayoutCount == 1)
                                     {
-                                        wkOrigin = layout.Origin;
-                                        wkScaleX = layout.ScaleX;
-                                        wkScaleY = layout.ScaleY;
-                                        wkAngle = layout.Angle;
+                                        firstOrigin = layout.Origin;
+                                        firstScaleX = layout.ScaleX;
+                                        firstScaleY = layout.ScaleY;
+                                        firstAngle = layout.Angle;
                                     }
-                                    else if (!IsPointEquals(wkOrigin, layout.Origin))
+                                    else if (!IsPointEquals(firstOrigin, layout.Origin))
                                     {
                                         //部分図の配置点（用紙原点からの配置先）が違う
                                         kind = 1;
                                     }
                                     // スケール
-                                    else if (Math.Abs(wkScaleX - layout.ScaleX) > RcPrecisionScale)
+                                    else if (Math.Abs(firstScaleX - layout.ScaleX) > RcPrecisionScale)
                                     {
                                         //部分図のスケールが違う
                                         kind = 2;
                                     }
-                                    else if (Math.Abs(wkScaleY - layout.ScaleY) > RcPrecisionScale)
+                                    else if (Math.Abs(firstScaleY - layout.ScaleY) > RcPrecisionScale)
                                     {
                                         //部分図のスケールが違う
                                         kind = 3;
                                     }
-                                    else if (Math.Abs(wkAngle - layout.Angle) > RcPrecisionAngular * RtoD)
+                                    else if (Math.Abs(firstAngle - layout.Angle) > RcPrecisionAngular * RtoD)
                                     {
                                         //部分図の配置角度が違う
                                         kind = 4;
@@ -707,28 +707,28 @@ namespace ZalmeRex
             // differing in origin, scale or angle.
             if (kind != 0)
             {
-                String wkStr;
+                String message;
                 if (kind == 99)
                 {
-                    wkStr = "このビューでは実行できません。";
+                    message = "このビューでは実行できません。";
                 }
                 else if (kind == 100)
                 {
-                    wkStr = "カレントのレイアウトが用紙になっています。";
+                    message = "カレントのレイアウトが用紙になっています。";
                 }
                 else if (kind == 101)
                 {
-                    wkStr = "実行しようとしてる用紙上以外の部分図レイアウトがカレントになっています・";
+                    message = "実行しようとしてる用紙上以外の部分図レイアウトがカレントになっています・";
                 }
                 else if (kind == 10)
                 {
-                    wkStr = "用紙に高さ設定の文字があります。";
+                    message = "用紙に高さ設定の文字があります。";
                 }
                 else
                 {
-                    wkStr = "部分図レイアウトの配置点やスケール、配置角度が異なるものがあります。";
+                    message = "部分図レイアウトの配置点やスケール、配置角度が異なるものがあります。";
                 }
-                System.Windows.Forms.MessageBox.Show(wkStr, AddInProgramName, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                System.Windows.Forms.MessageBox.Show(message, AddInProgramName, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;
             }
             return true;
@@ -756,14 +756,14 @@ namespace ZalmeRex
             {
                 titleStr = "日影長さ表" + "  " + titleInfoStr;
                 thisHeight = Math.Round(thisHeight, 3, MidpointRounding.AwayFromZero);
-                String data1Str = thisHeight.ToString("F3");
-                titleStr += "\r\n高さ = " + data1Str + "(m)";
+                String heightStr = thisHeight.ToString("F3");
+                titleStr += "\r\n高さ = " + heightStr + "(m)";
                 locationHeight = Math.Round(locationHeight, 3, MidpointRounding.AwayFromZero);
-                data1Str = locationHeight.ToString("F3");
-                titleStr += "測定面の高さ = " + data1Str + "(m)";
+                heightStr = locationHeight.ToString("F3");
+                titleStr += "測定面の高さ = " + heightStr + "(m)";
                 calcHeight = Math.Round(calcHeight, 3, MidpointRounding.AwayFromZero);
-                data1Str = calcHeight.ToString("F3");
-                titleStr += "\r\n計算高さ = " + data1Str + "(m)";
+                heightStr = calcHeight.ToString("F3");
+                titleStr += "\r\n計算高さ = " + heightStr + "(m)";
 
             }
             else if (command.UniqueName == ShadowDrawingAzimuthMagnificationDrawingCommandName)
@@ -777,30 +777,30 @@ namespace ZalmeRex
                 // Unlike the other heights, which are printed with "F3", this one is printed
                 // without a fixed format, so trailing zeros are dropped.
                 string locationHeightStr = locationHeight.ToString();
-                string timeZoneStr = timeRangeComboBox.Text;
-                titleStr = "測定面の高さ = " + locationHeightStr + "(m) 緯度 = " + lat + "[ " + season + " ] 測定時間:" + timeZoneStr;
+                string timeRangeStr = timeRangeComboBox.Text;
+                titleStr = "測定面の高さ = " + locationHeightStr + "(m) 緯度 = " + lat + "[ " + season + " ] 測定時間:" + timeRangeStr;
             }
             return titleStr;
         }
 
         private string TimeToString(double solarTime)
         {
-            int iTime = (int)Math.Floor(solarTime);
+            int hour = (int)Math.Floor(solarTime);
             // Minutes are cut off, not rounded, so a value a little under a half hour can print
             // one minute short. For example, 8.4999 gives 8:29.
-            int iMinute = (int)((solarTime - iTime) * 60);
-            return iTime.ToString() + ":" + string.Format("{0:00}", iMinute);
+            int minute = (int)((solarTime - hour) * 60);
+            return hour.ToString() + ":" + string.Format("{0:00}", minute);
         }
 
         //高さの表示として返す（文字列）
         private string DegreeToString(double degree, int precision, bool withDo = true)
         {
-            String wkStr = "";
+            String degreeSign = "";
             if (withDo)
             {
-                wkStr = "°";
+                degreeSign = "°";
             }
-            return app.NumericTextConverter.DegreeToDmsText(degree, AngleUnitFormatType.DmsDecimal, precision, wkStr);
+            return app.NumericTextConverter.DegreeToDmsText(degree, AngleUnitFormatType.DmsDecimal, precision, degreeSign);
         }
 
         //水平線方向の表示として返す（文字列）
@@ -862,25 +862,25 @@ namespace ZalmeRex
             return true;
         }
 
-        private List<ShadowData> GetShadowDataList(double latitudeRad, double solarDeclinationRad, int intervalType = 3600, double startSolarTime = 8, double endSolarTime = 16)
+        private List<ShadowData> GetShadowDataList(double latitudeRad, double solarDeclinationRad, int intervalSeconds = 3600, double startSolarTime = 8, double endSolarTime = 16)
         {
             // 時刻間隔　3600 => 1時間毎、1800 => 30分毎、900 => 15分毎
-            int interval = intervalType;
+            int interval = intervalSeconds;
             List<ShadowData> shadowDataList = new List<ShadowData>();
 
-            double wkSolarTime = startSolarTime;
-            int loopWork = 0;
+            double solarTime = startSolarTime;
+            int stepIndex = 0;
             do
             {
                 // Solar times are rebuilt from the start time and a step count instead of by
                 // adding the step each pass, so rounding does not pile up. With a 1800 s step from
                 // 8, the fourth pass gives 8 + 1800*3/3600 = 9.5.
-                wkSolarTime = startSolarTime + interval * loopWork / 3600d;
+                solarTime = startSolarTime + interval * stepIndex / 3600d;
                 ShadowData shadowData = new ShadowData();
-                GetShadowData(latitudeRad, solarDeclinationRad, wkSolarTime, shadowData);
+                GetShadowData(latitudeRad, solarDeclinationRad, solarTime, shadowData);
                 shadowDataList.Add(shadowData);
-                loopWork++;
-            } while (wkSolarTime + interval / 3600d * 0.5d < endSolarTime);
+                stepIndex++;
+            } while (solarTime + interval / 3600d * 0.5d < endSolarTime);
             return shadowDataList;
         }
 
