@@ -274,7 +274,7 @@ namespace ZalmeRex {
                 Point2d sep2 = line2.EndPoint;
                 centerPoint = ssp1;
 
-                PointOnShape highlineNearPoint;
+                PointOnShape heightFootPoint;
                 double line1Length = line1.Length;
                 double line2Length = line2.Length;
                 // The longer line becomes the triangle base and the end of the shorter one becomes
@@ -288,20 +288,20 @@ namespace ZalmeRex {
                     // The foot of the height is the closest point on the base line to the apex, so
                     // the height is the perpendicular distance when that foot falls within the
                     // segment.
-                    highlineNearPoint = line1.GetClosestPoint( hightlineTopPoint);
+                    heightFootPoint = line1.GetClosestPoint( hightlineTopPoint);
                 } else {
                     this.baselinePoint = sep2;
                     this.hightlineTopPoint = sep1;
                     this.baselineLength = line2Length;
                     this.baselineAngleDeg = line2.Angle;
                     this.otherlineAngleDeg = line1.Angle;
-                    highlineNearPoint = line2.GetClosestPoint( hightlineTopPoint);
+                    heightFootPoint = line2.GetClosestPoint( hightlineTopPoint);
                 }
                 // Base and height are rounded before the area is formed, so the area comes from
                 // the rounded values and is rounded again to the area decimals. Example with 1
                 // decimal: base 10.04 and height 5.06 round to 10.0 and 5.1, giving area 25.5.
                 this.baselineLength = DockingBarUserControl.GetSkymapRoundValue( this.baselineLength, triclinicMode, addInSettings.skymapTriangleLengthValueDecimals);
-                this.hightlinePointOnBaseline = highlineNearPoint.Point;
+                this.hightlinePointOnBaseline = heightFootPoint.Point;
                 this.hight = DockingBarUserControl.Get2PointsDistance( this.hightlineTopPoint, this.hightlinePointOnBaseline);
                 this.hight = DockingBarUserControl.GetSkymapRoundValue( this.hight, triclinicMode, addInSettings.skymapTriangleLengthValueDecimals);
                 this.triangleArea = this.baselineLength * this.hight * 0.5;

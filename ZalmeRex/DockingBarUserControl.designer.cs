@@ -2,7 +2,7 @@ namespace ZalmeRex {
     public partial class DockingBarUserControl : System.Windows.Forms.UserControl {
         private void tabControl1_DrawItem(object sender, System.Windows.Forms.DrawItemEventArgs e) {
             System.Windows.Forms.TabControl tabControl = (System.Windows.Forms.TabControl)sender;
-            string tp1 = tabControl.TabPages[e.Index].Text;
+            string tabText = tabControl.TabPages[e.Index].Text;
             System.Drawing.SolidBrush FillBrush = null;
             System.Drawing.Brush textBrush = null;
             if ((e.State & System.Windows.Forms.DrawItemState.Selected) == System.Windows.Forms.DrawItemState.Selected) {
@@ -25,7 +25,7 @@ namespace ZalmeRex {
             sf.Alignment = System.Drawing.StringAlignment.Center;
             sf.LineAlignment = System.Drawing.StringAlignment.Center;
             System.Drawing.Rectangle recf = e.Bounds;
-            e.Graphics.DrawString(tp1, e.Font, textBrush, recf, sf);
+            e.Graphics.DrawString(tabText, e.Font, textBrush, recf, sf);
             sf.Dispose();
             if (textBrush != System.Drawing.Brushes.Black) {
                 textBrush.Dispose();
