@@ -210,7 +210,6 @@ namespace ZalmeRex
                         Point2d titlePoint = lineStartPoint;
                         for (int j = 0; j < cellMaxCount; j++)
                         {
-                            String str = titleNameList[j];
                             titlePoint.X += cellWidthList[j];
                             Point2d editPoint3 = titlePoint;
                             // Header text is centred in its cell. Data text below is
@@ -218,7 +217,7 @@ namespace ZalmeRex
                             // cell.
                             editPoint3.X -= cellWidthList[j] * 0.5;
                             editPoint3.Y += cellMinHeight * 0.5;
-                            TextShape titleTextShape = app.ShapeFactory.CreateText(str, editPoint3, 0);
+                            TextShape titleTextShape = app.ShapeFactory.CreateText(titleNameList[j], editPoint3, 0);
                             doc.TextSettings.CopyToShape(titleTextShape);
                             titleTextShape.DirectionVertical = false;
                             titleTextShape.FontHeight = drawingTextFontHeight;
@@ -319,17 +318,15 @@ namespace ZalmeRex
 
                 double drawingTextFontHeight = GetTextFontHeight();//縮尺を考慮した文字のフォントの高さ
 
-                Point2d editPoint = locatePoint;
                 String titleInfoStr = GetTitleInfoText(command, latitude, solarDeclination);
-                TextShape textShapeForDrawing = app.ShapeFactory.CreateText(titleInfoStr, editPoint, northDegInCad);
+                TextShape textShapeForDrawing = app.ShapeFactory.CreateText(titleInfoStr, locatePoint, northDegInCad);
                 doc.TextSettings.CopyToShape(textShapeForDrawing);
                 textShapeForDrawing.DirectionVertical = false;
                 textShapeForDrawing.FontHeight = drawingTextFontHeight;
                 textShapeForDrawing.Alignment = Alignment.TopCenter;
                 shapeArrayList.Add(textShapeForDrawing);
 
-                int sunData_Count = sunDataList.Count;
-                for (int i = 0; i < sunData_Count; i++)
+                for (int i = 0; i < sunDataList.Count; i++)
                 {
                     ShadowData shadowData = sunDataList[i];
                     Point2d editPoint1 = locatePoint;
@@ -416,9 +413,8 @@ namespace ZalmeRex
             {
                 double drawingTextFontHeight = GetTextFontHeight();//縮尺を考慮した文字のフォントの高さ
 
-                Point2d wk1Point = locatePoint;
                 String titleInfoStr = GetTitleInfoText(command, latitude, solarDeclination, 0, locationHeight, 0);
-                TextShape textShapeForDrawing = app.ShapeFactory.CreateText(titleInfoStr, wk1Point, 0);
+                TextShape textShapeForDrawing = app.ShapeFactory.CreateText(titleInfoStr, locatePoint, 0);
                 doc.TextSettings.CopyToShape(textShapeForDrawing);
                 textShapeForDrawing.DirectionVertical = false;
                 textShapeForDrawing.FontHeight = drawingTextFontHeight;
@@ -548,8 +544,7 @@ namespace ZalmeRex
                                 {
                                     if (showErrMessage)
                                     {
-                                        String errStr = partDrawing.Name;
-                                        System.Windows.Forms.MessageBox.Show("表示している部分図(" + errStr + ")のレイアウトが複数の用紙に配置されているため実行できません。", AddInProgramName, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                                        System.Windows.Forms.MessageBox.Show("表示している部分図(" + partDrawing.Name + ")のレイアウトが複数の用紙に配置されているため実行できません。", AddInProgramName, MessageBoxButtons.OK, MessageBoxIcon.Error);
                                     }
                                     return false;
                                 }
@@ -651,8 +646,7 @@ namespace ZalmeRex
                             {
                                 //配置点、スケール、配置角度のチェック
                                 Layout layout = layoutCollection[i];
-                                Drawing workDrawing = layout.Drawing;
-                                if (workDrawing as Paper != null)
+                                if (layout.Drawing as Paper != null)
                                 {
                                     // A layout whose drawing is itself a paper only matters if
                                     // height text sits on it. That case stops the scan with kind
@@ -865,7 +859,6 @@ namespace ZalmeRex
         private List<ShadowData> GetShadowDataList(double latitudeRad, double solarDeclinationRad, int intervalSeconds = 3600, double startSolarTime = 8, double endSolarTime = 16)
         {
             // 時刻間隔　3600 => 1時間毎、1800 => 30分毎、900 => 15分毎
-            int interval = intervalSeconds;
             List<ShadowData> shadowDataList = new List<ShadowData>();
 
             double solarTime = startSolarTime;
@@ -875,19 +868,19 @@ namespace ZalmeRex
                 // Solar times are rebuilt from the start time and a step count instead of by
                 // adding the step each pass, so rounding does not pile up. With a 1800 s step from
                 // 8, the fourth pass gives 8 + 1800*3/3600 = 9.5.
-                solarTime = startSolarTime + interval * stepIndex / 3600d;
+                solarTime = startSolarTime + intervalSeconds * stepIndex / 3600d;
                 ShadowData shadowData = new ShadowData();
                 GetShadowData(latitudeRad, solarDeclinationRad, solarTime, shadowData);
                 shadowDataList.Add(shadowData);
                 stepIndex++;
-            } while (solarTime + interval / 3600d * 0.5d < endSolarTime);
+            } while (solarTime + intervalSeconds / 3600d * 0.5d < endSolarTime);
             return shadowDataList;
         }
 
         protected void GetShadowData(double latitudeRad, double solarDeclinationRad, double solarTime, ShadowData shadowData)
         {
             shadowData.solarTime = solarTime;
-            ((dynamic)RCShadowDataCalculator).GetShadowData(latitudeRad, solarDeclinationRad, solarTime, out shadowData.solarHeight, out shadowData.solarDirection, out shadowData.shadowMagnification, out shadowData.xMagnification, out shadowData.yMagnification);
+            RCShadowDataCalculator.GetShadowData(latitudeRad, solarDeclinationRad, solarTime, out shadowData.solarHeight, out shadowData.solarDirection, out shadowData.shadowMagnification, out shadowData.xMagnification, out shadowData.yMagnification);
         }
     }
 }

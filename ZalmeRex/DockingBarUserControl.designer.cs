@@ -24,8 +24,7 @@ namespace ZalmeRex {
             System.Drawing.StringFormat sf = new System.Drawing.StringFormat();
             sf.Alignment = System.Drawing.StringAlignment.Center;
             sf.LineAlignment = System.Drawing.StringAlignment.Center;
-            System.Drawing.Rectangle recf = e.Bounds;
-            e.Graphics.DrawString(tabText, e.Font, textBrush, recf, sf);
+            e.Graphics.DrawString(tabText, e.Font, textBrush, e.Bounds, sf);
             sf.Dispose();
             if (textBrush != System.Drawing.Brushes.Black) {
                 textBrush.Dispose();
