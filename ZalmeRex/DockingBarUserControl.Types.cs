@@ -543,14 +543,14 @@ namespace ZalmeRex {
             /// <summary>Construct </summary>
             /// <param name="number">Position Number</param>
             /// <param name="distance">Distance(*Plan View*)</param>
-            /// <param name="hight">Hight</param>
+            /// <param name="height">Height</param>
             /// <param name="angleDeg">Angle</param>
             /// <param name="angleDegH">Horizontal View Angle Degree</param>
             /// <param name="distanceH">Horizontal View Distance</param>
-            public PositionDataItem( int number, double distance, double hight, double angleDeg, double angleDegH, double distanceH) {
+            public PositionDataItem( int number, double distance, double height, double angleDeg, double angleDegH, double distanceH) {
                 this.Number = number;
                 this.Distance = distance;
-                this.Hight = hight;
+                this.Hight = height;
                 this.AngleDeg = angleDeg;
                 this.AngleDegH = angleDegH;
                 this.DistanceH = distanceH;
