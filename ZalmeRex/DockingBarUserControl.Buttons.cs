@@ -50,7 +50,7 @@ namespace ZalmeRex // 過去の履歴があるのでデフォルトのNameSpace�
             AddParameters(command);
             command.Begin += Command_Begin;
             command.End += Command_End;
-            command = app.CommandManager.AddCommand(ShadowDrawingSettingsOutptCommandName, "設定内容");
+            command = app.CommandManager.AddCommand(ShadowDrawingSettingsOutputCommandName, "設定内容");
             AddParameters(command);
             command.Begin += Command_Begin;
             command.End += Command_End;
@@ -85,7 +85,7 @@ namespace ZalmeRex // 過去の履歴があるのでデフォルトのNameSpace�
 
             // Runs after SetAddInSettings so enabled states follow the loaded check box values
             // rather than designer defaults.
-            UpDateControlState();
+            UpdateControlState();
         }
 
         private void DockingBarUserControl_Disposed(object sender, EventArgs e)
@@ -102,7 +102,7 @@ namespace ZalmeRex // 過去の履歴があるのでデフォルトのNameSpace�
             app.CommandManager.RemoveCommand(ShadowDrawingShadowMagnificationTableCommandName);
             app.CommandManager.RemoveCommand(ShadowDrawingShadowLengthTableCommandName);
             app.CommandManager.RemoveCommand(ShadowDrawingAzimuthMagnificationDrawingCommandName);
-            app.CommandManager.RemoveCommand(ShadowDrawingSettingsOutptCommandName);
+            app.CommandManager.RemoveCommand(ShadowDrawingSettingsOutputCommandName);
             app.CommandManager.RemoveCommand(ShadowDrawingDrawRangeCommandName);
             app.CommandManager.RemoveCommand(ShadowDrawingSpecifyTimeBCommandName);
             app.CommandManager.RemoveCommand(ShadowDrawingPitchCommandName);
@@ -117,7 +117,7 @@ namespace ZalmeRex // 過去の履歴があるのでデフォルトのNameSpace�
         /// settings follow samplingPointNumberCheckBox, and the sky-rate-only option turns off all
         /// drawing options beneath it.
         /// </summary>
-        private void UpDateControlState()
+        private void UpdateControlState()
         {
             // コントロールの状態更新
             if (samplingPointNumberCheckBox.Checked)
@@ -459,7 +459,7 @@ namespace ZalmeRex // 過去の履歴があるのでデフォルトのNameSpace�
         {
             if (!EditControlChk()) return;
 
-            app.CommandManager.ExecuteCommand(ShadowDrawingSettingsOutptCommandName);
+            app.CommandManager.ExecuteCommand(ShadowDrawingSettingsOutputCommandName);
         }
 
         #endregion
@@ -576,7 +576,7 @@ namespace ZalmeRex // 過去の履歴があるのでデフォルトのNameSpace�
                 // 例：文字の大きさは用紙上の高さが 2.5mm、
                 // 部分図のスケールが 1/100 の場合、実寸法では 250mm となります。
             }
-            else if (command.UniqueName == ShadowDrawingSettingsOutptCommandName)
+            else if (command.UniqueName == ShadowDrawingSettingsOutputCommandName)
             {
                 // 配置点
                 CommandParameterGroup group = command.ParameterGroups.Add(ParameterItemType.ScreenPointItem,

@@ -27,8 +27,8 @@ namespace ZalmeRex
 			if (command.UniqueName == this.ShadowDrawingHeightSetCommandName
 				|| command.UniqueName == this.ShadowDrawingDueNorthCommandName)
 			{				
-				command.ParameterChanged += new Command.CommandParameterChangedEventHandler(this.CommandA_ParameterChanged);
-				command.MouseMove += new Command.CommandMouseMoveEventHandler(this.CommandA_MouseMove);
+				command.ParameterChanged += new Command.CommandParameterChangedEventHandler(this.CommandHeightSetDueNorth_ParameterChanged);
+				command.MouseMove += new Command.CommandMouseMoveEventHandler(this.CommandHeightSetDueNorth_MouseMove);
 			}
 			else if (command.UniqueName == this.ShadowDrawingSpecifyTimeCommandName
 				|| command.UniqueName == this.ShadowDrawingSpecifyTimeBCommandName)
@@ -38,10 +38,10 @@ namespace ZalmeRex
 			else if (command.UniqueName == this.ShadowDrawingShadowMagnificationTableCommandName
 				|| command.UniqueName == this.ShadowDrawingShadowLengthTableCommandName
 				|| command.UniqueName == this.ShadowDrawingAzimuthMagnificationDrawingCommandName
-				|| command.UniqueName == this.ShadowDrawingSettingsOutptCommandName)
+				|| command.UniqueName == this.ShadowDrawingSettingsOutputCommandName)
 			{
-				command.ParameterChanged += new Command.CommandParameterChangedEventHandler(this.CommandB_ParameterChanged);
-				command.MouseMove += new Command.CommandMouseMoveEventHandler(this.CommandB_MouseMove);
+				command.ParameterChanged += new Command.CommandParameterChangedEventHandler(this.CommandShadowTable_ParameterChanged);
+				command.MouseMove += new Command.CommandMouseMoveEventHandler(this.CommandShadowTable_MouseMove);
 			}
 			else if (command.UniqueName == this.ShadowDrawingDrawRangeCommandName)
 			{
@@ -112,8 +112,8 @@ namespace ZalmeRex
 			if (command.UniqueName == this.ShadowDrawingHeightSetCommandName
 				|| command.UniqueName == this.ShadowDrawingDueNorthCommandName)
 			{
-				command.ParameterChanged -= new Command.CommandParameterChangedEventHandler(this.CommandA_ParameterChanged);
-				command.MouseMove -= new Command.CommandMouseMoveEventHandler(this.CommandA_MouseMove);
+				command.ParameterChanged -= new Command.CommandParameterChangedEventHandler(this.CommandHeightSetDueNorth_ParameterChanged);
+				command.MouseMove -= new Command.CommandMouseMoveEventHandler(this.CommandHeightSetDueNorth_MouseMove);
 			}
 			else if (command.UniqueName == this.ShadowDrawingSpecifyTimeCommandName
 				|| command.UniqueName == this.ShadowDrawingSpecifyTimeBCommandName)
@@ -123,10 +123,10 @@ namespace ZalmeRex
 			else if (command.UniqueName == this.ShadowDrawingShadowMagnificationTableCommandName
 				|| command.UniqueName == this.ShadowDrawingShadowLengthTableCommandName
 				|| command.UniqueName == this.ShadowDrawingAzimuthMagnificationDrawingCommandName
-				|| command.UniqueName == this.ShadowDrawingSettingsOutptCommandName)
+				|| command.UniqueName == this.ShadowDrawingSettingsOutputCommandName)
 			{
-				command.ParameterChanged -= new Command.CommandParameterChangedEventHandler(this.CommandB_ParameterChanged);
-				command.MouseMove -= new Command.CommandMouseMoveEventHandler(this.CommandB_MouseMove);
+				command.ParameterChanged -= new Command.CommandParameterChangedEventHandler(this.CommandShadowTable_ParameterChanged);
+				command.MouseMove -= new Command.CommandMouseMoveEventHandler(this.CommandShadowTable_MouseMove);
 			}
 			else if (command.UniqueName == this.ShadowDrawingDrawRangeCommandName)
 			{
@@ -407,10 +407,10 @@ namespace ZalmeRex
 
 		/// <summary>
 		/// Preview for the height and true-north commands. It builds the same label shapes that
-		/// CommandA_ParameterChanged adds, but only as rubber-band shapes. An invalid line, layer
+		/// CommandHeightSetDueNorth_ParameterChanged adds, but only as rubber-band shapes. An invalid line, layer
 		/// or height text shows no preview and no message.
 		/// </summary>
-		private void CommandA_MouseMove(object sender, Command.CommandMouseMoveEventArgs e)
+		private void CommandHeightSetDueNorth_MouseMove(object sender, Command.CommandMouseMoveEventArgs e)
 		{
 			Command.Command command = (Command.Command) sender;
 			// 線選択 取得
@@ -557,7 +557,7 @@ namespace ZalmeRex
 		/// can pick again. Old labels with the same attribute value are removed inside one undo
 		/// unit before the new ones are added.
 		/// </summary>
-		private void CommandA_ParameterChanged(object sender, Command.CommandParameterChangedEventArgs e)
+		private void CommandHeightSetDueNorth_ParameterChanged(object sender, Command.CommandParameterChangedEventArgs e)
 		{
 			Command.Command command = (Command.Command) sender;
 			// 線選択 取得

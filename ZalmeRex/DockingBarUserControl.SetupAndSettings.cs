@@ -44,7 +44,7 @@ namespace ZalmeRex
 		string ShadowDrawingShadowMagnificationTableCommandName = "ObleTia.AddIn.ShadowDrawingShadowMagnificationTableCommand";		// 影倍率表の作成
 		string ShadowDrawingShadowLengthTableCommandName = "ObleTia.AddIn.ShadowDrawingShadowLengthTableCommand";					// 影高さ表の作成
 		string ShadowDrawingAzimuthMagnificationDrawingCommandName = "ObleTia.AddIn.ShadowDrawingAzimuthMagnificationDrawingCommand";	// 方位倍率図の作成
-		string ShadowDrawingSettingsOutptCommandName = "ObleTia.AddIn.ShadowDrawingSettingsOutptCommand";			// 設定出力
+		string ShadowDrawingSettingsOutputCommandName = "ObleTia.AddIn.ShadowDrawingSettingsOutptCommand";			// 設定出力
 		string ShadowDrawingDrawRangeCommandName = "ObleTia.AddIn.ShadowDrawingDrawRangeCommand";					// 描画範囲
 		string ShadowDrawingSpecifyTimeBCommandName = "ObleTia.AddIn.ShadowDrawingSpecifyTimeBCommand";				// 指定時刻(choice=2)
 		string ShadowDrawingPitchCommandName = "ObleTia.AddIn.ShadowDrawingPitchCommand";							// ピッチ

@@ -831,7 +831,7 @@ namespace ZalmeRex
 		/// <summary>
 		/// 作図する図形をマウス位置にラバーバンド表示
 		/// </summary>
-		private void CommandB_MouseMove(object sender, CommandMouseMoveEventArgs e)
+		private void CommandShadowTable_MouseMove(object sender, CommandMouseMoveEventArgs e)
 		{
 			Command cmd = (Command) sender;
 			PointParameterItem locatePointItem = (PointParameterItem) cmd.GetTemporaryParameterItemByID(locatePointParameterId);
@@ -852,7 +852,7 @@ namespace ZalmeRex
 			// clones to the cursor, so the diagram is not worked out again on every move.
 			if (rubberBandShapes == null)
 			{
-				Shape[] shapes = CreateShapesForCommandB(cmd, dra, headPoint);
+				Shape[] shapes = CreateShapesForCommandShadowTable(cmd, dra, headPoint);
 				if (shapes == null)
 				{
 					return;
@@ -884,7 +884,7 @@ namespace ZalmeRex
 		}
 
 		//配置点が指定されたら図形を作図する
-		private void CommandB_ParameterChanged(object sender, CommandParameterChangedEventArgs e)
+		private void CommandShadowTable_ParameterChanged(object sender, CommandParameterChangedEventArgs e)
 		{
 			//描画していた対象を消去する
 			ClearRubberBand();
@@ -923,7 +923,7 @@ namespace ZalmeRex
 				return;
 			}
 			headPoint = locatePointItem.Point;
-			Shape[] shapes = CreateShapesForCommandB(cmd, dra, headPoint);
+			Shape[] shapes = CreateShapesForCommandShadowTable(cmd, dra, headPoint);
 			if (shapes == null)
 			{
 				e.CommandState = CommandState.Cancel;

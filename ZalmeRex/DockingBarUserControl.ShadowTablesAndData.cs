@@ -18,7 +18,7 @@ namespace ZalmeRex
         /// <param name="drawing"></param>
         /// <param name="locatePoint"></param>
         /// <returns></returns>
-        private Shape[] CreateShapesForCommandB(Command command, Drawing drawing, Point2d locatePoint)
+        private Shape[] CreateShapesForCommandShadowTable(Command command, Drawing drawing, Point2d locatePoint)
         {
             Document doc = drawing.Document;
             double azimuthMagnificationRadius = 100;
@@ -409,7 +409,7 @@ namespace ZalmeRex
                     shapeArrayList.Add(timeTextShape);
                 }
             }
-            else if (command.UniqueName == ShadowDrawingSettingsOutptCommandName)
+            else if (command.UniqueName == ShadowDrawingSettingsOutputCommandName)
             {
                 double drawingTextFontHeight = GetTextFontHeight();//縮尺を考慮した文字のフォントの高さ
 
@@ -765,7 +765,7 @@ namespace ZalmeRex
                 titleStr = "方位角倍率図" + "\r\n" + titleInfoStr;
 
             }
-            else if (command.UniqueName == ShadowDrawingSettingsOutptCommandName)
+            else if (command.UniqueName == ShadowDrawingSettingsOutputCommandName)
             {
                 locationHeight = Math.Round(locationHeight, 3, MidpointRounding.AwayFromZero);
                 // Unlike the other heights, which are printed with "F3", this one is printed

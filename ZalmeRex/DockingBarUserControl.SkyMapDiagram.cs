@@ -47,7 +47,7 @@ namespace ZalmeRex
             }
         }
 
-        List<Shape> CreatMemeasureShapeList(Point2d centerPoint, double hemisphereRadius, double dueNorthDeg, double scaleAngleDeg, Document doc, Layer currentLayer)
+        List<Shape> CreateScaleShapeList(Point2d centerPoint, double hemisphereRadius, double dueNorthDeg, double scaleAngleDeg, Document doc, Layer currentLayer)
         {
             List<Shape> scaleShapeList = new List<Shape>();
 
@@ -100,7 +100,7 @@ namespace ZalmeRex
         /// <summary>
         /// NESW方位の作図オブジェクトを作成する
         /// </summary>
-        List<Shape> CreatEWSNShapeList(Point2d centerPoint, double hemisphereRadius, double dueNorthDeg, Document doc, Layer currentLayer)
+        List<Shape> CreateEWSNShapeList(Point2d centerPoint, double hemisphereRadius, double dueNorthDeg, Document doc, Layer currentLayer)
         {
             List<Shape> EWSNShapeList = new List<Shape>();
             double lineLength = hemisphereRadius * customSettings.directionLineRatio;
@@ -144,7 +144,7 @@ namespace ZalmeRex
         /// <summary>
         /// 太陽軌跡の作図オブジェクトを作成する
         /// </summary>
-        List<Shape> CreatsolarTrajectoryShapeList(Point2d centerPoint, double hemisphereRadius, double dueNorthDeg, double latitudeDeg, bool interval10Minutes, bool drawSeasonsSolarTrajectoryFlg, double textHeight, List<Shape> solarSeasonNameShape, Document doc, Layer currentLayer)
+        List<Shape> CreateSolarTrajectoryShapeList(Point2d centerPoint, double hemisphereRadius, double dueNorthDeg, double latitudeDeg, bool interval10Minutes, bool drawSeasonsSolarTrajectoryFlg, double textHeight, List<Shape> solarSeasonNameShape, Document doc, Layer currentLayer)
         {
             List<Shape> solarTrajectoryShapeList = new List<Shape>();
             double latitudeRad = latitudeDeg * DtoR;

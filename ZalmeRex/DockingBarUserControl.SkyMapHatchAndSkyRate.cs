@@ -331,10 +331,10 @@ namespace ZalmeRex
             foreach (TriclinicTriangle triclinicTriangle in triclinicTriangleList)
             {
                 Point2d centerPoint = triclinicTriangle.centerPoint;
-                Point2d hightlineTopPoint = triclinicTriangle.hightlineTopPoint;
+                Point2d heightLineTopPoint = triclinicTriangle.heightLineTopPoint;
                 Point2d baselinePoint = triclinicTriangle.baselinePoint;
                 double triangleArea = triclinicTriangle.triangleArea;
-                double Angle = app.Geometry.GetAngle(centerPoint, hightlineTopPoint, baselinePoint);
+                double Angle = app.Geometry.GetAngle(centerPoint, heightLineTopPoint, baselinePoint);
                 // GetAngle can return a reflex value. Folding it gives the interior angle, e.g.
                 // 270 becomes 90.
                 if (Angle > 180.0)

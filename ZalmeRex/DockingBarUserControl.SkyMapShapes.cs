@@ -361,7 +361,7 @@ namespace ZalmeRex
                                 }
 
                                 //メモリ図形集合を取得
-                                List<Shape> scaleShapeList = CreatMemeasureShapeList(origin, hemisphereRadius, trueNorthAngle, scaleAngle, doc, entLayer);
+                                List<Shape> scaleShapeList = CreateScaleShapeList(origin, hemisphereRadius, trueNorthAngle, scaleAngle, doc, entLayer);
 
                                 //左右反転
                                 if (scaleShapeList.Count > 0)
@@ -381,7 +381,7 @@ namespace ZalmeRex
                             //***東西南北線を描く
                             if (drawSolar)
                             {
-                                List<Shape> ewsnShapeList = CreatEWSNShapeList(origin, hemisphereRadius, trueNorthAngle, doc, entLayer);
+                                List<Shape> ewsnShapeList = CreateEWSNShapeList(origin, hemisphereRadius, trueNorthAngle, doc, entLayer);
                                 if (ewsnShapeList.Count > 0)
                                 {
                                     if (directCorrection)
@@ -398,7 +398,7 @@ namespace ZalmeRex
                             {
                                 List<Shape> solarTrajectoryOtherShapeList = new List<Shape>();
 
-                                List<Shape> solarTrajectoryShapeList = CreatsolarTrajectoryShapeList(origin, hemisphereRadius, trueNorthAngle, latitude, interval10Minutes, seasons, textHeight,
+                                List<Shape> solarTrajectoryShapeList = CreateSolarTrajectoryShapeList(origin, hemisphereRadius, trueNorthAngle, latitude, interval10Minutes, seasons, textHeight,
                                         solarTrajectoryOtherShapeList, doc, entLayer);
 
                                 if (solarTrajectoryShapeList.Count > 0)

@@ -231,7 +231,7 @@ namespace ZalmeRex
                             }
                             else if (j == 2)
                             {
-                                text = string.Format(string.Format("{{0:f{0}}}", addInSettings.skymapTriangleLengthValueDecimals), data.hight);
+                                text = string.Format(string.Format("{{0:f{0}}}", addInSettings.skymapTriangleLengthValueDecimals), data.height);
                             }
                             else if (j == 3)
                             {
@@ -570,7 +570,7 @@ namespace ZalmeRex
                             }
                             else if (j == 2)
                             {
-                                length = data.Hight;
+                                length = data.Height;
                             }
                             else if (j == 3)
                             {
@@ -674,7 +674,7 @@ namespace ZalmeRex
                             if (lastPositionDataItem.Number == positionDataItem.Number - 1 &&
                                 Math.Abs(positionDataItem.Distance - lastPositionDataItem.Distance) <= RcPrecisionConfusion &&
                                 Math.Abs(positionDataItem.AngleDeg - lastPositionDataItem.AngleDeg) <= RcPrecisionConfusion &&
-                                Math.Abs(positionDataItem.Hight - lastPositionDataItem.Hight) <= RcPrecisionConfusion)
+                                Math.Abs(positionDataItem.Height - lastPositionDataItem.Height) <= RcPrecisionConfusion)
                             {
                                 positionDataItemList.RemoveAt(count - 1);
                             }
@@ -706,7 +706,7 @@ namespace ZalmeRex
                 // when there are at least two items.
                 if (Math.Abs(firstPositionDataItem.Distance - lastPositionDataItem.Distance) <= RcPrecisionConfusion &&
                     Math.Abs(firstPositionDataItem.AngleDeg - lastPositionDataItem.AngleDeg) <= RcPrecisionConfusion &&
-                    Math.Abs(firstPositionDataItem.Hight - lastPositionDataItem.Hight) <= RcPrecisionConfusion)
+                    Math.Abs(firstPositionDataItem.Height - lastPositionDataItem.Height) <= RcPrecisionConfusion)
                 {
                     positionDataItemList.RemoveAt(positionDataItemListCount2 - 1);
                 }

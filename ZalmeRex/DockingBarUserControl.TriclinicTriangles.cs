@@ -306,10 +306,10 @@ namespace ZalmeRex
 
                 LineShape[] triLines = new LineShape[4];
 
-                triLines[0] = app.ShapeFactory.CreateLine(tTriangle.centerPoint, tTriangle.hightlineTopPoint);
-                triLines[1] = app.ShapeFactory.CreateLine(tTriangle.hightlineTopPoint, tTriangle.baselinePoint);
+                triLines[0] = app.ShapeFactory.CreateLine(tTriangle.centerPoint, tTriangle.heightLineTopPoint);
+                triLines[1] = app.ShapeFactory.CreateLine(tTriangle.heightLineTopPoint, tTriangle.baselinePoint);
                 triLines[2] = app.ShapeFactory.CreateLine(tTriangle.baselinePoint, tTriangle.centerPoint);
-                triLines[3] = app.ShapeFactory.CreateLine(tTriangle.hightlineTopPoint, tTriangle.hightlinePointOnBaseline);
+                triLines[3] = app.ShapeFactory.CreateLine(tTriangle.heightLineTopPoint, tTriangle.heightLinePointOnBaseline);
 
                 //３角形の線を作成
                 for (int l = 0; l < 4; l++)
@@ -431,7 +431,7 @@ namespace ZalmeRex
                 triangleNumberTextShape.DirectionVertical = false;
 
                 Point2d bLinePoint = triclinicTriangle.baselinePoint;
-                Point2d hLinePoint = triclinicTriangle.hightlineTopPoint;
+                Point2d hLinePoint = triclinicTriangle.heightLineTopPoint;
 
                 var middlePoint = app.Geometry.GetMiddlePoint(bLinePoint, hLinePoint);
 

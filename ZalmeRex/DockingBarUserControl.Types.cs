@@ -36,10 +36,10 @@ namespace ZalmeRex {
             /// <summary>BaseLine</summary>
             public LineShape line { get; private set; }
 
-            /// <summary>Hight of 1st Point</summary>
+            /// <summary>Height of 1st Point</summary>
             public double startPointHeight { get; private set; }
 
-            /// <summary>Hight of 2nd Point</summary>
+            /// <summary>Height of 2nd Point</summary>
             public double endPointHeight { get; private set; }
 
             /// <summary>Shape ID Of BaseLine at Connecting to My</summary>
@@ -241,17 +241,17 @@ namespace ZalmeRex {
             /// <summary>Base Line Angle Degree</summary>
             public double baselineAngleDeg { get; private set; }
 
-            /// <summary>Hight Line Length</summary>
-            public double hight { get; private set; }
+            /// <summary>Height Line Length</summary>
+            public double height { get; private set; }
 
-            /// <summary>Hight Line Top Point</summary>
-            public Point2d hightlineTopPoint { get; private set; }
+            /// <summary>Height Line Top Point</summary>
+            public Point2d heightLineTopPoint { get; private set; }
 
             /// <summary>Other Line Angle Degree</summary>
             public double otherlineAngleDeg { get; private set; }
 
-            /// <summary>Hight Line Point On BaseLine</summary>
-            public Point2d hightlinePointOnBaseline { get; private set; }
+            /// <summary>Height Line Point On BaseLine</summary>
+            public Point2d heightLinePointOnBaseline { get; private set; }
 
             /// <summary>Triangle Area</summary>
             public double triangleArea { get; private set; }
@@ -281,30 +281,30 @@ namespace ZalmeRex {
                 // the apex; on equal length line1 is the base.
                 if (line1Length >= line2Length) {
                     this.baselinePoint = sep1;
-                    this.hightlineTopPoint = sep2;
+                    this.heightLineTopPoint = sep2;
                     this.baselineLength = line1Length;
                     this.baselineAngleDeg = line1.Angle;
                     this.otherlineAngleDeg = line2.Angle;
                     // The foot of the height is the closest point on the base line to the apex, so
                     // the height is the perpendicular distance when that foot falls within the
                     // segment.
-                    heightFootPoint = line1.GetClosestPoint( hightlineTopPoint);
+                    heightFootPoint = line1.GetClosestPoint( heightLineTopPoint);
                 } else {
                     this.baselinePoint = sep2;
-                    this.hightlineTopPoint = sep1;
+                    this.heightLineTopPoint = sep1;
                     this.baselineLength = line2Length;
                     this.baselineAngleDeg = line2.Angle;
                     this.otherlineAngleDeg = line1.Angle;
-                    heightFootPoint = line2.GetClosestPoint( hightlineTopPoint);
+                    heightFootPoint = line2.GetClosestPoint( heightLineTopPoint);
                 }
                 // Base and height are rounded before the area is formed, so the area comes from
                 // the rounded values and is rounded again to the area decimals. Example with 1
                 // decimal: base 10.04 and height 5.06 round to 10.0 and 5.1, giving area 25.5.
                 this.baselineLength = DockingBarUserControl.GetSkymapRoundValue( this.baselineLength, triclinicMode, addInSettings.skymapTriangleLengthValueDecimals);
-                this.hightlinePointOnBaseline = heightFootPoint.Point;
-                this.hight = DockingBarUserControl.Get2PointsDistance( this.hightlineTopPoint, this.hightlinePointOnBaseline);
-                this.hight = DockingBarUserControl.GetSkymapRoundValue( this.hight, triclinicMode, addInSettings.skymapTriangleLengthValueDecimals);
-                this.triangleArea = this.baselineLength * this.hight * 0.5;
+                this.heightLinePointOnBaseline = heightFootPoint.Point;
+                this.height = DockingBarUserControl.Get2PointsDistance( this.heightLineTopPoint, this.heightLinePointOnBaseline);
+                this.height = DockingBarUserControl.GetSkymapRoundValue( this.height, triclinicMode, addInSettings.skymapTriangleLengthValueDecimals);
+                this.triangleArea = this.baselineLength * this.height * 0.5;
                 this.triangleArea = DockingBarUserControl.GetSkymapRoundValue( this.triangleArea, triclinicMode, addInSettings.skymapAreaValueDecimals);
             }
         }
@@ -528,8 +528,8 @@ namespace ZalmeRex {
             /// <summary>Distance(*Plan View*)</summary>
             public double Distance { get; private set; }
 
-            /// <summary>Hight</summary>
-            public double Hight { get; private set; }
+            /// <summary>Height</summary>
+            public double Height { get; private set; }
 
             /// <summary>Angle</summary>
             public double AngleDeg { get; private set; }
@@ -550,7 +550,7 @@ namespace ZalmeRex {
             public PositionDataItem( int number, double distance, double height, double angleDeg, double angleDegH, double distanceH) {
                 this.Number = number;
                 this.Distance = distance;
-                this.Hight = height;
+                this.Height = height;
                 this.AngleDeg = angleDeg;
                 this.AngleDegH = angleDegH;
                 this.DistanceH = distanceH;

@@ -221,7 +221,7 @@ namespace ZalmeRex
         {
             // Control enabled states are refreshed before the preview is cleared, so the redraw
             // sees the new states.
-            UpDateControlState();
+            UpdateControlState();
             ClearRubberBand();
         }
 
@@ -275,7 +275,7 @@ namespace ZalmeRex
                 }
             }
             // Control states and the preview are refreshed whether or not the command is running.
-            UpDateControlState();
+            UpdateControlState();
             ClearRubberBand();
         }
 
@@ -302,7 +302,7 @@ namespace ZalmeRex
                     UpdateTableLocateCommandParameter(command, -1);
                 }
             }
-            UpDateControlState();
+            UpdateControlState();
             ClearRubberBand();
         }
 
@@ -323,7 +323,7 @@ namespace ZalmeRex
 
         private void solarTrajectoryCheckBox_CheckedChanged(object sender, EventArgs e)
         {
-            UpDateControlState();
+            UpdateControlState();
             ClearRubberBand();
         }
 
