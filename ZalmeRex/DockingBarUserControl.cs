@@ -225,7 +225,7 @@ namespace ZalmeRex
             ClearRubberBand();
         }
 
-        private void measurementPointcUpDown_ValueChanged(object sender, EventArgs e)
+        private void samplingPointNumberUpDown_ValueChanged(object sender, EventArgs e)
         {
             ClearRubberBand();
         }

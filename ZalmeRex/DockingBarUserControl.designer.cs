@@ -812,7 +812,7 @@ namespace ZalmeRex {
             0,
             0,
             0});
-            this.samplingPointNumberUpDown.ValueChanged += new System.EventHandler(this.measurementPointcUpDown_ValueChanged);
+            this.samplingPointNumberUpDown.ValueChanged += new System.EventHandler(this.samplingPointNumberUpDown_ValueChanged);
             // 
             // skyMapCommandButton
             // 
