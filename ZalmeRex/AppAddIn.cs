@@ -36,7 +36,6 @@ namespace ZalmeRex
                 myCustomDockingBar.UserCtrl = new DockingBarUserControl(this);
 
                 // Registers macro command for the docking bar.
-
                 // The caption doubles as the command name and group label; shutdown removes the
                 // command by a callback built on the same method.
                 CommandManager.AddMacroCommand(captionText, captionText, new MacroCommandCallback(MacroCommand));
